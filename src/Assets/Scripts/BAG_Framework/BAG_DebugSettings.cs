@@ -1,0 +1,14 @@
+using UnityEngine;
+
+// Can edit these any time in the BAG_GlobalSettings
+public class BAG_DebugSettings : MonoBehaviour
+{
+    public string versionNumber;
+    public int versionInteger;
+    public string bundleID;
+
+    public bool showFPS = false;
+    public bool showWeight = false;
+    public bool showFizziness = false;
+    public bool displayGridVisualization = false;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum ConveyorType
+{
+    Stops = 0,
+    Edge,
+    Circular
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum Direction
+{
+    RIGHT = 0,
+    LEFT,
+    ABOVE,
+    BELOW
+}

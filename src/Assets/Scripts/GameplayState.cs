@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum GameplayState
+{
+    INTRO = 0,
+    PLACEMENT,
+    BAGCHECK,
+    RESULTS,
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public enum GroceryFrenzyState
+{
+    NORMAL = 0,
+    GOLD
+}

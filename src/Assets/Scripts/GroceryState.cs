@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum GroceryState
+{
+    NONE = 0,
+    ONCONVEYOR,
+    DRAGGED,
+    RELEASED,
+	SLEEP
+}

@@ -1,0 +1,4 @@
+public interface ILanguageRuntimeAsset
+{
+	void Refresh();
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using System.Collections;public enum LevelFailType{
+	None = -2,
+	NoStar = 0,
+	Time,
+	Strikes
+}

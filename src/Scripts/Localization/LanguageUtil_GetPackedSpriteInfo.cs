@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class LanguageUtil_GetPackedSpriteInfo : MonoBehaviour
+{
+	public LanguageUtil_GetPackedSpriteInfo()
+	{
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class BAG_CustomerList : MonoBehaviour
+{
+    public GameObject[]      customers;
+}
