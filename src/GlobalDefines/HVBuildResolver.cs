@@ -48,7 +48,15 @@ public enum HVBuildTarget
     LocalizationPC,
     LocalizationOSX,
     ChinaMobile,
-    Incross
+    Incross,
+    iOS,
+    Apple,
+    Android_LA,
+    LGTablet,
+    Calmevan,
+    Melrito,
+    iOSv1Providence,
+    iOSiPhoneOnly = iPhone
 };
 
 public enum HVBuildType

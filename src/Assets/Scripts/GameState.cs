@@ -8,5 +8,6 @@ public enum GameState
     SHIFT_SELECT,
     GAMEPLAY,
     CREDITS,
-    ACHIEVEMENTS
+    ACHIEVEMENTS,
+    LOADING
 }

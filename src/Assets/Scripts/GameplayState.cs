@@ -6,4 +6,8 @@ public enum GameplayState
     PLACEMENT,
     BAGCHECK,
     RESULTS,
+    START,
+    PAUSED,
+    INACTIVE = INTRO,	// before the shift starts nothing is active yet
+    NONE = INACTIVE,
 }

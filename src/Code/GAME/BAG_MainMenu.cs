@@ -109,7 +109,7 @@ public class BAG_MainMenu : MonoBehaviour
 
 	public IEnumerator Enter(GameState fromState)
 	{
-		if(fromState == GameState.BOOT)
+		if(fromState == GameState.GAME_INIT)
 			Managers.Profile.Analytics_RecordBoot();
 		
 		frontend.panelManager.BringInImmediate(0);
@@ -127,11 +127,11 @@ public class BAG_MainMenu : MonoBehaviour
 		optionsButtonPanel.transform.localScale = Vector3.zero;
 		infoButtonPanel.transform.localScale = Vector3.zero;
 
-		if((fromState == GameState.BOOT) || (fromState == GameState.ACHIEVEMENTS))
+		if((fromState == GameState.GAME_INIT) || (fromState == GameState.ACHIEVEMENTS))
 		{
 			frontend.CloseDoors(0f);
 			
-			if(fromState == GameState.BOOT)
+			if(fromState == GameState.GAME_INIT)
 			    yield return new WaitForSeconds(0.1f);
 			
 			StartCoroutine(Managers.Gui.FadeIn(1f));
@@ -162,7 +162,7 @@ public class BAG_MainMenu : MonoBehaviour
 
 		AdvertManager.Banner_Show(AdvertManager.BannerAdType.CenterBottom);	
 
-		if(fromState == GameState.BOOT)
+		if(fromState == GameState.GAME_INIT)
 			SocialGamingManager.TryAuthenticatePlayer();
 		
 		AndroidButtons_Set();
@@ -171,7 +171,7 @@ public class BAG_MainMenu : MonoBehaviour
 
 		if(BuildSettings.BuildBlitz == HVBuildBlitz.Include)
 		{
-			if(fromState == GameState.BOOT && PopupManager.GetPopupQueueLength() == 0)
+			if(fromState == GameState.GAME_INIT && PopupManager.GetPopupQueueLength() == 0)
 			{
 				int bootRemainder = (Managers.Profile.Analytics_BootCount() % SEEDYS_PROMO_BOOT_COUNT);
 				

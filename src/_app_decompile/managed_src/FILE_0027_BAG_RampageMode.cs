@@ -111,7 +111,7 @@ public class BAG_RampageMode : BAG_BaseMode
 
         switch (endCondition.gameplayResult)
         {
-            case GameplayResult.Autobag_And_Continue: // autobag, then continue the level
+            case GameplayResult.Autobag: // autobag, then continue the level
                 this.StartCoroutine(this.FinishCurrentBag());
                 break;
             case GameplayResult.Autobag_And_EndShift: // do an autobag then end the shift

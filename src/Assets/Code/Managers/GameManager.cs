@@ -7,8 +7,8 @@ public class GameManager : MonoBehaviour {
 	
 	public delegate void StateTransitionCallback(GameState fromState);
 	
-	public GameState prevState = GameState.NONE;
-	public GameState gameState = GameState.NONE;
+	public GameState prevState = GameState.GAME_INIT;
+	public GameState gameState = GameState.GAME_INIT;
 	
 	public BAG_BaseMode currentShift;
     public bool restartedShift = false;
@@ -188,7 +188,7 @@ public class GameManager : MonoBehaviour {
 				yield return StartCoroutine(packSelectScript.Exit(GameState.MAIN_MENU));
 			}
 		}
-		if(fromState == GameState.NONE){
+		if(fromState == GameState.GAME_INIT){
 			ResourceManager.frontendBundle.Load();
 			AudioClip introTrack = ResourceManager.frontendBundle.RetrieveAsset("mus_frontend_intro") as AudioClip;
 			AudioClip[] loopingTracks = new AudioClip[]{ResourceManager.frontendBundle.RetrieveAsset("mus_frontend") as AudioClip};
@@ -278,13 +278,13 @@ public class GameManager : MonoBehaviour {
 
     private IEnumerator DoGameplay(GameState fromState, bool forceLevelReload)
     {
-        if (fromState != GameState.NONE && fromState != GameState.GAMEPLAY)
+        if (fromState != GameState.GAME_INIT && fromState != GameState.GAMEPLAY)
         {
             Managers.Audio.StopMusic(AUDIO_FADE_OUT_SECONDS);
         }
 
         string levelToLoad = string.Empty;
-        if (prevState != GameState.NONE)
+        if (prevState != GameState.GAME_INIT)
         {
             if (currentShiftPack != null && currentShiftPack.shifts != null)
             {

@@ -39,7 +39,7 @@ public class BuildSettings
 	public static string GetSkuId()
     {
 		string sku = string.Empty;
-		if(BuildTarget == HVBuildTarget.iPhoneOS)
+		if(BuildTarget == HVBuildTarget.iOSiPhoneOnly)
 		{
 			sku = "iphone";
 		}

@@ -126,7 +126,7 @@ public class AnalyticsManager
 	static private System.DateTime sessionTimeStart;
 	static private AnalyticsLastLevelState sessionLastLevelState = AnalyticsLastLevelState.None;
 	static private AnalyticsLevelEnd sessionLastLevelEnd = AnalyticsLevelEnd.LevelSelect;
-	static private LevelType sessionLastLevelType = LevelType.STANDARD;
+	static private LevelType sessionLastLevelType = LevelType.Standard;
 
 	static private System.DateTime levelSessionTimeStart;
 	static private LevelType levelType;
@@ -510,7 +510,7 @@ public class AnalyticsManager
 
 		switch (BuildSettings.BuildTarget)
 		{
-		    case HVBuildTarget.iPhone:
+		    case HVBuildTarget.iOSiPhoneOnly:
 		    case HVBuildTarget.iOSUniversal:
 		        {
 		            channel = VALUE_META_CHANNEL_APPLE;

@@ -237,7 +237,7 @@ public abstract class BAG_BaseMode : MonoBehaviour {
 
 		CheckPackCompletionAchievements(Managers.Game.currentShiftPack.id);
 
-		levelFailType = shiftSuccess ? LevelFailType.None : GetStars() == 0 && levelFailType == LevelFailType.None ? LevelFailType.Star : levelFailType;
+		levelFailType = shiftSuccess ? LevelFailType.None : GetStars() == 0 && levelFailType == LevelFailType.None ? LevelFailType.NoStar : levelFailType;
 		AnalyticsManager.Level_Finish(shiftDataStart, levelFailType, (int)scoringRules.GetScore(), GetStars(), shiftData.GetMedals(), GetBrokenItems(), GetBrokenItemList());	
 		if (levelPackFinished < 1.0f && shiftDataStart.shiftPack.GetFinished() >= 1.0f) {
 			AnalyticsManager.LevelPackEvent_Finish(levelType, shiftDataStart.shiftPack);

@@ -456,7 +456,7 @@ public class BAG_Options : MonoBehaviour
             bool mute = Settings.Audio.sfxEnabled;
 			Managers.Audio.Mute(mute);
             soundToggleIcon.SetState(Settings.Audio.sfxEnabled ? 0 : 1);
-			AnalyticsManager.ButtonEvent_Set(Settings.Audio.sfxEnabled ? AnalyticsManager.AnalyticsButtonEvent.SoundUnmute : AnalyticsManager.AnalyticsButtonEvent.SoundMute);
+			AnalyticsManager.ButtonEvent_Set(Settings.Audio.sfxEnabled ? AnalyticsManager.AnalyticsButtonEvent.SoundOn : AnalyticsManager.AnalyticsButtonEvent.SoundOff);
         }
     }
 	

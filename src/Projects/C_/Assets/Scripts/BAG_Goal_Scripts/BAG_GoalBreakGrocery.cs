@@ -39,7 +39,7 @@ public class BAG_GoalBreakGrocery : BAG_Goal
 	void OnGrocerySpawned(EventBase evtBase)
 	{
 		BAG_Grocery grocery  = (BAG_Grocery)evtBase.userInfo;
-		if(groceryToBreak != GroceryType.Dog)
+		if(groceryToBreak != GroceryType.NONE)
 		{
 			if(grocery.groceryData.groceryType == groceryToBreak || grocery.groceryData.groceryType == groceryToBreak2)
 			{
@@ -54,7 +54,7 @@ public class BAG_GoalBreakGrocery : BAG_Goal
 	// EVENT: Grocery Destroyed
 	void OnGroceryBroken(EventBase evtBase)
 	{
-        if (groceryToBreak == GroceryType.Dog)
+        if (groceryToBreak == GroceryType.NONE)
         {
             this.brokenGroceryCount++;
         }
@@ -70,7 +70,7 @@ public class BAG_GoalBreakGrocery : BAG_Goal
 	
 	void OnShiftStarted(EventBase evtBase)
 	{
-        if (this.groceryToBreak != GroceryType.Dog)
+        if (this.groceryToBreak != GroceryType.NONE)
         {
             var groceries = Managers.Game.currentShift.bag.bagData.groceries;
             for (int i = 0; i < groceries.Count; i++)

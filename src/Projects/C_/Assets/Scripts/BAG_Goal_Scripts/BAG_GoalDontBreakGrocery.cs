@@ -42,7 +42,7 @@ public class BAG_GoalDontBreakGrocery : BAG_Goal {
 
 	void OnGroceryBroken(EventBase evtBase)
 	{
-		if(groceryToAvoidBreaking == GroceryType.Dog)
+		if(groceryToAvoidBreaking == GroceryType.NONE)
 		{
 			RecordStrike();
 			lastBrokenGrocery = ((EventGroceryBroken)evtBase).groceryData;
@@ -62,7 +62,7 @@ public class BAG_GoalDontBreakGrocery : BAG_Goal {
 	
 	void OnGroceryFellOffConveyor(EventBase evtBase)
 	{
-		if(groceryToAvoidBreaking == GroceryType.Dog)
+		if(groceryToAvoidBreaking == GroceryType.NONE)
 		{
 			RecordStrike();
 			lastBrokenGrocery = ((EventGroceryFellOffConveyor)evtBase).groceryData;
@@ -83,7 +83,7 @@ public class BAG_GoalDontBreakGrocery : BAG_Goal {
 	void OnGrocerySpawned(EventBase evtBase)
 	{
 		BAG_Grocery grocery  = (BAG_Grocery)evtBase.userInfo;
-		if(groceryToAvoidBreaking != GroceryType.Dog)
+		if(groceryToAvoidBreaking != GroceryType.NONE)
 		{
 			if(grocery.groceryData.groceryType == groceryToAvoidBreaking || grocery.groceryData.groceryType == groceryToAvoidBreaking2)
 			{
@@ -94,7 +94,7 @@ public class BAG_GoalDontBreakGrocery : BAG_Goal {
 	
 	void OnShiftStarted(EventBase evtBase)
 	{
-		if(groceryToAvoidBreaking != GroceryType.Dog)
+		if(groceryToAvoidBreaking != GroceryType.NONE)
 		{
 			var groceries =  Managers.Game.currentShift.bag.bagData.groceries;
 			for(int i = 0; i < groceries.Count; ++i)
@@ -198,7 +198,7 @@ public class BAG_GoalDontBreakGrocery : BAG_Goal {
 	{
 		if(failMessage == string.Empty)
 		{
-			if(groceryToAvoidBreaking == GroceryType.Dog)
+			if(groceryToAvoidBreaking == GroceryType.NONE)
 			{
 				failMessage = "GamePlay.Goals.DontBreak.Fail";
 			}

@@ -1,0 +1,240 @@
+// Stand-in for the Unity engine's renderers, meshes, colliders and rigidbodies. Nothing is drawn or simulated:
+// a renderer keeps its materials and has the bounds of its mesh (a unit box unless set), a collider has the
+// bounds of its shape, and a rigidbody keeps its state and lies at rest.
+using System;
+using System.Linq;
+
+namespace UnityEngine
+{
+	static class BoundsUtil
+	{
+		internal static Bounds ToWorld(Transform t, Bounds local)
+		{
+			Vector3 mn = local.min, mx = local.max;
+			Bounds b = new Bounds(t.TransformPoint(local.center), Vector3.zero);
+			for (int i = 0; i < 8; i++)
+				b.Encapsulate(t.TransformPoint(new Vector3((i & 1) == 0 ? mn.x : mx.x, (i & 2) == 0 ? mn.y : mx.y, (i & 4) == 0 ? mn.z : mx.z)));
+			return b;
+		}
+	}
+
+	public class Renderer : Component
+	{
+		bool enabledValue = true;
+		Material[] mats = new Material[0];
+		public Bounds localBounds = new Bounds(Vector3.zero, Vector3.one);
+		public bool castShadows, receiveShadows;
+		public int sortingOrder;
+
+		public bool enabled { get { return enabledValue; } set { enabledValue = value; } }
+		public bool isVisible { get { return enabledValue && gameObject.activeInHierarchy; } }
+
+		public Material sharedMaterial { get { return mats.Length > 0 ? mats[0] : null; } set { if (mats.Length == 0) mats = new Material[1]; mats[0] = value; } }
+		public Material[] sharedMaterials { get { return mats; } set { mats = value ?? new Material[0]; } }
+		// Like Unity, reading material gives this renderer its own copy.
+		public Material material
+		{
+			get
+			{
+				if (mats.Length == 0 || mats[0] == null)
+					return null;
+				if (!ownMaterial)
+				{
+					mats = mats.ToArray();
+					mats[0] = new Material(mats[0]) { name = mats[0].name + " (Instance)" };
+					ownMaterial = true;
+				}
+				return mats[0];
+			}
+			set { sharedMaterial = value; ownMaterial = true; }
+		}
+		[NonSerialized] bool ownMaterial;
+		public Material[] materials { get { return mats; } set { sharedMaterials = value; } }
+
+		public virtual Bounds bounds { get { return BoundsUtil.ToWorld(transform, LocalBounds()); } }
+		internal virtual Bounds LocalBounds()
+		{
+			MeshFilter f = GetComponent<MeshFilter>();
+			return f != null && f.sharedMesh != null ? f.sharedMesh.bounds : localBounds;
+		}
+	}
+
+	public class MeshRenderer : Renderer { }
+
+	public class SkinnedMeshRenderer : Renderer
+	{
+		public Mesh sharedMesh;
+		public Transform[] bones = new Transform[0];
+		public bool updateWhenOffscreen;
+		internal override Bounds LocalBounds() { return sharedMesh != null ? sharedMesh.bounds : localBounds; }
+	}
+
+	public class MeshFilter : Component
+	{
+		public Mesh sharedMesh;
+		public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
+	}
+
+	public struct CombineInstance
+	{
+		public Mesh mesh;
+		public int subMeshIndex;
+		public Matrix4x4 transform;
+	}
+
+	public struct Matrix4x4
+	{
+		public static Matrix4x4 identity { get { return new Matrix4x4(); } }
+	}
+
+	public class Mesh : Object
+	{
+		public Vector3[] vertices = new Vector3[0];
+		public Vector2[] uv = new Vector2[0];
+		public Vector2[] uv2 = new Vector2[0];
+		public int[] triangles = new int[0];
+		public Color[] colors = new Color[0];
+		public Vector3[] normals = new Vector3[0];
+		Bounds? explicitBounds;
+
+		public int vertexCount { get { return vertices.Length; } }
+		public Bounds bounds
+		{
+			get
+			{
+				if (explicitBounds.HasValue || vertices.Length == 0)
+					return explicitBounds ?? new Bounds(Vector3.zero, Vector3.one);
+				Bounds b = new Bounds(vertices[0], Vector3.zero);
+				foreach (Vector3 v in vertices)
+					b.Encapsulate(v);
+				return b;
+			}
+			set { explicitBounds = value; }
+		}
+		public void RecalculateBounds() { explicitBounds = null; }
+		public void RecalculateNormals() { }
+		public void Clear() { vertices = new Vector3[0]; uv = new Vector2[0]; triangles = new int[0]; }
+		public void CombineMeshes(CombineInstance[] combine)
+		{
+			vertices = combine.Where(c => c.mesh != null).SelectMany(c => c.mesh.vertices).ToArray();
+			uv = combine.Where(c => c.mesh != null).SelectMany(c => c.mesh.uv).ToArray();
+		}
+	}
+
+	public class PhysicMaterial : Object
+	{
+		public float bounciness, dynamicFriction, staticFriction;
+	}
+
+	public class Collider : Component
+	{
+		bool enabledValue = true;
+		public bool isTrigger;
+		public PhysicMaterial material, sharedMaterial;
+
+		public bool enabled { get { return enabledValue; } set { enabledValue = value; } }
+		public Rigidbody attachedRigidbody
+		{
+			get { for (Transform t = transform; t != null; t = t.parent) { Rigidbody r = t.GetComponent<Rigidbody>(); if (r != null) return r; } return null; }
+		}
+		public Bounds bounds { get { return BoundsUtil.ToWorld(transform, LocalBounds()); } }
+		internal virtual Bounds LocalBounds() { return new Bounds(Vector3.zero, Vector3.one); }
+
+		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
+		{
+			hitInfo = new RaycastHit();
+			float d;
+			if (!bounds.IntersectRay(ray, out d) || d > distance)
+				return false;
+			hitInfo = new RaycastHit { collider = this, distance = d, point = ray.GetPoint(d) };
+			return true;
+		}
+	}
+
+	public class BoxCollider : Collider
+	{
+		public Vector3 center = Vector3.zero;
+		public Vector3 size = Vector3.one;
+		internal override Bounds LocalBounds() { return new Bounds(center, size); }
+	}
+
+	public class SphereCollider : Collider
+	{
+		public Vector3 center = Vector3.zero;
+		public float radius = 0.5f;
+		internal override Bounds LocalBounds() { return new Bounds(center, Vector3.one * radius * 2f); }
+	}
+
+	public class CapsuleCollider : Collider
+	{
+		public Vector3 center = Vector3.zero;
+		public float radius = 0.5f, height = 2f;
+		public int direction = 1;
+		internal override Bounds LocalBounds()
+		{
+			Vector3 s = Vector3.one * radius * 2f;
+			s[direction] = Math.Max(height, radius * 2f);
+			return new Bounds(center, s);
+		}
+	}
+
+	public class MeshCollider : Collider
+	{
+		public Mesh sharedMesh;
+		public bool convex;
+		internal override Bounds LocalBounds() { return sharedMesh != null ? sharedMesh.bounds : base.LocalBounds(); }
+	}
+
+	[Flags]
+	public enum RigidbodyConstraints
+	{
+		None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezePosition = 14,
+		FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezeRotation = 112, FreezeAll = 126
+	}
+	public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
+	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+	public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
+
+	/// <summary>No rigid-body simulation here: forces are kept as the velocity they would give, the body does not move.</summary>
+	public class Rigidbody : Component
+	{
+		public Vector3 velocity, angularVelocity;
+		public bool isKinematic, useGravity = true, freezeRotation, detectCollisions = true;
+		public float mass = 1f, drag, angularDrag = 0.05f, maxAngularVelocity = 7f, sleepVelocity, sleepAngularVelocity;
+		public RigidbodyConstraints constraints;
+		public RigidbodyInterpolation interpolation;
+		public CollisionDetectionMode collisionDetectionMode;
+		public Vector3 centerOfMass;
+		[NonSerialized] bool sleeping;
+
+		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+
+		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
+		public void AddForce(Vector3 force, ForceMode mode)
+		{
+			if (isKinematic)
+				return;
+			sleeping = false;
+			if (mode == ForceMode.VelocityChange)
+				velocity += force;
+			else if (mode == ForceMode.Impulse)
+				velocity += force / mass;
+		}
+		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
+		public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
+		public void AddTorque(Vector3 torque, ForceMode mode)
+		{
+			if (isKinematic)
+				return;
+			if (mode == ForceMode.VelocityChange)
+				angularVelocity += torque;
+		}
+		public void AddExplosionForce(float force, Vector3 position, float radius) { }
+		public void MovePosition(Vector3 p) { transform.position = p; }
+		public void MoveRotation(Quaternion r) { transform.rotation = r; }
+		public void Sleep() { sleeping = true; velocity = angularVelocity = Vector3.zero; }
+		public void WakeUp() { sleeping = false; }
+		public bool IsSleeping() { return sleeping || isKinematic || velocity.sqrMagnitude < 1e-6f; }
+	}
+}
