@@ -1,4 +1,5 @@
-// What a player would see, as text: the loaded level and the active objects of the scene.
+// What a player would see, as text: the loaded level, the panels that are in, the buttons that show (with their
+// labels) and the texts that show.
 using System.Linq;
 using System.Text;
 using UnityEngine;
@@ -11,9 +12,16 @@ namespace BagIt.Player
 		{
 			StringBuilder s = new StringBuilder();
 			s.AppendLine("level: " + Application.loadedLevelName);
-			foreach (GameObject root in Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).Select(t => t.gameObject))
-				s.AppendLine("  " + root.name);
+			foreach (UIPanelBase panel in Object.FindObjectsOfType<UIPanelBase>())
+				s.AppendLine("  panel " + panel.name);
+			foreach (UIControl control in Object.FindObjectsOfType<UIControl>().Where(c => !c.IsHidden()))
+				if (control is UIButton || control is UIButton3D || control is UIStateToggleBtn)
+					s.AppendLine("  button " + control.name + Quote(control.Text) + (control.controlIsEnabled ? "" : " (disabled)"));
+			foreach (SpriteText text in Object.FindObjectsOfType<SpriteText>().Where(t => !t.IsHidden() && t.Text.Trim() != ""))
+				s.AppendLine("  text" + Quote(text.PlainText));
 			return s.ToString();
 		}
+
+		static string Quote(string text) { return string.IsNullOrEmpty(text) ? "" : " \"" + text.Replace("\n", "\\n") + "\""; }
 	}
 }

@@ -10,8 +10,11 @@ namespace UnityEngine
 {
 	public enum AudioRolloffMode { Logarithmic, Linear, Custom }
 
+	public enum AudioVelocityUpdateMode { Auto, Fixed, Dynamic }
+
 	public class AudioListener : Behaviour
 	{
+		public AudioVelocityUpdateMode velocityUpdateMode;
 		public static float volume = 1f;
 		public static bool pause;
 	}

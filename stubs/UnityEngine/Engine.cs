@@ -240,6 +240,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in LiveScripts().ToList())
 				if (!b.destroyed && b.enabled && F(b).started)
 					Send(b, "FixedUpdate");
+			Contacts.Step();
 
 			foreach (MonoBehaviour b in LiveScripts().ToList())
 			{

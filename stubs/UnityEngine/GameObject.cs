@@ -109,6 +109,8 @@ namespace UnityEngine
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
 		public bool CompareTag(string t) { return tag == t; }
+		/// <summary>Poses the object as the clip would at that time: nothing moves here.</summary>
+		public void SampleAnimation(AnimationClip clip, float time) { }
 		#endregion
 
 		#region Find

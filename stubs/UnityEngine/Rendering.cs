@@ -114,6 +114,8 @@ namespace UnityEngine
 		public void RecalculateBounds() { explicitBounds = null; }
 		public void RecalculateNormals() { }
 		public void Clear() { vertices = new Vector3[0]; uv = new Vector2[0]; triangles = new int[0]; }
+		public int subMeshCount = 1;
+		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices) { CombineMeshes(combine); }
 		public void CombineMeshes(CombineInstance[] combine)
 		{
 			vertices = combine.Where(c => c.mesh != null).SelectMany(c => c.mesh.vertices).ToArray();
@@ -155,6 +157,7 @@ namespace UnityEngine
 	{
 		public Vector3 center = Vector3.zero;
 		public Vector3 size = Vector3.one;
+		public Vector3 extents { get { return size * 0.5f; } set { size = value * 2f; } }
 		internal override Bounds LocalBounds() { return new Bounds(center, size); }
 	}
 
@@ -223,6 +226,7 @@ namespace UnityEngine
 		}
 		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
 		public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
+		public void AddTorque(float x, float y, float z, ForceMode mode) { AddTorque(new Vector3(x, y, z), mode); }
 		public void AddTorque(Vector3 torque, ForceMode mode)
 		{
 			if (isKinematic)

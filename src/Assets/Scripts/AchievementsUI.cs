@@ -133,7 +133,7 @@ public class AchievementsUI : MonoBehaviour
 			()=>
 			{
 				Managers.Game.SetState( Managers.Game.prevState );
-			}
+			}, null, null
 		);
 	}
 }

@@ -88,7 +88,7 @@ public class BAG_Credits : MonoBehaviour
 			{
 				DeviceManager.Android_Buttons_Flush();
 				GoTo_MainMenu();
-			}
+			}, null, null
 		);
 
 		PositionScreenElements();

@@ -63,6 +63,11 @@ public class MoneyManager
         moneyManager = null;
     }
 
+    public static void Purchase(IAPProduct pProduct)
+    {
+        Purchase(pProduct, null);
+    }
+
     public static void Purchase(IAPProduct pProduct, Action<IAPProduct, bool> pCallback)
     {
         ProductPurchased = pCallback;

@@ -78,7 +78,7 @@ public class GroupingManager : MonoBehaviour
         return frenzyGroups;
     }
 
-    public Group FindGroup(GroceryType[] types)
+    public Group FindGroup(params GroceryType[] types)
     {
         for (int i = 0; i < groups.Length; ++i)
         {

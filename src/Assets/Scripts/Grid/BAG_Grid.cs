@@ -549,7 +549,7 @@ public class BAG_Grid : MonoBehaviour
         Managers.Grouping.CheckGroupings(groceryGraph);
 
         // also inform group goals 
-        List<BAG_Goal> goals = Managers.Game.currentShift.goals;
+        BAG_Goal[] goals = Managers.Game.currentShift.goals;
         foreach (BAG_Goal goal in goals)
         {
             if (goal.GetType() == typeof(BAG_GoalGroupGroceries))

@@ -287,6 +287,11 @@ public class BAG_BaseScoringRules : MonoBehaviour
 
     }
     #region VFX womp womp
+    public void ShowGroceryScoreVFX(GroceryData grocery, float scoreValue)
+    {
+        ShowGroceryScoreVFX(grocery, scoreValue, string.Empty, 0f);
+    }
+    
     public void ShowGroceryScoreVFX(GroceryData grocery, float scoreValue, string text, float delay)
     {
         ShowGroceryScoreVFX(grocery, scoreValue, text, delay, 1f);
@@ -331,6 +336,11 @@ public class BAG_BaseScoringRules : MonoBehaviour
         }
     }
     
+    public void ShowBagVFX(float scoreValue, string text)
+    {
+        ShowBagVFX(scoreValue, text, 0f);
+    }
+    
     public void ShowBagVFX(float scoreValue, string text, float delay)
     {
         if(Managers.Game.currentShift.gameplayState != GameplayState.RESULTS)
@@ -352,7 +362,7 @@ public class BAG_BaseScoringRules : MonoBehaviour
         }
     }
     
-    public BAG_TextEffect ShowTextVFX(Vector2 screenPosition, string text, TextEffect effectType, Color textColor, float duration, float scale, float delay)
+    public BAG_TextEffect ShowTextVFX(Vector2 screenPosition, string text, TextEffect effectType, Color textColor, float duration, float scale = 1f, float delay = 0f)
     {
         return ShowTextVFX(screenPosition, text, effectType, textColor, duration, scale, delay, Vector3.up);
     }
@@ -386,6 +396,11 @@ public class BAG_BaseScoringRules : MonoBehaviour
     // Time bonus VFX for all scoring rules is ready to go
     // call ApplyTimeBonusDelay(delay, timeValue, showVfx) inside a scoring rule for the shift it applies to
     // The bonus text will display after the delay and the time value passed
+    public void ApplyTimeBonusDelay(float delay, float timeValueSeconds)
+    {
+        ApplyTimeBonusDelay(delay, timeValueSeconds, true);
+    }
+
     public void ApplyTimeBonusDelay(float delay, float timeValueSeconds, bool showVfx)
     {
         StartCoroutine(DoApplyTimeBonusDelay(delay, timeValueSeconds, showVfx));

@@ -1031,7 +1031,7 @@ public class AnalyticsManager
 		parameters.Add(PARAM_TOTALMEDALS, Managers.Profile.GetTotalMedalsEarned().ToString());
 		parameters.Add(PARAM_STARS, pLevelPack.GetStarsEarned().ToString());
 		parameters.Add(PARAM_MEDALS, pLevelPack.GetMedalsEarned().ToString());
-		parameters.Add(PARAM_COMPLETE, pLevelPack.GetComplete().ToString());
+		parameters.Add(PARAM_COMPLETE, pLevelPack.GetCompletionPercent().ToString());
 		parameters.Add(PARAM_SESSION_LAUNCHCOUNT, Managers.Profile.Analytics_LaunchCount().ToString());
 
 		LogEvent(LABEL_LEVELPACKEVENT_FINISHED + LABEL_DELIMETER + Level_MakePackName(pLevelType), parameters);

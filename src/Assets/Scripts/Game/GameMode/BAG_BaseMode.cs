@@ -369,7 +369,7 @@ public abstract class BAG_BaseMode : MonoBehaviour {
 			}
 			
 			if (!xRewarded) {
-				RatingManager.Process(GetStars() > 1, shiftDataStart.earnedGoldMedal != shiftData.earnedGoldMedal);
+				RatingManager.Process(GetStars() > 1, shiftDataStart.earnedGoldMedal != shiftData.earnedGoldMedal, false, null);
 			}
 		}
 	}

@@ -91,7 +91,7 @@ public static class PopupCatalog
 			DeviceManager.Android_Buttons_Restore();
 			((RewardPopup)pPopup).__closed = delegate
 			{
-				RatingManager.Process(true, true, true);
+				RatingManager.Process(true, true, true, null);
 			};
 		});
 	}
@@ -139,7 +139,7 @@ public static class PopupCatalog
 			AnalyticsManager.PopUp_Reward_Event(pFirstLevelInRow.shiftPack.id - 1, pFirstLevelInRow.index, AnalyticsManager.AnalyticsPopUpRewardButtonEvent.Continue);
 			((RewardPopup)pPopup).__closed = delegate
 			{
-				RatingManager.Process(true, true, true);
+				RatingManager.Process(true, true, true, null);
 			};
 		});
 	}
@@ -155,7 +155,7 @@ public static class PopupCatalog
 		{
 			DeviceManager.Android_Buttons_Save();
 			DeviceManager.Android_Buttons_Set(new DeviceManager.AndroidButtonEvent(pPopup.RightButton), null, new DeviceManager.AndroidButtonEvent(pPopup.RightButton));
-			Managers.Profile.IAP_SawTrialPopup_Set(1, pValue: true);
+			Managers.Profile.IAP_SawTrialPopup_Set(1, sawIt: true);
 		}, delegate
 		{
 			DeviceManager.Android_Buttons_Restore();
@@ -180,7 +180,7 @@ public static class PopupCatalog
 		{
 			DeviceManager.Android_Buttons_Save();
 			DeviceManager.Android_Buttons_Set(new DeviceManager.AndroidButtonEvent(pPopup.RightButton), null, new DeviceManager.AndroidButtonEvent(pPopup.RightButton));
-			Managers.Profile.IAP_SawTrialPopup_Set(2, pValue: true);
+			Managers.Profile.IAP_SawTrialPopup_Set(2, sawIt: true);
 		}, delegate
 		{
 			DeviceManager.Android_Buttons_Restore();
@@ -204,7 +204,7 @@ public static class PopupCatalog
 		{
 			DeviceManager.Android_Buttons_Save();
 			DeviceManager.Android_Buttons_Set(new DeviceManager.AndroidButtonEvent(pPopup.LeftButton), null, new DeviceManager.AndroidButtonEvent(pPopup.LeftButton));
-			Managers.Profile.IAP_SawTrialPopup_Set(3, pValue: true);
+			Managers.Profile.IAP_SawTrialPopup_Set(3, sawIt: true);
 		}, delegate
 		{
 			DeviceManager.Android_Buttons_Restore();
@@ -649,21 +649,21 @@ public static class PopupCatalog
 	{
 		if (!Managers.Profile.Lite_SawGameFinishedPopup_Get())
 		{
-			Managers.Profile.Lite_SawGameFinishedPopup_Set(pValue: true);
+			Managers.Profile.Lite_SawGameFinishedPopup_Set(sawIt: true);
 			Popup_Lite_Upsell(AnalyticsManager.AnalyticsLite.AllLevelsComplete);
 		}
 	}
 
 	public static void Popup_Lite_Upsell(AnalyticsManager.AnalyticsLite pWhere)
 	{
-		PopupManager.Popup_Show_IAP(pTitle: string.Empty, pMessage: (BuildSettings.BuildTarget == HVBuildTarget.Incross) ? LanguageManager.String_TryGetValue("LiteGameUnlock.PopUp.Upsell.Message.Incross") : LanguageManager.String_TryGetValue("LiteGameUnlock.PopUp.Upsell.Message"), pLeftButtonText: LanguageManager.String_TryGetValue("LiteGameUnlock.PopUp.NotNowButton"), pRightButtonText: LanguageManager.String_TryGetValue("LiteGameUnlock.PopUp.LetsGoButton"), pOnReveal: delegate(Popup pPopup)
+		PopupManager.Popup_Show_IAP(pTitle: string.Empty, pMessage: (BuildSettings.BuildTarget == HVBuildTarget.Incross) ? LanguageManager.String_TryGetValue("LiteGameUnlock.PopUp.Upsell.Message.Incross") : LanguageManager.String_TryGetValue("LiteGameUnlock.PopUp.Upsell.Message"), pLeftButtonText: LanguageManager.String_TryGetValue("LiteGameUnlock.PopUp.NotNowButton"), pRightButtonText: LanguageManager.String_TryGetValue("LiteGameUnlock.PopUp.LetsGoButton"), pOpenedCallback: delegate(Popup pPopup)
 		{
 			DeviceManager.Android_Buttons_Save();
 			DeviceManager.Android_Buttons_Set(new DeviceManager.AndroidButtonEvent(pPopup.LeftButton), null, new DeviceManager.AndroidButtonEvent(pPopup.LeftButton));
-		}, pOnHide: delegate
+		}, pClosedCallback: delegate
 		{
 			DeviceManager.Android_Buttons_Restore();
-		}, pCancelCallback: null, pMoreInfoCallback: delegate
+		}, pLeftButtonCallback: null, pRightButtonCallback: delegate
 		{
 			AnalyticsManager.Lite_Set(pWhere);
 			LiteManager.LinkToPaidVersion();
@@ -757,7 +757,7 @@ public static class PopupCatalog
 		{
 			DeviceManager.Android_Buttons_Save();
 			DeviceManager.Android_Buttons_Set(new DeviceManager.AndroidButtonEvent(popup.LeftButton), null, new DeviceManager.AndroidButtonEvent(popup.LeftButton));
-			Managers.Profile.Tutorial_SawCoinsTutorial_Set(pValue: true);
+			Managers.Profile.Tutorial_SawCoinsTutorial_Set(pSawIt: true);
 		}, delegate
 		{
 			DeviceManager.Android_Buttons_Restore();

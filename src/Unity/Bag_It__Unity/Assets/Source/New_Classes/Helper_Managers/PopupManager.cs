@@ -153,31 +153,32 @@ public class PopupManager
 	}
 	
 	public static void PopUp_Show_Generic(string pTitle, 
-										  GameObject pIcon,
+										  GameObject pIconPrefab,
 										  Vector3 pIconScale, 
 										  Vector3 pIconOffset, 
 										  string pMessage, 
-										  string pRightButtonText, 
-										  string pLeftButtonText, 
-										  AudioClip pAudio, 
-										  System.Action<Popup> pOpenedCallback, 
-										  System.Action<Popup> pClosedCallback, 
-										  System.Action<Popup> pRightButtonCallback, 
-										  System.Action<Popup> pLeftButtonCallback)
+										  string pOkayButtonText, 
+										  string pCancelButtonText, 
+										  AudioClip pSound, 
+										  System.Action<Popup> pOnReveal, 
+										  System.Action<Popup> pOnHide, 
+										  System.Action<Popup> pOkayCallback, 
+										  System.Action<Popup> pCancelCallback)
 	{
 		PopupData popupData = new PopupData();
 		popupData.popupType = PopupType.Generic;
 		popupData.title = pTitle;
-		popupData.graphic = pIcon;
+		popupData.graphic = pIconPrefab;
 		popupData.graphicScale = pIconScale;
 		popupData.graphicOffset = pIconOffset;
 		popupData.message = pMessage;
-		popupData.leftButtonText = pLeftButtonText;
-		popupData.rightButtonText = pRightButtonText;
-		popupData.openedCallback = pOpenedCallback;
-		popupData.closedCallback = pClosedCallback;
-		popupData.leftButtonCallback = pLeftButtonCallback;
-		popupData.rightButtonCallback = pRightButtonCallback;
+		popupData.leftButtonText = pCancelButtonText;
+		popupData.rightButtonText = pOkayButtonText;
+		popupData.audioClip = pSound;
+		popupData.openedCallback = pOnReveal;
+		popupData.closedCallback = pOnHide;
+		popupData.leftButtonCallback = pCancelCallback;
+		popupData.rightButtonCallback = pOkayCallback;
 		QueuePopup(popupData);
 	}
 	

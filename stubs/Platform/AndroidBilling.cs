@@ -1,0 +1,88 @@
+// Stand-in for Prime31's Android in-app billing plug-in (Google Play): IABAndroidManager with the events the
+// game listens to, and the IABAndroid binding (src does not call it yet: MoneyManagerGoogle has still to start
+// billing, purchase and restore through it). It answers unpaid, on a later frame through IABAndroidManager's
+// events: init reports billing supported; every purchase is cancelled (purchaseCancelledEvent); restore finds
+// nothing (transactionsRestoredEvent with no purchase before it). Only a test's call
+// IABAndroid.AnswerPaidForTest(productId) makes the next purchase of that product answer purchaseSucceededEvent.
+using System;
+using UnityEngine;
+using PlatformStandIns;
+
+public class IABAndroidManager : MonoBehaviour, IAnswering
+{
+	internal const string ObjectName = "IABAndroidManager";
+
+	public static event Action<bool> billingSupportedEvent;
+	public static event Action<string, string> purchaseSucceededEvent;
+	public static event Action<string, string> purchaseFailedEvent;
+	public static event Action<string, string> purchaseCancelledEvent;
+	public static event Action<string, string> purchaseRefundedEvent;
+	public static event Action transactionsRestoredEvent;
+	public static event Action<string> transactionRestoreFailedEvent;
+
+	readonly Answers answers = new Answers();
+	Answers IAnswering.Answers { get { return answers; } }
+
+	void Update()
+	{
+		answers.Deliver();
+	}
+
+	internal static void Send(Action answer)
+	{
+		Answers.Send<IABAndroidManager>(ObjectName, answer);
+	}
+
+	internal static void BillingSupported(bool supported)
+	{
+		if (billingSupportedEvent != null)
+			billingSupportedEvent(supported);
+	}
+
+	internal static void PurchaseSucceeded(string productId, string payload)
+	{
+		if (purchaseSucceededEvent != null)
+			purchaseSucceededEvent(productId, payload);
+	}
+
+	internal static void PurchaseCancelled(string productId, string payload)
+	{
+		if (purchaseCancelledEvent != null)
+			purchaseCancelledEvent(productId, payload);
+	}
+
+	internal static void TransactionsRestored()
+	{
+		if (transactionsRestoredEvent != null)
+			transactionsRestoredEvent();
+	}
+}
+
+public static class IABAndroid
+{
+	/// <summary>For tests only: the next purchaseProduct(productId) answers purchaseSucceededEvent. Needs the
+	/// IABAndroidManager object that the game creates when its store starts.</summary>
+	public static void AnswerPaidForTest(string productId)
+	{
+		Answers.MarkPaid<IABAndroidManager>(IABAndroidManager.ObjectName, productId);
+	}
+
+	public static void init(string publicKey)
+	{
+		IABAndroidManager.Send(() => IABAndroidManager.BillingSupported(true));
+	}
+
+	public static void purchaseProduct(string productId)
+	{
+		Answers answers = Answers.Of<IABAndroidManager>(IABAndroidManager.ObjectName);
+		if (answers != null && answers.TakePaid(productId))
+			IABAndroidManager.Send(() => IABAndroidManager.PurchaseSucceeded(productId, string.Empty));
+		else
+			IABAndroidManager.Send(() => IABAndroidManager.PurchaseCancelled(productId, string.Empty));
+	}
+
+	public static void restoreTransactions()
+	{
+		IABAndroidManager.Send(IABAndroidManager.TransactionsRestored);
+	}
+}
