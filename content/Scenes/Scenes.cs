@@ -1,5 +1,6 @@
 // What the game's Unity scene files would hold, composed in code for the engine stand-in: each builder creates
-// the scene's objects with the game's real classes and the values and references their code reads.
+// the scene's objects with the game's real classes and the values and references their code reads. Each area of
+// the content registers its scenes from its own file.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -8,14 +9,29 @@ namespace BagIt.Content
 {
 	public static partial class Scenes
 	{
-		static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>
+		static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
+		static readonly List<string> buildOrder = new List<string>();
+
+		static Scenes()
 		{
-			{ "lvl_startup", StartUp },
-			{ "lvl_frontend", Frontend },
-		};
+			Register("lvl_startup", StartUp);
+			RegisterFrontend();
+			RegisterGameplay();
+			RegisterFrenzy();
+		}
+
+		static partial void RegisterFrontend();
+		static partial void RegisterGameplay();
+		static partial void RegisterFrenzy();
+
+		static void Register(string name, Action build)
+		{
+			builders[name] = build;
+			buildOrder.Add(name);
+		}
 
 		/// <summary>The scenes in build order (Application.loadedLevel).</summary>
-		public static readonly string[] BuildOrder = { "lvl_startup", "lvl_frontend" };
+		public static IList<string> BuildOrder { get { return buildOrder.AsReadOnly(); } }
 
 		public static bool Build(string name)
 		{
@@ -29,10 +45,6 @@ namespace BagIt.Content
 		static void StartUp()
 		{
 			new GameObject("StartUp", typeof(BAG_StartUp));
-		}
-
-		static void Frontend()
-		{
 		}
 	}
 }

@@ -35,7 +35,11 @@ public abstract class EZAnimation
 		startDelegate = onStart;
 		endDelegate = onEnd;
 		startFrame = Time.frameCount;
-		EZAnimator.Add(this);
+		// A tween of no length and no delay ends at once.
+		if (duration == 0f && delay <= 0f && !loop)
+			Tick();
+		else
+			EZAnimator.Add(this);
 	}
 
 	/// <summary>The target is gone (destroyed): the animation is dropped.</summary>

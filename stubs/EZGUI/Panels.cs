@@ -139,7 +139,7 @@ public class UIPanelManager : MonoBehaviour
 
 	[NonSerialized] UIPanelBase current;
 
-	UIPanelBase[] Panels() { return GetComponentsInChildren<UIPanelBase>(true); }
+	UIPanelBase[] Panels() { return Array.FindAll(GetComponentsInChildren<UIPanelBase>(true), p => p.transform.parent == transform); }
 
 	public void BringInImmediate(int panelIndex)
 	{

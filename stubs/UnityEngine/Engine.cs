@@ -72,7 +72,8 @@ namespace UnityEngine
 
 		internal static bool BuildingAsset { get { return assetDepth > 0; } }
 
-		internal static T BuildAsset<T>(Func<T> build)
+		/// <summary>Runs a prefab builder: the objects it makes are assets (outside every scene, no messages).</summary>
+		public static T BuildAsset<T>(Func<T> build)
 		{
 			assetDepth++;
 			try { return build(); }

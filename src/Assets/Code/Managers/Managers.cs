@@ -62,6 +62,10 @@ public class Managers : MonoBehaviour
 		LanguageManager.SetInitialLanguage();
 		DeviceManager.Init();
 
+		audioManager = gameObject.AddComponent<AudioManager>();
+		game = gameObject.AddComponent<GameManager>();
+		chartBoost = new ChartBoostManager();
+
 		ezgui = CreateFromPrefab(Settings.Gameplay.ezguiManagerPrefab).GetComponent<UIManager>();
 		cameraGO = CreateFromPrefab(Settings.Gameplay.cameraPrefab);
 		gui = CreateFromPrefab(Settings.Gameplay.guiManagerPrefab).GetComponent<GUIManager>();
@@ -71,10 +75,6 @@ public class Managers : MonoBehaviour
 		{
 			CreateFromPrefab(Settings.Gameplay.achievementManager);
 		}
-
-		audioManager = gameObject.AddComponent<AudioManager>();
-		game = gameObject.AddComponent<GameManager>();
-		chartBoost = new ChartBoostManager();
 
 		AnalyticsManager.Init();
 		CurrencyManager.Init();
