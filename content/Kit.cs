@@ -107,8 +107,15 @@ namespace BagIt.Content
 		/// <summary>A panel that scales in and out as it is brought in and dismissed.</summary>
 		public static UIPanel Panel(Transform parent, string name, int index = 0, float x = 0f, float y = 0f, float z = 0f)
 		{
-			UIPanel panel = Add<UIPanel>(parent, name, x, y, z);
+			UIPanel panel = Panel(Go(name, parent, x, y, z));
 			panel.index = index;
+			return panel;
+		}
+
+		/// <summary>Makes the object a panel that scales in and out (a popup is its own panel).</summary>
+		public static UIPanel Panel(GameObject go)
+		{
+			UIPanel panel = go.AddComponent<UIPanel>();
 			AnimParams bringIn = panel.GetTransition(UIPanelManager.SHOW_MODE.BringInForward).AddElement(EZAnimation.ANIM_TYPE.Scale);
 			bringIn.vec = Vector3.one;
 			bringIn.duration = 0.3f;

@@ -23,8 +23,9 @@ namespace BagIt.Player
 			return "tapped " + name + " at " + at;
 		}
 
-		/// <summary>Touches the object, moves the finger to a screen point over a few frames, and lifts it.</summary>
-		public static string Drag(string name, Vector2 to, int steps = 5)
+		/// <summary>Touches the object, moves the finger to a screen point over a few frames, taps a second finger
+		/// there (a grocery turns a quarter each tap), and lifts the first.</summary>
+		public static string Drag(string name, Vector2 to, int taps = 0, int steps = 5)
 		{
 			Vector2 from;
 			string problem = ScreenPointOf(name, out from);
@@ -37,24 +38,35 @@ namespace BagIt.Player
 				Input.FeedTouchMove(Finger, from + (to - from) * ((float)i / steps));
 				Engine.RunFrames(1);
 			}
+			for (int i = 0; i < taps; i++)
+			{
+				Input.FeedTouchDown(Finger + 1, to + new Vector2(100f, 0f));
+				Engine.RunFrames(1);
+				Input.FeedTouchUp(Finger + 1);
+				Engine.RunFrames(1);
+			}
 			Input.FeedTouchUp(Finger);
 			Engine.RunFrames(1);
-			return "dragged " + name + " from " + from + " to " + to;
+			return "dragged " + name + " from " + from + " to " + to + (taps > 0 ? ", a second finger tapped " + taps + " times" : "");
 		}
 
-		/// <summary>Where the object shows on the screen: the centre of its collider (or its position), seen
-		/// through a camera whose culling mask holds its layer. Null if found, else what is wrong.</summary>
+		/// <summary>Where the object shows on the screen: the centre of its collider (or of a grocery's parts, or
+		/// its position), seen through a camera whose culling mask holds its layer; a grocery named so on the belt
+		/// comes before one in the bag. Null if found, else what is wrong.</summary>
 		public static string ScreenPointOf(string name, out Vector2 point)
 		{
 			point = Vector2.zero;
-			GameObject go = GameObject.Find(name);
+			BAG_BaseMode shift = Managers.instance != null ? Managers.Game.currentShift : null;
+			BAG_Grocery onBelt = shift != null && shift.conveyor != null ? shift.conveyor.groceriesOnConveyor.FirstOrDefault(g => g.name == name) : null;
+			GameObject go = onBelt != null ? onBelt.gameObject : GameObject.Find(name);
 			if (go == null)
 				return "no active object named " + name;
 			Camera cam = Camera.allCameras.OrderByDescending(c => c.depth).FirstOrDefault(c => (c.cullingMask & (1 << go.layer)) != 0);
 			if (cam == null)
 				return "no camera shows the layer of " + name;
 			Collider col = go.GetComponent<Collider>();
-			Vector3 p = cam.WorldToScreenPoint(col != null ? col.bounds.center : go.transform.position);
+			BAG_Grocery grocery = go.GetComponent<BAG_Grocery>();
+			Vector3 p = cam.WorldToScreenPoint(col != null ? col.bounds.center : grocery != null ? grocery.GetColliderBounds().center : go.transform.position);
 			point = new Vector2(p.x, p.y);
 			return null;
 		}

@@ -73,7 +73,7 @@ public class PackSelectIcon : MonoBehaviour, ILanguageRuntimeAsset
 		if(t_complete_shadow != null)
 		{
 			textCompleteShadow 			= t_complete_shadow.gameObject.GetComponent<SpriteText>();
-			textCompleteShadowPosition 	= textComplete.transform.localPosition;
+			textCompleteShadowPosition 	= textCompleteShadow.transform.localPosition;
 		}
 		
 		Transform t_title  	= transform.FindChild("control_text");

@@ -28,6 +28,7 @@ namespace BagIt.Content
 				debug.versionInteger = 1;
 				debug.bundleID = "com.garsania.bagit";
 				debug.serverURL = ServerURL;
+				debug.showWeight = Debug.isDebugBuild;
 			});
 
 			Register("settings_global", go =>
@@ -46,6 +47,7 @@ namespace BagIt.Content
 				BAG_GUISettings gui = go.AddComponent<BAG_GUISettings>();
 				gui.anchorPrefab = Kit.Prefab("Screen_Anchors", ScreenAnchors);
 				gui.processingIcon = Kit.Prefab("Processing_Icon", ProcessingIcon);
+				gui.loadingPanelPrefab = Kit.Prefab("Loading_Panel", LoadingPanel);
 				FillGuiSettings(gui);
 			});
 

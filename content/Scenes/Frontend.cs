@@ -118,7 +118,7 @@ namespace BagIt.Content
 		// The language button at the top right corner; its flags (one a language) drop down from it.
 		static void LanguageSelect(BAG_MainMenu menu, Transform panel)
 		{
-			Transform corner = Kit.Go("Language_Corner", panel, 5f, 7.5f).transform;
+			Transform corner = Kit.Go("Language_Corner", panel, 5f, 7.5f, -1f).transform;
 			menu.languageButtonGO = Kit.Go("Language_Button_Panel", corner, -1f, -1f);
 			menu.languageButton = Kit.Control<UIButton3D>(menu.languageButtonGO.transform, "Language_Button", 1.4f, 1.4f, 0f, 0f, -0.5f, "Button.Language");
 			menu.languageSelectScript = Kit.Add<BAG_LanguageSelect>(menu.languageButtonGO.transform, "Language_Select");

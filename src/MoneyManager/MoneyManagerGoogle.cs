@@ -51,6 +51,8 @@ public class MoneyManagerGoogle : IMoneyManager {
         IABAndroidManager.purchaseRefundedEvent += OnPurchaseRefunded;
         IABAndroidManager.transactionsRestoredEvent += OnRestoreTransactionsSucceeded;
         IABAndroidManager.transactionRestoreFailedEvent += OnRestoreTransactionsFailed;
+
+        IABAndroid.init(BILLING_PUBLIC_KEY);
     }
 
     public void Dispose() {
@@ -83,6 +85,8 @@ public class MoneyManagerGoogle : IMoneyManager {
             this.OnPurchaseFailed("IABAndroid found no product ID for " + pProduct, string.Empty);
             return;
         }
+
+        IABAndroid.purchaseProduct(productId);
     }
 
     public void RestorePurchases() {
@@ -90,6 +94,8 @@ public class MoneyManagerGoogle : IMoneyManager {
             this.OnRestoreTransactionsFailed("IABAndroid is not initialized!");
             return;
         }
+
+        IABAndroid.restoreTransactions();
     }
 
     private void OnBillingSupported(bool pIsSupported) {

@@ -18,7 +18,7 @@ public class MoneyManagerSkyNet : IMoneyManager {
         this.products.Add(IAPProduct.UltimateBagger, "bagit_iap_packunlock_ultimatebagger");
         this.products.Add(IAPProduct.EndlessRampage, "bagit_iap_packunlock_endlessrampage");
         this.products.Add(IAPProduct.PowerSurge, "bagit_iap_packunlock_powersurge");
-        this.products.Add(IAPProduct.BalancedBreakfast, string.Empty);
+        this.products.Add(IAPProduct.BalancedBreakfast, "bagit_iap_packunlock_balancedbreakfast");
 
         this.purchasedProducts = new List<IAPProduct>();
 
@@ -78,6 +78,9 @@ public class MoneyManagerSkyNet : IMoneyManager {
     }
 
     public void RestorePurchases() {
+        if (this.PurchasesRestoreFailed != null) {
+            this.PurchasesRestoreFailed();
+        }
     }
 
     private void OnLoggedIn(string pData) {

@@ -142,6 +142,10 @@ public class MoneyManagerStoreKit : IMoneyManager {
         IAPProduct product = this.productList.ProductFromValue(productId);
 
         if (product != IAPProduct.None) {
+            if (!this.GetPurchasedProducts().Contains(product)) {
+                this.purchasedProducts.Add(product);
+            }
+
             if (this.PurchaseSucceeded != null) {
                 this.PurchaseSucceeded(product);
             }

@@ -38,9 +38,12 @@ namespace UnityEngine
 				Frame();
 		}
 
-		/// <summary>Drops every object and all engine state (between tests).</summary>
+		/// <summary>Drops every object and all engine state (between tests). The scripts get OnDisable first, as
+		/// when the player quits, so that they leave the game's static event lists.</summary>
 		public static void Reset()
 		{
+			foreach (Component c in scene.SelectMany(g => g.components).ToList())
+				Disable(c);
 			foreach (GameObject go in scene.ToList())
 				go.destroyed = true;
 			foreach (Component c in scene.SelectMany(g => g.components))
@@ -243,13 +246,18 @@ namespace UnityEngine
 					Send(b, "FixedUpdate");
 			Contacts.Step();
 
-			foreach (MonoBehaviour b in LiveScripts().ToList())
+			// Scripts that a Start creates or enables start in the same frame too.
+			for (bool more = true; more; )
 			{
-				Flags f = F(b);
-				if (!b.destroyed && b.enabled && f.awoken && !f.started && b.gameObject.activeInHierarchy)
+				more = false;
+				foreach (MonoBehaviour b in LiveScripts().ToList())
 				{
-					f.started = true;
-					Send(b, "Start");
+					Flags f = F(b);
+					if (!b.destroyed && b.enabled && f.awoken && !f.started && b.gameObject.activeInHierarchy)
+					{
+						f.started = more = true;
+						Send(b, "Start");
+					}
 				}
 			}
 

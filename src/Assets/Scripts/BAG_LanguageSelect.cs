@@ -131,7 +131,7 @@ public class BAG_LanguageSelect : MonoBehaviour
 			for (int i = 0; i < flagSprites.Length; i++)
 			{
 				AnimatePosition.Do(flagButtons[i].gameObject,EZAnimation.ANIM_MODE.To,Vector3.zero,EZAnimation.quadraticOut,0.2f,0);
-				FadeSprite.Do(flagSprites[i],EZAnimation.ANIM_MODE.FromTo,new Color(1,1,1,0),new Color(1,1,1,1),EZAnimation.linear,0.2f,0);
+				FadeSprite.Do(flagSprites[i],EZAnimation.ANIM_MODE.FromTo,new Color(1,1,1,1),new Color(1,1,1,0),EZAnimation.linear,0.2f,0);
 			}
 			
 			flagsExpanded = false;

@@ -53,8 +53,6 @@ public class BAG_FragilityTimer : MonoBehaviour
 	/// </summary>
 	void Start () 
     {
-        timerSound = ResourceManager.gameplayBundle.RetrieveAsset("sfx_fragilityTimer_countdown") as AudioClip;
-		
 		if (allTimersPaused)
 			Pause();
 	}
@@ -176,6 +174,7 @@ public class BAG_FragilityTimer : MonoBehaviour
 	{
         caller = callingScript;
         timerCancelled = false;
+        timerSound = ResourceManager.gameplayBundle.RetrieveAsset("sfx_fragilityTimer_countdown") as AudioClip;
         if (timerSound != null && countdownSoundInstance == -1)
         {
             countdownSoundInstance = Managers.Audio.PlaySound(timerSound);

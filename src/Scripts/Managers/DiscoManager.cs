@@ -5,8 +5,8 @@ using System;
 
 public class PushManager : MonoBehaviour
 {
-    private const string APNS_TOKENS_URL = "http://push.example:444/apns/tokens/";
-    private const string APNS_TOKENS_URL_DEBUG = "http://203.0.113.10:444/apns/tokens";
+    private static string APNS_TOKENS_URL { get { return Settings.Debug.serverURL + "apns/tokens/"; } }
+    private static string APNS_TOKENS_URL_DEBUG { get { return Settings.Debug.serverURL + "apns/tokens"; } }
 
     private bool sentToken = false;
 

@@ -284,6 +284,7 @@ public class MoneyManager
     public static void OnAppResume()
     {
         iapPopupTimer = Managers.Profile.IAP_PopupTimer_Get();
+        prevTime = DateTime.Now;
         if (moneyManager != null)
         {
             moneyManager.OnAppResume();

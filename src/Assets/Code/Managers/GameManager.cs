@@ -188,6 +188,12 @@ public class GameManager : MonoBehaviour {
 				yield return StartCoroutine(packSelectScript.Exit(GameState.MAIN_MENU));
 			}
 		}
+		if(fromState == GameState.CREDITS) {
+			BAG_Credits creditsScript = FindObjectOfType(typeof(BAG_Credits)) as BAG_Credits;
+			if(creditsScript != null){
+				yield return StartCoroutine(creditsScript.Exit(GameState.MAIN_MENU));
+			}
+		}
 		if(fromState == GameState.GAME_INIT){
 			ResourceManager.frontendBundle.Load();
 			AudioClip introTrack = ResourceManager.frontendBundle.RetrieveAsset("mus_frontend_intro") as AudioClip;
@@ -303,7 +309,7 @@ public class GameManager : MonoBehaviour {
 
 
 
-        if (Application.loadedLevelName != levelToLoad || currentShiftPack.shifts.Count == 1)
+        if (Application.loadedLevelName != levelToLoad || (currentShiftPack != null && currentShiftPack.shifts != null && currentShiftPack.shifts.Count == 1))
         {
             yield return StartCoroutine(AdvertManager.Interstitial_Show_Coroutine());
         }

@@ -65,6 +65,7 @@ public class Managers : MonoBehaviour
 		audioManager = gameObject.AddComponent<AudioManager>();
 		game = gameObject.AddComponent<GameManager>();
 		chartBoost = new ChartBoostManager();
+		gameObject.AddComponent<PushManager>();
 
 		ezgui = CreateFromPrefab(Settings.Gameplay.ezguiManagerPrefab).GetComponent<UIManager>();
 		cameraGO = CreateFromPrefab(Settings.Gameplay.cameraPrefab);

@@ -134,6 +134,9 @@ public class ShiftData
         returnData.name = name;
         returnData.description = description;
         returnData.sceneFilename = sceneFilename;
+        returnData.iapOnly = iapOnly;
+        returnData.iapUnlock = iapUnlock;
+        returnData.lite = lite;
         
         returnData.starsToUnlock = starsToUnlock;
         returnData.medalsToUnlock = medalsToUnlock;

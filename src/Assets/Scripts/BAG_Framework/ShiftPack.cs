@@ -61,7 +61,10 @@ public class ShiftPack
             }
             else
             {
-                shifts.Add(ReadShift(values));
+                // A shift's saved progress is keyed by its index, so it is read once the shift is in the pack.
+                ShiftData shift = ReadShift(values);
+                shifts.Add(shift);
+                shift.GetData();
             }
         }
     }
@@ -113,7 +116,6 @@ public class ShiftPack
         shift.lite = GetBool(values, "lite", false);
         shift.starsToUnlock = GetInt(values, "starsToUnlock", shift.starsToUnlock);
         shift.medalsToUnlock = GetInt(values, "medalsToUnlock", shift.medalsToUnlock);
-        shift.GetData();
         return shift;
     }
 
@@ -165,10 +167,21 @@ public class ShiftPack
         return Managers.Profile.IsPackUnlocked(id);
     }
 
-    // Whether stars or medals earned in play can unlock this pack.
+    // Whether stars or medals earned in play can unlock this pack: not while the build variant keeps it locked
+    // (a pack sold with the game unlock before that is bought, a full-game pack in Lite).
     public bool CanUnlock()
     {
-        return !iapOnly && (starsToUnlock > 0 || medalsToUnlock > 0);
+        if (BuildSettings.BuildVariant == HVBuildVariant.GameUnlock && !Managers.Profile.IAP_GameUnlock_Unlocked_Get() && iapOnly)
+        {
+            return false;
+        }
+
+        if (BuildSettings.BuildVariant == HVBuildVariant.Lite && !lite)
+        {
+            return false;
+        }
+
+        return starsToUnlock > 0 || medalsToUnlock > 0;
     }
 
     public void SetUnlocked(bool pValue)

@@ -37,7 +37,7 @@ public class BAG_GoalGroceriesOnSide : BAG_Goal
                     }
                     else if(grocery.groceryType == groceryToHaveOnSide)
                     {
-                        if (grocery.orientation == Orientation.RIGHT || grocery.orientation == Orientation.LEFT)
+                        if (grocery.orientation == Orientation.UP)
                         {
                             invalidGroceryCount++;
                         }

@@ -431,6 +431,8 @@ public class BAG_BaseScoringRules : MonoBehaviour
 
             ApplyTimeBonus(endPoint, timeValueSeconds, showVFX, SpriteText.Anchor_Pos.Middle_Right);
         }
+        else
+            ApplyTimeBonus(Vector3.zero, timeValueSeconds, false, SpriteText.Anchor_Pos.Middle_Right);
     }
     GameObject timerFrameGO;
     

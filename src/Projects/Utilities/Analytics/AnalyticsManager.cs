@@ -146,8 +146,8 @@ public class AnalyticsManager
 
 	static private System.DateTime stateTimeStart;
 
-	static private string[] LEVEL_TYPE_NAMES				= {"Standard", "Rampage", "Puzzle", "Endless Rampage Lane", "Endless Express Lane", "Endless Power Surge", "Fizzy", "Frenzy", "Balanced Breakfast"};
-	static private string[] LEVEL_TYPE_ABBREVIATIONS		= {"STD", "RAM", "PUZ", "ENR", "ULB", "POS", "FIZ", "FRE", "BAL"};
+	static private string[] LEVEL_TYPE_NAMES				= {"Standard", "Rampage", "Puzzle", "Endless Express Lane", "Endless Rampage Lane", "Endless Power Surge", "Fizzy", "Frenzy", "Balanced Breakfast"};
+	static private string[] LEVEL_TYPE_ABBREVIATIONS		= {"STD", "RAM", "PUZ", "ULB", "ENR", "POS", "FIZ", "FRE", "BAL"};
 	static private string[] LEVEL_END_NAMES					= {"Next Level", "Level End", "In Play"};
 	static private string[] STATE_NAMES 					= {"Start", "Quit", "Suspend", "Main Menu", "Customize", "Credits", "Aisle Select", "Level Select", "Level", "Achievements"};
 	static private string[] BUTTON_EVENT_NAMES 				= {"Options", "SoundOn", "SoundOff", "Start", "Facebook", "Twitter", "Website", "Feedback General", "Feedback Level", "Recommend", "Level Pause Levels", "Level Pause Restart", "Level Pause Resume", "Trailer", "Level HUD Restart", "Game Center Main Menu", "Game Center Ultimate Bagger", "Game Center Endless Rampage", "Game Center Power Surge", "Game Center Achievements", "Classic", "Challenge"};
@@ -586,7 +586,7 @@ public class AnalyticsManager
 
 		string type = BuildSettings.BuildVariant.ToString();
 
-		string language = LanguageManager.language.name;
+		string language = LanguageManager.language != null ? LanguageManager.language.name : string.Empty;
 
 		Dictionary<string, string> parameters = new Dictionary<string, string>();
 		parameters.Add(PARAM_META_CHANNEL, channel);
@@ -689,6 +689,8 @@ public class AnalyticsManager
 		parameters.Add(PARAM_HIGHSCORE, levelScoreStart.ToString());
 		parameters.Add(PARAM_STARS, levelStarsStart.ToString());
 		parameters.Add(PARAM_MEDALS, levelMedalsStart.ToString());
+
+		LogEvent(LABEL_LEVEL_START + LABEL_DELIMETER + Level_MakeName(levelID, levelType), parameters);
 
 		levelSessionActive = true;
 

@@ -8,7 +8,7 @@ public class BAG_DefaultScoringHooks : BAG_BaseScoringRules
         // Check for broken groceries that are left on the conveyor
         if( grocery.isBroken == true ) return;
 
-        if( starMode == StarMode.DESTROY ) {
+        if( starMode == StarMode.SCORE ) {
             #region Score
             float scoreAdded = AddToScore( grocery.scoreValue );
             ShowGroceryScoreVFX( grocery, scoreAdded );
@@ -22,7 +22,7 @@ public class BAG_DefaultScoringHooks : BAG_BaseScoringRules
     }
     override public void GroceryBroken( GroceryData grocery ) {
 
-        if( starMode == StarMode.DESTROY ) {
+        if( starMode == StarMode.SCORE ) {
             #region Score
             float scoreAdded = AddToScore( -grocery.scoreValue );
             ShowGroceryScoreVFX( grocery, scoreAdded );
@@ -73,28 +73,28 @@ public class BAG_DefaultScoringHooks : BAG_BaseScoringRules
     override public void BagFinished( BagData bag ) {
         if( bag.fullnessPercent > 99 ) {
             #region Score
-            if( starMode == StarMode.DESTROY ) {
+            if( starMode == StarMode.SCORE ) {
                 float scoreAdded = AddToScore( 1000 );
                 ShowBagVFX(scoreAdded, LanguageManager.String_TryGetValue("GamePlay.Scoring.100PercentFull"), 0f);
             }
             #endregion
         } else if( bag.fullnessPercent > 89 ) {
             #region Score
-            if( starMode == StarMode.DESTROY ) {
+            if( starMode == StarMode.SCORE ) {
                 float scoreAdded = AddToScore( 500 );
                 ShowBagVFX(scoreAdded, LanguageManager.String_TryGetValue("GamePlay.Scoring.90PercentFull"), 0f);
             }
             #endregion
         } else if( bag.fullnessPercent > 79 ) {
             #region Score
-            if( starMode == StarMode.DESTROY ) {
+            if( starMode == StarMode.SCORE ) {
                 float scoreAdded = AddToScore( 250 );
                 ShowBagVFX(scoreAdded, LanguageManager.String_TryGetValue("GamePlay.Scoring.80PercentFull"), 0f);
             }
             #endregion
         }
 
-        if( starMode == StarMode.DESTROY ) {
+        if( starMode == StarMode.SCORE ) {
             #region Time Bonus
             int timeBonus = 500;
             int bagSeconds = (int)bag.bagEndTime - (int)bag.bagStartTime;
@@ -121,7 +121,7 @@ public class BAG_DefaultScoringHooks : BAG_BaseScoringRules
     /// <param name="madeGroup">the group which has been made</param>
     /// <param name="delay">a delay that should be applied to effects spawned in regards to the group</param>
     override public void GroupMade( Group madeGroup, float delay ) {
-        if( starMode == StarMode.DESTROY ) {
+        if( starMode == StarMode.SCORE ) {
             #region Score
             AddToScoreDelay( madeGroup.scoreBonus, delay );
             #endregion

@@ -45,9 +45,10 @@ public class BAG_HUD : MonoBehaviour
 		}
 	}
 
+	// Hiding keeps the HUD in the scene: the goals hang their counters on it before it is shown.
 	public void Show()
 	{
-		gameObject.SetActiveRecursively(true);
+		SetHidden(false);
 		if (starsDisabled)
 		{
 			DisableStars();
@@ -56,7 +57,19 @@ public class BAG_HUD : MonoBehaviour
 
 	public void Hide()
 	{
-		gameObject.SetActiveRecursively(false);
+		SetHidden(true);
+	}
+
+	private void SetHidden(bool hide)
+	{
+		foreach (SpriteRoot sprite in GetComponentsInChildren<SpriteRoot>(true))
+		{
+			sprite.Hide(hide);
+		}
+		foreach (SpriteText text in GetComponentsInChildren<SpriteText>(true))
+		{
+			text.Hide(hide);
+		}
 	}
 
 	public void PositionAnchors()

@@ -157,6 +157,7 @@ public class BAG_Paused : MonoBehaviour
 	{
 		AdvertManager.Banner_Show(AdvertManager.BannerAdType.CenterBottom);
 		DeviceManager.Android_Buttons_Set(LevelSelect, null, Resume);
+		Managers.EZGUI.AddMouseTouchPtrListener(OnTouchDelegate);
 		
 		Managers.Gui.SetPanelOverlay(new Color(0.0f, 0.0f, 0.0f, 0.8f));
 		

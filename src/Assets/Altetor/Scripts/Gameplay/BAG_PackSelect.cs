@@ -64,6 +64,7 @@ public class BAG_PackSelect : MonoBehaviour {
 			StartCoroutine(Managers.Gui.FadeIn(1f));
 		}		
 		
+		yield return null;	// Icons first shown now run Start (their texts) before they are refreshed.
 		RefreshPackIcons();
 		
 		backButtonPanel.BringIn();

@@ -7,7 +7,7 @@ public class BundleRetriever
     public AssetBundle bundle = null;
 
     private static readonly string localBundleLocation = Application.persistentDataPath + "/Bundles/";
-    private static readonly string remoteBundleLocation = "http://www.dlc-host.example/test/";
+    private static string remoteBundleLocation { get { return Settings.Debug.serverURL + "test/"; } }
 
     private static BundleRetriever instance = null;
 

@@ -99,6 +99,14 @@ public class DeviceManager {
 
     private static void Input_Update()
     {
+        if (androidButtonsLocked)
+            return;
+
+        if (Input.GetKeyDown(KeyCode.Escape))
+            Event_Button_Android_Back();
+
+        if (Input.GetKeyDown(KeyCode.Menu))
+            Event_Button_Android_Menu();
     }
 
     private static void Input_Scan()

@@ -147,7 +147,7 @@ public abstract class BAG_BaseMode : MonoBehaviour {
 	}
 	
 	protected virtual void Disabled() {
-		EventManager.AddListener (OnBagFinished, EventKind.EventBagFinished);
+		EventManager.RemoveListener (OnBagFinished, EventKind.EventBagFinished);
 	}
 	
 	#endregion
@@ -652,7 +652,7 @@ public abstract class BAG_BaseMode : MonoBehaviour {
 		GameplayResult result = endCondition.gameplayResult;
 
 		switch (result) {
-		case GameplayResult.No_Effect:
+		case GameplayResult.Autobag:
 			StartCoroutine(FinishCurrentBag());
 			break;
 		case GameplayResult.Autobag_And_EndShift:
@@ -818,11 +818,7 @@ public abstract class BAG_BaseMode : MonoBehaviour {
 		int starCount = 0;
 		
 		if (starGoal != null) {
-			for (int i=0; i<3; i++) {
-				if (scoringRules.GetScore() >= starGoal.GetStarValue(i)) {
-					starCount++;
-				}
-			}
+			starCount = starGoal.GetStarsAchieved();
 		}
 		return starCount;
 	}

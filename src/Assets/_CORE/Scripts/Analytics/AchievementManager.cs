@@ -82,6 +82,7 @@ public class AchievementManager : MonoBehaviour
 	{
 		if(instance != null) {
 			Destroy(gameObject);
+			return;
 		}
 		instance = this;
 		

@@ -75,6 +75,7 @@ public class GUIManager : MonoBehaviour
 		anchorGO = Instantiate(Settings.Gui.anchorPrefab) as GameObject;
 		anchorGO.transform.parent = this.transform;
 		SetFadeOverlay(Color.black);
+		prevTime = DateTime.Now;
 	}
 
 	private void Start()

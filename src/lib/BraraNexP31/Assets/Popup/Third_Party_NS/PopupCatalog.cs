@@ -74,7 +74,7 @@ public static class PopupCatalog
 				{
 					if (!RatingManager.Process(true, true, true, delegate(Popup pPopupGeneric)
 					{
-						RewardPopup.GoToReward((RewardPopup)pPopupGeneric, pUnlockedPack, GameState.PACK_SELECT);
+						RewardPopup.GoToReward(pPopupGeneric, pUnlockedPack, GameState.PACK_SELECT);
 					}))
 					{
 						RewardPopup.GoToReward((RewardPopup)pPopup, pUnlockedPack, GameState.PACK_SELECT);
@@ -124,7 +124,7 @@ public static class PopupCatalog
 			{
 				if (!RatingManager.Process(true, true, true, delegate(Popup pPopupGeneric)
 				{
-					RewardPopup.GoToReward((RewardPopup)pPopupGeneric, pFirstLevelInRow.shiftPack, GameState.SHIFT_SELECT);
+					RewardPopup.GoToReward(pPopupGeneric, pFirstLevelInRow.shiftPack, GameState.SHIFT_SELECT);
 				}))
 				{
 					RewardPopup.GoToReward((RewardPopup)pPopup, pFirstLevelInRow.shiftPack, GameState.SHIFT_SELECT);
@@ -418,8 +418,9 @@ public static class PopupCatalog
 
 	public static void Popup_PackUnlock_FrankenfizzyPurchaseConfirmed()
 	{
-		Managers.Game.currentShiftPack = Managers.Game.shiftPacks[3];
-		PopupManager.PopUp_Show_Reward(RewardType.Purchase, string.Empty, LanguageManager.String_TryGetValue("Reward.UnlockedPack.Title"), Managers.Game.shiftPacks[3].packArtPrefab, Vector3.one * 0.68f, LanguageManager.String_TryGetValue("LiteGameUnlock.PopUp.UnlockedFrankenfizzy.Message"), LanguageManager.String_TryGetValue("LiteGameUnlock.PopUp.LetsGoButton"), LanguageManager.String_TryGetValue("LiteGameUnlock.PopUp.BackButton"), delegate(Popup pPopup)
+		ShiftPack shiftPackFromID = Managers.Game.GetShiftPackFromID(7);
+		Managers.Game.currentShiftPack = shiftPackFromID;
+		PopupManager.PopUp_Show_Reward(RewardType.Purchase, string.Empty, LanguageManager.String_TryGetValue("Reward.UnlockedPack.Title"), shiftPackFromID.packArtPrefab, Vector3.one * 0.68f, LanguageManager.String_TryGetValue("LiteGameUnlock.PopUp.UnlockedFrankenfizzy.Message"), LanguageManager.String_TryGetValue("LiteGameUnlock.PopUp.LetsGoButton"), LanguageManager.String_TryGetValue("LiteGameUnlock.PopUp.BackButton"), delegate(Popup pPopup)
 		{
 			DeviceManager.Android_Buttons_Save();
 			DeviceManager.Android_Buttons_Set(new DeviceManager.AndroidButtonEvent(pPopup.LeftButton), null, new DeviceManager.AndroidButtonEvent(pPopup.LeftButton));
@@ -430,13 +431,13 @@ public static class PopupCatalog
 		{
 			if (Managers.Game.gameState != GameState.SHIFT_SELECT)
 			{
-				RewardPopup.GoToReward((RewardPopup)pPopup, Managers.Game.shiftPacks[3], GameState.SHIFT_SELECT);
+				RewardPopup.GoToReward((RewardPopup)pPopup, shiftPackFromID, GameState.SHIFT_SELECT);
 			}
 		}, delegate(Popup pPopup)
 		{
 			if (Managers.Game.gameState == GameState.GAMEPLAY)
 			{
-				RewardPopup.GoToReward((RewardPopup)pPopup, Managers.Game.shiftPacks[3], GameState.SHIFT_SELECT);
+				RewardPopup.GoToReward((RewardPopup)pPopup, shiftPackFromID, GameState.SHIFT_SELECT);
 			}
 		});
 	}

@@ -110,6 +110,7 @@ public class RatingManager
 									                                                                                     : Managers.Profile.Rating_ShowCount_Get() % ((int)state + 1);
 									ResetAndSave();
 									shown = true;
+									sessionHasShown = true;
 									Show(pClosedCallback,index);
 								}
 							}

@@ -1,0 +1,77 @@
+// The player's hands for the frontend tests: start the game (quitting the one before, as a player would), tap
+// what shows on the screen, press keys, and wait for what runs on the wall clock (fades, the server).
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using BagIt.Player;
+using UnityEngine;
+using Xunit;
+
+namespace BagIt.Tests
+{
+	static class Frontend
+	{
+		/// <summary>Starts the game in a fresh save folder (or the given one) and runs it to the main menu.</summary>
+		public static string Boot(string dir = null)
+		{
+			Application.Quit();
+			PopupManager.ClearPopupQueue();
+			if (dir == null)
+				dir = Game.Boot();
+			else
+				Host.Start(dir);
+			Engine.RunFrames(60);
+			Assert.Equal(GameState.MAIN_MENU, Managers.Game.gameState);
+			return dir;
+		}
+
+		public static void Tap(string name)
+		{
+			Assert.StartsWith("tapped", Fingers.Tap(name));
+		}
+
+		/// <summary>A finger on a screen point (pixels from the bottom left), lifted a frame later.</summary>
+		public static void TapAt(float x, float y)
+		{
+			Input.FeedTouchDown(0, new Vector2(x, y));
+			Engine.RunFrames(1);
+			Input.FeedTouchUp(0);
+			Engine.RunFrames(1);
+		}
+
+		public static void Key(KeyCode key)
+		{
+			Input.FeedKey(key);
+			Engine.RunFrames(1);
+		}
+
+		/// <summary>Runs frames until the condition holds (what waits on the wall clock needs real time too).</summary>
+		public static void RunUntil(Func<bool> done, int milliseconds = 5000)
+		{
+			Stopwatch clock = Stopwatch.StartNew();
+			while (!done() && clock.ElapsedMilliseconds < milliseconds)
+			{
+				Engine.RunFrames(1);
+				Thread.Sleep(2);
+			}
+			Assert.True(done(), "timed out");
+		}
+
+		public static bool Shows(string name)
+		{
+			GameObject go = GameObject.Find(name);
+			return go != null && go.activeInHierarchy;
+		}
+
+		public static string Text(string name)
+		{
+			return GameObject.Find(name).GetComponentInChildren<SpriteText>().Text;
+		}
+
+		public static string SaveFile(string dir, string name = "profile0.txt")
+		{
+			return File.ReadAllText(Path.Combine(dir, name));
+		}
+	}
+}

@@ -1,0 +1,243 @@
+using System.IO;
+using BagIt.Server;
+using UnityEngine;
+using Xunit;
+
+namespace BagIt.Tests
+{
+	public class FrontendMenuTests
+	{
+		[Fact]
+		public void BootClosesTheDoorsFadesInAndCountsTheBoot()
+		{
+			string dir = Frontend.Boot();
+			Assert.Equal(0f, GameObject.Find("Door_Left").transform.localPosition.x);
+			Assert.Equal(0f, GameObject.Find("Door_Right").transform.localPosition.x);
+			Assert.True(Managers.Game.inputActive);
+			Frontend.RunUntil(() => GameObject.Find("Fade_Overlay").GetComponent<SimpleSprite>().Color == Color.clear);
+
+			Frontend.Boot(dir);
+			Assert.Equal(2, Managers.Profile.Analytics_BootCount());
+		}
+
+		[Fact]
+		public void PlayShowsTheModesAndClassicOpensTheDoorsToPackSelect()
+		{
+			Frontend.Boot();
+			Frontend.Tap("Play_Button");
+			Engine.RunFrames(20);
+			Assert.True(Frontend.Shows("Challenge_Button"));
+
+			Frontend.Tap("Classic_Button");
+			Engine.RunFrames(10);
+			Assert.Equal(GameState.PACK_SELECT, Managers.Game.gameState);
+			Assert.True(GameObject.Find("Door_Left").transform.localPosition.x < 0f);
+		}
+
+		[Fact]
+		public void InfoOpensTheCreditsAndBackReturnsToTheMenu()
+		{
+			Frontend.Boot();
+			Frontend.Tap("Info_Button");
+			Engine.RunFrames(5);
+			Assert.Equal(GameState.CREDITS, Managers.Game.gameState);
+			Assert.Equal("CREDITS", Frontend.Text("Credits_Title"));
+			Assert.False(Frontend.Shows("Play_Button"));
+
+			Frontend.Tap("Credits_Back_Button");
+			Engine.RunFrames(5);
+			Assert.Equal(GameState.MAIN_MENU, Managers.Game.gameState);
+			Assert.False(Frontend.Shows("Credits_Title"));
+			Assert.True(Frontend.Shows("Play_Button"));
+		}
+
+		[Fact]
+		public void AndroidBackOnTheMenuAsksToQuitAndYesQuits()
+		{
+			Frontend.Boot();
+			Frontend.Key(KeyCode.Escape);
+			Engine.RunFrames(15);
+			Assert.Equal("Quit?", Frontend.Text("Title"));
+
+			Frontend.Tap("Popup_Right_Button");
+			Engine.RunFrames(40);
+			Assert.True(Engine.QuitRequested);
+		}
+
+		[Fact]
+		public void OptionsButtonSlidesTheDrawerOutAndBack()
+		{
+			Frontend.Boot();
+			Frontend.Tap("Options_Button");
+			Engine.RunFrames(10);
+			Assert.Equal(2.5f, GameObject.Find("Sound_Button").transform.localPosition.y, 3);
+
+			Frontend.Tap("Options_Button");
+			Engine.RunFrames(10);
+			Assert.Equal(0f, GameObject.Find("Sound_Button").transform.localPosition.y, 3);
+		}
+
+		[Fact]
+		public void SoundToggleMutesAndIsReadBackOnTheNextStart()
+		{
+			string dir = Frontend.Boot();
+			Frontend.Tap("Options_Button");
+			Engine.RunFrames(10);
+			Frontend.Tap("Sound_Button");
+			Assert.False(Settings.Audio.sfxEnabled);
+			Assert.False(Settings.Audio.musicEnabled);
+
+			Frontend.Boot(dir);
+			Assert.False(Settings.Audio.sfxEnabled);
+		}
+
+		[Fact]
+		public void LinkButtonsOpenTheirPagesOncePerInterval()
+		{
+			Frontend.Boot();
+			Frontend.Tap("Options_Button");
+			Engine.RunFrames(10);
+			Frontend.Tap("Feedback_Button");
+			Assert.StartsWith("mailto:bagit@", Application.LastOpenedURL);
+			Frontend.Tap("Trailer_Button");
+			Assert.EndsWith("bagit/trailer", Application.LastOpenedURL);
+
+			Frontend.Tap("Feedback_Button");
+			Assert.EndsWith("bagit/trailer", Application.LastOpenedURL);
+			Engine.RunFrames(30);
+			Frontend.Tap("Feedback_Button");
+			Assert.StartsWith("mailto:bagit@", Application.LastOpenedURL);
+		}
+
+		[Fact]
+		public void RestorePurchasesAsksTheStoreOnApple()
+		{
+			HVBuildTarget target = BuildSettings.BuildTarget;
+			BuildSettings.BuildTarget = HVBuildTarget.iOSUniversal;
+			try
+			{
+				Frontend.Boot();
+				Frontend.Tap("Options_Button");
+				Engine.RunFrames(10);
+				Frontend.Tap("Options_Restore_Button(Clone)");
+				Assert.True(Managers.Gui.IsProcessing());
+				Engine.RunFrames(10);
+				Assert.False(Managers.Gui.IsProcessing());
+			}
+			finally
+			{
+				BuildSettings.BuildTarget = target;
+			}
+		}
+
+		[Fact]
+		public void AchievementsButtonShowsTheListAndBackReturnsToTheMenu()
+		{
+			Frontend.Boot();
+			AchievementManager.instance.achGameRateTheGame.Increment(1);
+			Frontend.Tap("Options_Button");
+			Engine.RunFrames(10);
+			Frontend.Tap("Options_Achievements_Button(Clone)");
+			Frontend.RunUntil(() => Application.loadedLevelName == "lvl_achievements" && Managers.Game.inputActive);
+
+			AchievementUIItem[] rows = Object.FindObjectsOfType<AchievementUIItem>();
+			Assert.Equal(AchievementManager.instance.stack.Length, rows.Length);
+			Assert.Single(rows, r => r.titleLabel.Text == "Clocked In" && r.descriptionLabel.Text == "Finish 3 Standard shifts."
+				&& r.pointLabel.Text == "20" && r.percentageLabel.Text == "0%");
+			Assert.Single(rows, r => r.titleLabel.Text == "Critic" && !r.progressBar.gameObject.activeInHierarchy);
+			Assert.Equal("10/720", Frontend.Text("Points_Tally"));
+
+			Frontend.Tap("Achievements_Back_Button");
+			Frontend.RunUntil(() => Managers.Game.gameState == GameState.MAIN_MENU && Managers.Game.inputActive);
+			Assert.Equal("lvl_frontend", Application.loadedLevelName);
+			Assert.True(Frontend.Shows("Play_Button"));
+		}
+
+		[Fact]
+		public void PickingFrenchTranslatesTheMenuAndIsKeptForTheNextStart()
+		{
+			string dir = Frontend.Boot();
+			Frontend.Tap("Language_Button");
+			Engine.RunFrames(10);
+			Frontend.Tap("French");
+			Assert.Equal("JOUER", Frontend.Text("Play_Button"));
+			Assert.Equal("SON", Frontend.Text("Sound_Button"));
+
+			Frontend.Boot(dir);
+			Assert.Contains("settingsLanguage=French", Frontend.SaveFile(dir));
+			Assert.Equal("JOUER", Frontend.Text("Play_Button"));
+		}
+
+		[Fact]
+		public void CreditsLinkButtonsOpenTheStudioPages()
+		{
+			Frontend.Boot();
+			Frontend.Tap("Info_Button");
+			Engine.RunFrames(5);
+			Frontend.Tap("Website_Button");
+			Assert.Equal("http://www.garsania.example/", Application.LastOpenedURL);
+			Frontend.Tap("Twitter_Button");
+			Assert.Contains("twitter", Application.LastOpenedURL);
+			Frontend.Tap("Facebook_Button");
+			Assert.Contains("facebook", Application.LastOpenedURL);
+			Frontend.Tap("Privacy_Policy_Button");
+			Assert.EndsWith("/privacy", Application.LastOpenedURL);
+		}
+
+		[Fact]
+		public void EraseAndUnlockShowOnlyOutsidePublishBuilds()
+		{
+			Frontend.Boot();
+			Assert.True(GameObject.Find("Credits").GetComponent<BAG_Credits>().unlockButton.IsHidden());
+
+			HVBuildType type = BuildSettings.BuildType;
+			BuildSettings.BuildType = HVBuildType.Debug;
+			try
+			{
+				Frontend.Boot();
+				Frontend.Tap("Info_Button");
+				Engine.RunFrames(5);
+				Frontend.Tap("Unlock_Button");
+				Assert.Equal("Unlocked everything!", Frontend.Text("Result_Text"));
+				Assert.True(Managers.Game.GetShiftPackFromID(2).IsUnlocked());
+			}
+			finally
+			{
+				BuildSettings.BuildType = type;
+			}
+		}
+
+		[Fact]
+		public void SecretTapCodesUploadAndDownloadTheSaveFiles()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), "bagit-tests", "server-" + System.Guid.NewGuid().ToString("N"));
+			string stored = Path.Combine(folder, "textfiles", SystemInfo.deviceUniqueIdentifier + "_profile0");
+			using (new GameServer(folder))
+			{
+				string dir = Frontend.Boot();
+				Frontend.Boot(dir);
+				Frontend.Tap("Info_Button");
+				Engine.RunFrames(5);
+				SecretCode("055055011");
+				Frontend.RunUntil(() => File.Exists(stored) && File.Exists(Path.Combine(folder, "textfiles", SystemInfo.deviceUniqueIdentifier + "_achievements")));
+				Assert.Contains("analyticsBootCount=1", File.ReadAllText(stored));
+
+				File.WriteAllText(stored, "name=profile0\nsettingsLanguage=French\n");
+				SecretCode("012345");
+				Frontend.RunUntil(() => Engine.QuitRequested);
+				Assert.Contains("settingsLanguage=French", Frontend.SaveFile(dir));
+			}
+		}
+
+		// Taps the zones of the credits' secret grid (0 1 top, 2 3 middle, 4 5 bottom; left, right), then waits.
+		static void SecretCode(string code)
+		{
+			foreach (char zone in code)
+			{
+				int i = zone - '0';
+				Frontend.TapAt(i % 2 == 0 ? 100f : 540f, 800f - (i / 2) * 320f);
+			}
+			Engine.RunFrames(50);
+		}
+	}
+}
