@@ -147,7 +147,7 @@ public class DataFile
         {
             Directory.CreateDirectory(directory);
         }
-        File.WriteAllText(path, text.ToString(), Encoding.UTF8);
+        File.WriteAllText(path, text.ToString(), new UTF8Encoding(false));
     }
 
     #endregion
