@@ -24,6 +24,9 @@ namespace BagIt.Content
 			gui.timerBarPrefab = Kit.Prefab("Timer_Bar", TimerBar);
 			gui.strikeContainerPrefab = Kit.Prefab("Strike_Container", go => { });
 			gui.strikePrefab = Kit.Prefab("Strike", go => States(SpriteSize(go.AddComponent<PackedSprite>(), 0.6f, 0.6f), "Empty", "Struck"));
+			gui.bagButtonPrefab = Kit.Prefab("Bag_Button", go => BagButton(go, false));
+			gui.bagButtonParPrefab = Kit.Prefab("Bag_Button_Par", go => BagButton(go, true));
+			gui.highlightPrefab = Kit.Prefab("Highlight", Highlight);
 
 			gui.bagFullnessMedalPrefab = Icon("Medal_Bag_Fullness");
 			gui.dontBreakMedalPrefab = Icon("Medal_Dont_Break");
@@ -98,6 +101,30 @@ namespace BagIt.Content
 			Kit.Sprite<PackedSprite>(go.transform, "TimerBar_Clock", 1f, 1f, 0f, 0f, -0.2f);
 			Kit.Sprite<PackedSprite>(go.transform, "BonusGreen", 0.6f, 4f, 0f, 2f, -0.15f);
 			Kit.Sprite<PackedSprite>(go.transform, "BonusGlow", 1.5f, 1.5f, 0f, 0f, -0.25f);
+		}
+
+		// The bag button of the multi-bag shifts, right of the bag under the timer bar: the number of the bag being
+		// filled (and, in the par version, the most bags the shift allows).
+		static void BagButton(GameObject go, bool par)
+		{
+			go.transform.position = new Vector3(4.2f, -4.6f, 0f);
+			SpriteSize(go.AddComponent<UIButton>(), 1.2f, 1.2f);
+			go.AddComponent<BoxCollider>().size = new Vector3(1.2f, 1.2f, 0.2f);
+			BAG_BagButton button = go.AddComponent<BAG_BagButton>();
+			button.bagCountLabel = Kit.Label(go.transform, "Bag_Count", "1", 0.6f, 0f, 0.15f);
+			if (par)
+			{
+				Kit.LocalisedLabel(go.transform, "Par_Title", "GamePlay.BagButton.Par", 0.3f, -0.2f, -0.35f);
+				button.bagParLabel = Kit.Label(go.transform, "Bag_Par", "", 0.3f, 0.3f, -0.35f);
+			}
+		}
+
+		// The pulse behind the bag button once the bag may be sent: two rings that grow and fade.
+		static void Highlight(GameObject go)
+		{
+			BAG_Highlight highlight = go.AddComponent<BAG_Highlight>();
+			highlight.circle1 = Kit.Sprite<PackedSprite>(go.transform, "Circle_1", 1.2f, 1.2f);
+			highlight.circle2 = Kit.Sprite<PackedSprite>(go.transform, "Circle_2", 1.2f, 1.2f);
 		}
 		#endregion
 

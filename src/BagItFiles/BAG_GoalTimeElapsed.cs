@@ -76,7 +76,7 @@ public class BAG_GoalTimeElapsed : BAG_StarGoal
 	
 	public override int GetStarsAchieved()
 	{
-		int result = 1;
+		int result = survivalMode ? 0 : 1;
 		if(survivalMode)//If we have to survive, than more time is better
 		{
 			if((int)goalValue>=threeStarSeconds)

@@ -53,6 +53,6 @@ public class BAG_GoalGroceriesSideways : BAG_Goal
 
     public override GameObject GetMedalIcon()
     {
-        return Settings.Gui.uprightMedalPrefab;
+        return Settings.Gui.notUprightMedalPrefab;
     }
 }

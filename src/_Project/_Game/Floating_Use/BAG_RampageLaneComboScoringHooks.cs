@@ -50,7 +50,7 @@ public class BAG_RampageLaneComboScoringHooks : BAG_DefaultScoringHooks
         }
         #endregion
         #region Time
-		int combo = numInRow % (timeComboCount+1);
+		int combo = (numInRow - 1) % timeComboCount + 1;
         if( combo >= timeComboCount && prevComboCount < timeComboCount ) {
             ApplyTimeBonus(8);
             #region Show Text Effect

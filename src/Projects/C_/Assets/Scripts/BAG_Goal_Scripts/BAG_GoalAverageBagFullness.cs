@@ -29,7 +29,7 @@ public class BAG_GoalAverageBagFullness : BAG_Goal {
 	}
 	
 	public override GameObject GetMedalIcon() {
-		return Settings.Gui.bagCountMedalPrefab;
+		return Settings.Gui.bagFullnessMedalPrefab;
 	}
 	
 	private void OnBagFinished(EventBase evt)
