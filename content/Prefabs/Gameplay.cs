@@ -277,6 +277,7 @@ namespace BagIt.Content
 				Group("Bananas", 100, GroceryType.BANANA_L, GroceryType.BANANA_R),
 				Group("Picnic", 150, GroceryType.BAGUETTE, GroceryType.WATERMELON, GroceryType.OJ),
 			};
+			grouping.groups = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(grouping.groups, FrenzyGroups()));
 		}
 
 		static Group Group(string name, int bonus, params GroceryType[] types)

@@ -87,6 +87,7 @@ public class CurrencyManager
     public static void CancelBalance()
     {
         currency -= purchaseBalance;
+        purchaseBalance = 0;
     }
 
     public static int Earn(int amount, bool applyDoubler)

@@ -20,7 +20,10 @@ namespace BagIt.Tests
 			if (dir == null)
 				dir = Game.Boot();
 			else
+			{
+				MoneyManager.Dispose();	// as Game.Boot: the last launch's store stops listening to its plug-in
 				Host.Start(dir);
+			}
 			Engine.RunFrames(60);
 			Assert.Equal(GameState.MAIN_MENU, Managers.Game.gameState);
 			return dir;

@@ -68,7 +68,7 @@ namespace BagIt.Tests
 			WaitForResultsButtons();
 
 			Assert.Equal(2, shift.customers[0].customerData.bags.Count);
-			Assert.Equal(12 * 10 + 5 + 10 + 10, shift.starGoal.goalValue);
+			Assert.Equal(12 * 10 + 5 + 10 + 10 + 100, shift.starGoal.goalValue);	// + the milk beside the juice, a group
 			Assert.True(shift.shiftData.earnedSilverMedal && shift.shiftData.earnedGoldMedal);
 			Assert.Empty(Engine.Errors);
 		}

@@ -33,7 +33,7 @@ public class MultiplierRoller : MonoBehaviour
         else
         {
             Group prevGroup = currentGroup;
-            while (currentGroup == prevGroup)
+            while (currentGroup == prevGroup && (validGroups.Count > 1 || !validGroups.Contains(prevGroup)))
             {
                 currentGroup = validGroups[Random.Range(0, validGroups.Count)];
             }

@@ -17,7 +17,7 @@ public class PowerupMultiplier : Powerup
         if (FrenzyMode.inst != null)
         {
             int multiplier = FrenzyMode.inst.scoringRules.GetMultiplier();
-            multiplier *= 2;
+            multiplier = Mathf.Min(multiplier * 2, 8);
             FrenzyMode.inst.scoringRules.SetMultiplier(multiplier);
             FrenzyMode.inst.multiplierHUD.SetMultiplierLabel(multiplier);
 
