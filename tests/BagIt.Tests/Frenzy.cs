@@ -5,6 +5,7 @@ using System;
 using BagIt.Player;
 using UnityEngine;
 using Xunit;
+using static BagIt.Tests.Game;
 
 namespace BagIt.Tests
 {
@@ -16,7 +17,7 @@ namespace BagIt.Tests
 		public static string Boot(int roundsSoFar = 0, int coins = 0, int highScore = 0)
 		{
 			string dir = Game.Boot();
-			PackPlay.RunUntil(() => Application.loadedLevelName == "lvl_frontend" && Managers.Game.gameState == GameState.MAIN_MENU && Managers.Game.inputActive);
+			WaitUntil(() => Application.loadedLevelName == "lvl_frontend" && Managers.Game.gameState == GameState.MAIN_MENU && Managers.Game.inputActive, 20000);
 			ShiftData round = Managers.Game.frenzyPack.shifts[0];
 			round.successfulPlaythroughs = roundsSoFar;
 			round.highScore = highScore;
@@ -27,9 +28,9 @@ namespace BagIt.Tests
 		/// <summary>Play, then Challenge: to the intro (or, for a restarted round, the powerup screen).</summary>
 		public static void Challenge()
 		{
-			PackPlay.RunUntil(() => GameObject.Find("Play_Panel").transform.localScale == Vector3.one);
+			WaitUntil(() => GameObject.Find("Play_Panel").transform.localScale == Vector3.one, 20000);
 			Tap("Play_Button");
-			PackPlay.RunUntil(() => GameObject.Find("Challenge_Button") != null && GameObject.Find("Challenge_Button").transform.localScale == Vector3.one);
+			WaitUntil(() => GameObject.Find("Challenge_Button") != null && GameObject.Find("Challenge_Button").transform.localScale == Vector3.one, 20000);
 			Tap("Challenge_Button");
 			RunUntil(() => Mode != null && Managers.Game.inputActive && (Shown(Mode.frenzyIntro) || Shown(Mode.frenzyPowerups)));
 			Engine.RunFrames(5);
@@ -98,16 +99,5 @@ namespace BagIt.Tests
 			GameplayShift.Bag(grocery, x, y, taps);
 		}
 
-		public static void Tap(string name)
-		{
-			Assert.StartsWith("tapped", Fingers.Tap(name));
-		}
-
-		public static void RunUntil(Func<bool> done, int maxFrames = 4000)
-		{
-			for (int i = 0; i < maxFrames && !done(); i++)
-				Engine.RunFrames(1);
-			Assert.True(done(), "still waiting after " + maxFrames + " frames");
-		}
 	}
 }

@@ -2,6 +2,7 @@ using System.IO;
 using BagIt.Player;
 using UnityEngine;
 using Xunit;
+using static BagIt.Tests.Game;
 using static BagIt.Tests.Frenzy;
 
 namespace BagIt.Tests
@@ -11,7 +12,7 @@ namespace BagIt.Tests
 		[Fact]
 		public void CoinsEarnedAndSpentAreSavedAndTheDoublerDoublesOnlyTheEarningsThatAskForIt()
 		{
-			string dir = Boot();
+			string dir = Frenzy.Boot();
 			Assert.Equal(100, CurrencyManager.Earn(100, true));
 			CurrencyManager.Spend(30);
 			CurrencyManager.PurchaseDoubler();
@@ -23,7 +24,7 @@ namespace BagIt.Tests
 
 			MoneyManager.Dispose();
 			Host.Start(dir);
-			PackPlay.RunUntil(() => Managers.instance != null && Managers.Game.gameState == GameState.MAIN_MENU);
+			Game.WaitUntil(() => Managers.instance != null && Managers.Game.gameState == GameState.MAIN_MENU, 20000);
 			Assert.Equal(370, CurrencyManager.GetCurrency());
 			Assert.Equal(20, CurrencyManager.Earn(10, true));
 		}

@@ -3,6 +3,7 @@ using System.Linq;
 using BagIt.Player;
 using UnityEngine;
 using Xunit;
+using static BagIt.Tests.Game;
 using static BagIt.Tests.Frenzy;
 
 namespace BagIt.Tests
@@ -191,7 +192,7 @@ namespace BagIt.Tests
 			Assert.True(Shown(Mode.frenzyPowerups));
 			Assert.Equal("NEED MORE COINS!", GameObject.Find("Upsell_Title").GetComponent<SpriteText>().Text);
 			// The shop asks the server for its prices; with no server there, it shows its own once the request fails.
-			Frontend.RunUntil(() => GameObject.Find("Coins_Tier1_Price").GetComponent<SpriteText>().Text == "0.99");
+			Game.WaitUntil(() => GameObject.Find("Coins_Tier1_Price").GetComponent<SpriteText>().Text == "0.99");
 
 			foreach (string item in new[] { "Coins_Tier1", "Coins_Tier2", "Coins_Tier3", "Coins_Tier4", "Coin_Doubler" })
 			{
@@ -298,7 +299,7 @@ namespace BagIt.Tests
 			CloseCards("Welcome", "Match345", "Coins");
 			Bag("Milk", 0.5f, 1f);
 			RunUntil(() => Shown(Mode.frenzyResults), 3000);
-			Frontend.RunUntil(() => Mode.frenzyResults.coinsLabel.Text == "+ 250 coins" && GameObject.Find("FB_Login_Button").GetComponent<UIButton3D>().controlIsEnabled, 15000);
+			Game.WaitUntil(() => Mode.frenzyResults.coinsLabel.Text == "+ 250 coins" && GameObject.Find("FB_Login_Button").GetComponent<UIButton3D>().controlIsEnabled, 15000);
 
 			// Time up set off the clear bag: the milk scored 10 and was blasted for 10,000.
 			Assert.Equal("10,010", Mode.frenzyResults.tallyLabel.Text);

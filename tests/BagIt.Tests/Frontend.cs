@@ -1,9 +1,7 @@
 // The player's hands for the frontend tests: start the game (quitting the one before, as a player would), tap
 // what shows on the screen, press keys, and wait for what runs on the wall clock (fades, the server).
 using System;
-using System.Diagnostics;
 using System.IO;
-using System.Threading;
 using BagIt.Player;
 using UnityEngine;
 using Xunit;
@@ -29,11 +27,6 @@ namespace BagIt.Tests
 			return dir;
 		}
 
-		public static void Tap(string name)
-		{
-			Assert.StartsWith("tapped", Fingers.Tap(name));
-		}
-
 		/// <summary>A finger on a screen point (pixels from the bottom left), lifted a frame later.</summary>
 		public static void TapAt(float x, float y)
 		{
@@ -47,18 +40,6 @@ namespace BagIt.Tests
 		{
 			Input.FeedKey(key);
 			Engine.RunFrames(1);
-		}
-
-		/// <summary>Runs frames until the condition holds (what waits on the wall clock needs real time too).</summary>
-		public static void RunUntil(Func<bool> done, int milliseconds = 5000)
-		{
-			Stopwatch clock = Stopwatch.StartNew();
-			while (!done() && clock.ElapsedMilliseconds < milliseconds)
-			{
-				Engine.RunFrames(1);
-				Thread.Sleep(2);
-			}
-			Assert.True(done(), "timed out");
 		}
 
 		public static bool Shows(string name)

@@ -14,7 +14,7 @@ namespace BagIt.Tests
 			Assert.Equal(0f, GameObject.Find("Door_Left").transform.localPosition.x);
 			Assert.Equal(0f, GameObject.Find("Door_Right").transform.localPosition.x);
 			Assert.True(Managers.Game.inputActive);
-			Frontend.RunUntil(() => GameObject.Find("Fade_Overlay").GetComponent<SimpleSprite>().Color == Color.clear);
+			Game.WaitUntil(() => GameObject.Find("Fade_Overlay").GetComponent<SimpleSprite>().Color == Color.clear);
 
 			Frontend.Boot(dir);
 			Assert.Equal(2, Managers.Profile.Analytics_BootCount());
@@ -24,11 +24,11 @@ namespace BagIt.Tests
 		public void PlayShowsTheModesAndClassicOpensTheDoorsToPackSelect()
 		{
 			Frontend.Boot();
-			Frontend.Tap("Play_Button");
+			Game.Tap("Play_Button");
 			Engine.RunFrames(20);
 			Assert.True(Frontend.Shows("Challenge_Button"));
 
-			Frontend.Tap("Classic_Button");
+			Game.Tap("Classic_Button");
 			Engine.RunFrames(10);
 			Assert.Equal(GameState.PACK_SELECT, Managers.Game.gameState);
 			Assert.True(GameObject.Find("Door_Left").transform.localPosition.x < 0f);
@@ -38,13 +38,13 @@ namespace BagIt.Tests
 		public void InfoOpensTheCreditsAndBackReturnsToTheMenu()
 		{
 			Frontend.Boot();
-			Frontend.Tap("Info_Button");
+			Game.Tap("Info_Button");
 			Engine.RunFrames(5);
 			Assert.Equal(GameState.CREDITS, Managers.Game.gameState);
 			Assert.Equal("CREDITS", Frontend.Text("Credits_Title"));
 			Assert.False(Frontend.Shows("Play_Button"));
 
-			Frontend.Tap("Credits_Back_Button");
+			Game.Tap("Credits_Back_Button");
 			Engine.RunFrames(5);
 			Assert.Equal(GameState.MAIN_MENU, Managers.Game.gameState);
 			Assert.False(Frontend.Shows("Credits_Title"));
@@ -59,7 +59,7 @@ namespace BagIt.Tests
 			Engine.RunFrames(15);
 			Assert.Equal("Quit?", Frontend.Text("Title"));
 
-			Frontend.Tap("Popup_Right_Button");
+			Game.Tap("Popup_Right_Button");
 			Engine.RunFrames(40);
 			Assert.True(Engine.QuitRequested);
 		}
@@ -68,11 +68,11 @@ namespace BagIt.Tests
 		public void OptionsButtonSlidesTheDrawerOutAndBack()
 		{
 			Frontend.Boot();
-			Frontend.Tap("Options_Button");
+			Game.Tap("Options_Button");
 			Engine.RunFrames(10);
 			Assert.Equal(2.5f, GameObject.Find("Sound_Button").transform.localPosition.y, 3);
 
-			Frontend.Tap("Options_Button");
+			Game.Tap("Options_Button");
 			Engine.RunFrames(10);
 			Assert.Equal(0f, GameObject.Find("Sound_Button").transform.localPosition.y, 3);
 		}
@@ -81,9 +81,9 @@ namespace BagIt.Tests
 		public void SoundToggleMutesAndIsReadBackOnTheNextStart()
 		{
 			string dir = Frontend.Boot();
-			Frontend.Tap("Options_Button");
+			Game.Tap("Options_Button");
 			Engine.RunFrames(10);
-			Frontend.Tap("Sound_Button");
+			Game.Tap("Sound_Button");
 			Assert.False(Settings.Audio.sfxEnabled);
 			Assert.False(Settings.Audio.musicEnabled);
 
@@ -95,17 +95,17 @@ namespace BagIt.Tests
 		public void LinkButtonsOpenTheirPagesOncePerInterval()
 		{
 			Frontend.Boot();
-			Frontend.Tap("Options_Button");
+			Game.Tap("Options_Button");
 			Engine.RunFrames(10);
-			Frontend.Tap("Feedback_Button");
+			Game.Tap("Feedback_Button");
 			Assert.StartsWith("mailto:bagit@", Application.LastOpenedURL);
-			Frontend.Tap("Trailer_Button");
+			Game.Tap("Trailer_Button");
 			Assert.EndsWith("bagit/trailer", Application.LastOpenedURL);
 
-			Frontend.Tap("Feedback_Button");
+			Game.Tap("Feedback_Button");
 			Assert.EndsWith("bagit/trailer", Application.LastOpenedURL);
 			Engine.RunFrames(30);
-			Frontend.Tap("Feedback_Button");
+			Game.Tap("Feedback_Button");
 			Assert.StartsWith("mailto:bagit@", Application.LastOpenedURL);
 		}
 
@@ -117,9 +117,9 @@ namespace BagIt.Tests
 			try
 			{
 				Frontend.Boot();
-				Frontend.Tap("Options_Button");
+				Game.Tap("Options_Button");
 				Engine.RunFrames(10);
-				Frontend.Tap("Options_Restore_Button(Clone)");
+				Game.Tap("Options_Restore_Button(Clone)");
 				Assert.True(Managers.Gui.IsProcessing());
 				Engine.RunFrames(10);
 				Assert.False(Managers.Gui.IsProcessing());
@@ -135,10 +135,10 @@ namespace BagIt.Tests
 		{
 			Frontend.Boot();
 			AchievementManager.instance.achGameRateTheGame.Increment(1);
-			Frontend.Tap("Options_Button");
+			Game.Tap("Options_Button");
 			Engine.RunFrames(10);
-			Frontend.Tap("Options_Achievements_Button(Clone)");
-			Frontend.RunUntil(() => Application.loadedLevelName == "lvl_achievements" && Managers.Game.inputActive);
+			Game.Tap("Options_Achievements_Button(Clone)");
+			Game.WaitUntil(() => Application.loadedLevelName == "lvl_achievements" && Managers.Game.inputActive);
 
 			AchievementUIItem[] rows = Object.FindObjectsOfType<AchievementUIItem>();
 			Assert.Equal(AchievementManager.instance.stack.Length, rows.Length);
@@ -147,8 +147,8 @@ namespace BagIt.Tests
 			Assert.Single(rows, r => r.titleLabel.Text == "Critic" && !r.progressBar.gameObject.activeInHierarchy);
 			Assert.Equal("10/720", Frontend.Text("Points_Tally"));
 
-			Frontend.Tap("Achievements_Back_Button");
-			Frontend.RunUntil(() => Managers.Game.gameState == GameState.MAIN_MENU && Managers.Game.inputActive);
+			Game.Tap("Achievements_Back_Button");
+			Game.WaitUntil(() => Managers.Game.gameState == GameState.MAIN_MENU && Managers.Game.inputActive);
 			Assert.Equal("lvl_frontend", Application.loadedLevelName);
 			Assert.True(Frontend.Shows("Play_Button"));
 		}
@@ -157,9 +157,9 @@ namespace BagIt.Tests
 		public void PickingFrenchTranslatesTheMenuAndIsKeptForTheNextStart()
 		{
 			string dir = Frontend.Boot();
-			Frontend.Tap("Language_Button");
+			Game.Tap("Language_Button");
 			Engine.RunFrames(10);
-			Frontend.Tap("French");
+			Game.Tap("French");
 			Assert.Equal("JOUER", Frontend.Text("Play_Button"));
 			Assert.Equal("SON", Frontend.Text("Sound_Button"));
 
@@ -172,15 +172,15 @@ namespace BagIt.Tests
 		public void CreditsLinkButtonsOpenTheStudioPages()
 		{
 			Frontend.Boot();
-			Frontend.Tap("Info_Button");
+			Game.Tap("Info_Button");
 			Engine.RunFrames(5);
-			Frontend.Tap("Website_Button");
+			Game.Tap("Website_Button");
 			Assert.Equal("http://www.garsania.example/", Application.LastOpenedURL);
-			Frontend.Tap("Twitter_Button");
+			Game.Tap("Twitter_Button");
 			Assert.Contains("twitter", Application.LastOpenedURL);
-			Frontend.Tap("Facebook_Button");
+			Game.Tap("Facebook_Button");
 			Assert.Contains("facebook", Application.LastOpenedURL);
-			Frontend.Tap("Privacy_Policy_Button");
+			Game.Tap("Privacy_Policy_Button");
 			Assert.EndsWith("/privacy", Application.LastOpenedURL);
 		}
 
@@ -195,9 +195,9 @@ namespace BagIt.Tests
 			try
 			{
 				Frontend.Boot();
-				Frontend.Tap("Info_Button");
+				Game.Tap("Info_Button");
 				Engine.RunFrames(5);
-				Frontend.Tap("Unlock_Button");
+				Game.Tap("Unlock_Button");
 				Assert.Equal("Unlocked everything!", Frontend.Text("Result_Text"));
 				Assert.True(Managers.Game.GetShiftPackFromID(2).IsUnlocked());
 			}
@@ -216,15 +216,15 @@ namespace BagIt.Tests
 			{
 				string dir = Frontend.Boot();
 				Frontend.Boot(dir);
-				Frontend.Tap("Info_Button");
+				Game.Tap("Info_Button");
 				Engine.RunFrames(5);
 				SecretCode("055055011");
-				Frontend.RunUntil(() => File.Exists(stored) && File.Exists(Path.Combine(folder, "textfiles", SystemInfo.deviceUniqueIdentifier + "_achievements")));
+				Game.WaitUntil(() => File.Exists(stored) && File.Exists(Path.Combine(folder, "textfiles", SystemInfo.deviceUniqueIdentifier + "_achievements")));
 				Assert.Contains("analyticsBootCount=1", File.ReadAllText(stored));
 
 				File.WriteAllText(stored, "name=profile0\nsettingsLanguage=French\n");
 				SecretCode("012345");
-				Frontend.RunUntil(() => Engine.QuitRequested);
+				Game.WaitUntil(() => Engine.QuitRequested);
 				Assert.Contains("settingsLanguage=French", Frontend.SaveFile(dir));
 			}
 		}

@@ -28,17 +28,17 @@ namespace BagIt.Tests
 			Assert.Equal(4, PopupManager.GetPopupQueueLength());
 			Assert.Equal("Not signed in", Frontend.Text("Title"));
 
-			Frontend.Tap("Popup_Right_Button");
+			Game.Tap("Popup_Right_Button");
 			Engine.RunFrames(15);
 			Assert.Equal("Unlock everything", Frontend.Text("Title"));
-			Frontend.Tap("Popup_Left_Button");
+			Game.Tap("Popup_Left_Button");
 			Engine.RunFrames(15);
 			Assert.Contains("100", Frontend.Text("Message"));
-			Frontend.Tap("Popup_Left_Button");
+			Game.Tap("Popup_Left_Button");
 			Engine.RunFrames(15);
 			Assert.NotNull(UnityEngine.Object.FindObjectOfType<TutorialPopup>());
 			Assert.Equal("OK", Frontend.Text("Popup_Left_Button"));
-			Frontend.Tap("Popup_Left_Button");
+			Game.Tap("Popup_Left_Button");
 			Engine.RunFrames(15);
 			Assert.Equal(0, PopupManager.GetPopupQueueLength());
 			Assert.False(Frontend.Shows("Popup_Left_Button"));
@@ -54,7 +54,7 @@ namespace BagIt.Tests
 			Assert.StartsWith("dragged", BagIt.Player.Fingers.Drag("Reward_Ribbon", new Vector2(352f, 100f)));
 			Engine.RunFrames(30);
 			Assert.Equal("Rampage is open! Smash groceries for points.", Frontend.Text("Message"));
-			Frontend.Tap("Popup_Right_Button");
+			Game.Tap("Popup_Right_Button");
 			Engine.RunFrames(15);
 			Assert.Equal(GameState.PACK_SELECT, Managers.Game.gameState);
 			Assert.Equal(2, Managers.Game.currentShiftPack.id);
@@ -70,7 +70,7 @@ namespace BagIt.Tests
 			Assert.Equal(1, PopupManager.GetPopupQueueLength());
 			Assert.Equal("Enjoying Bag It? A quick rating helps us a lot!", Frontend.Text("Message"));
 
-			Frontend.Tap("Popup_Right_Button");
+			Game.Tap("Popup_Right_Button");
 			Assert.Equal("http://tinyurl.com/BagItHD", Application.LastOpenedURL);
 			Assert.Equal(RatingManager.RatingState.Rated, Managers.Profile.Rating_State_Get());
 			Assert.True(AchievementManager.instance.achGameRateTheGame.IsAchieved());

@@ -4,6 +4,7 @@ using System;
 using BagIt.Player;
 using UnityEngine;
 using Xunit;
+using static BagIt.Tests.Game;
 
 namespace BagIt.Tests
 {
@@ -24,13 +25,6 @@ namespace BagIt.Tests
 				RunUntil(() => Current.gameplayState == GameplayState.PLACEMENT);
 			}
 			return Current;
-		}
-
-		public static void RunUntil(Func<bool> done, int maxFrames = 6000)
-		{
-			for (int i = 0; i < maxFrames && !done(); i++)
-				Engine.RunFrames(1);
-			Assert.True(done(), "still waiting after " + maxFrames + " frames");
 		}
 
 		/// <summary>Waits for the grocery on the belt and drags it so that its middle lands at (x, y) in cells of the

@@ -2,6 +2,7 @@ using System.Linq;
 using BagIt.Player;
 using UnityEngine;
 using Xunit;
+using static BagIt.Tests.Game;
 using static BagIt.Tests.GameplayShift;
 
 namespace BagIt.Tests

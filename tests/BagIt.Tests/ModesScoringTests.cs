@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static BagIt.Tests.Game;
 using static BagIt.Tests.GameplayShift;
 
 namespace BagIt.Tests

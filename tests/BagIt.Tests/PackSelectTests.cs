@@ -31,8 +31,8 @@ namespace BagIt.Tests
 			Assert.True(Hidden(baggerLock, "StarIcon"));
 			Assert.False(Hidden(baggerLock, "MedalIcon"));
 
-			PackPlay.Tap("Pack_Back_Button");
-			PackPlay.RunUntil(() => Managers.Game.gameState == GameState.MAIN_MENU && Managers.Game.inputActive);
+			Game.Tap("Pack_Back_Button");
+			Game.WaitUntil(() => Managers.Game.gameState == GameState.MAIN_MENU && Managers.Game.inputActive, 20000);
 			Assert.NotNull(GameObject.Find("Play_Button"));
 			PackPlay.AssertOnlyMissingPrefabErrors();
 		}
@@ -47,9 +47,9 @@ namespace BagIt.Tests
 				Vector2 at;
 				BagIt.Player.Fingers.ScreenPointOf(PackPlay.PackList + "Pack_Standard(Clone)/button", out at);
 				BagIt.Player.Fingers.Drag(PackPlay.PackList + "Pack_Standard(Clone)/button", new Vector2(0f, at.y));
-				PackPlay.RunUntil(() => Icon("Rampage").GetComponent<UIListItemContainer>().selected);
+				Game.WaitUntil(() => Icon("Rampage").GetComponent<UIListItemContainer>().selected, 20000);
 
-				PackPlay.Tap(PackPlay.PackList + "Pack_Rampage(Clone)/button");
+				Game.Tap(PackPlay.PackList + "Pack_Rampage(Clone)/button");
 				Assert.Equal(1, PopupManager.GetPopupQueueLength());
 				Assert.Equal(GameState.PACK_SELECT, Managers.Game.gameState);
 				PackPlay.AssertOnlyMissingPrefabErrors();

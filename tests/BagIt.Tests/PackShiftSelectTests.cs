@@ -22,8 +22,8 @@ namespace BagIt.Tests
 		static void ToShiftSelect()
 		{
 			PackPlay.ToPackSelect();
-			PackPlay.Tap(PackPlay.PackList + "Pack_Standard(Clone)/button");
-			PackPlay.RunUntil(() => Managers.Game.gameState == GameState.SHIFT_SELECT && Managers.Game.inputActive);
+			Game.Tap(PackPlay.PackList + "Pack_Standard(Clone)/button");
+			Game.WaitUntil(() => Managers.Game.gameState == GameState.SHIFT_SELECT && Managers.Game.inputActive, 20000);
 		}
 
 		[Fact]
@@ -41,7 +41,7 @@ namespace BagIt.Tests
 			Assert.Equal("12%", GameObject.Find("Shift_Percentage_Label").GetComponent<SpriteText>().Text);
 			Assert.Equal("3", GameObject.Find("Shift_Star_Label").GetComponent<SpriteText>().Text);
 
-			PackPlay.Tap("Frontend/Shift_Select/Shift_New_Button(Clone)");
+			Game.Tap("Frontend/Shift_Select/Shift_New_Button(Clone)");
 			Engine.RunFrames(5);
 			Assert.Equal(GameState.GAMEPLAY, Managers.Game.gameState);
 			Assert.Same(standard, Managers.Game.currentShiftPack);
@@ -57,8 +57,8 @@ namespace BagIt.Tests
 			StandardPlayedOnce();
 			ToShiftSelect();
 
-			PackPlay.Tap("Shift_Back_Button");
-			PackPlay.RunUntil(() => Managers.Game.gameState == GameState.PACK_SELECT && Managers.Game.inputActive);
+			Game.Tap("Shift_Back_Button");
+			Game.WaitUntil(() => Managers.Game.gameState == GameState.PACK_SELECT && Managers.Game.inputActive, 20000);
 			Engine.RunFrames(1);
 			Assert.Null(GameObject.Find("Frontend/Shift_Select/Shift_Button(Clone)"));
 			Assert.NotNull(GameObject.Find(PackPlay.PackList + "Pack_Standard(Clone)/button"));
