@@ -96,7 +96,6 @@ public class SpriteBase : SpriteRoot
 	[NonSerialized] float frameTime;
 
 	/// <summary>True while an animation is playing (for its length, or forever if it loops forever).</summary>
-	public bool IsAnimating() { return playing; }
 
 	protected void StartAnim(int index, int frame)
 	{

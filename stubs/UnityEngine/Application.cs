@@ -17,13 +17,8 @@ namespace UnityEngine
 		public static SystemLanguage systemLanguage = SystemLanguage.English;
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static string persistentDataPath = ".";
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
-		public static string temporaryCachePath { get { return System.IO.Path.GetTempPath(); } }
 		public static bool isEditor { get { return platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.WindowsEditor; } }
 		public static bool isPlaying { get { return true; } }
-		public static int targetFrameRate = 30;
-		public static bool runInBackground;
-		public static string unityVersion { get { return "3.5.7f6"; } }
 
 		public static string loadedLevelName { get; internal set; } = "";
 		public static int loadedLevel { get; internal set; } = -1;
@@ -31,10 +26,8 @@ namespace UnityEngine
 
 		public static void LoadLevel(string name) { Engine.RequestLevel(name, false, false); }
 		public static void LoadLevel(int index) { LoadLevel(Engine.Levels[index]); }
-		public static void LoadLevelAdditive(string name) { Engine.RequestLevel(name, true, false); }
 		public static AsyncOperation LoadLevelAsync(string name) { return Engine.RequestLevel(name, false, true); }
 		public static AsyncOperation LoadLevelAsync(int index) { return LoadLevelAsync(Engine.Levels[index]); }
-		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Engine.RequestLevel(name, true, true); }
 
 		/// <summary>Opening a link: no browser here, the URL is logged.</summary>
 		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); LastOpenedURL = url; }
@@ -49,13 +42,9 @@ namespace UnityEngine
 		static float levelStart;
 
 		public static float timeScale = 1f;
-		public static float fixedDeltaTime = 0.02f;
-		public static float maximumDeltaTime = 0.3333333f;
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
-		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static float unscaledDeltaTime { get; private set; }
-		public static float unscaledTime { get { return unscaled; } }
 		public static float realtimeSinceStartup { get { return unscaled; } }
 		public static float timeSinceLevelLoad { get { return time - levelStart; } }
 		public static int frameCount { get; private set; }
@@ -96,7 +85,6 @@ namespace UnityEngine
 		public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
 		public static void LogError(object message) { Write("Error: ", message); }
 		public static void LogError(object message, Object context) { Write("Error: ", message); }
-		public static void LogException(Exception e) { Write("Exception: ", e); }
 		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
@@ -110,22 +98,14 @@ namespace UnityEngine
 	{
 		public static string deviceUniqueIdentifier = "bagit-host-device";
 		public static string deviceModel = "iPhone3,1";
-		public static string deviceName = "Bag It host";
 		public static string operatingSystem = "iPhone OS 6.1";
-		public static int systemMemorySize = 512;
 	}
 
 	public static class Screen
 	{
 		public static int width = 640;
 		public static int height = 960;
-		public static float dpi = 326f;
 		public static ScreenOrientation orientation = ScreenOrientation.Portrait;
-		public static bool autorotateToPortrait = true;
-		public static bool autorotateToPortraitUpsideDown = true;
-		public static bool autorotateToLandscapeLeft;
-		public static bool autorotateToLandscapeRight;
-		public static int sleepTimeout;
 	}
 
 	/// <summary>Nothing is drawn here: clearing the screen has no effect.</summary>

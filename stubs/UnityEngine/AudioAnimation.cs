@@ -8,8 +8,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum AudioRolloffMode { Logarithmic, Linear, Custom }
-
 	public enum AudioVelocityUpdateMode { Auto, Fixed, Dynamic }
 
 	public class AudioListener : Behaviour
@@ -22,10 +20,9 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f, pitch = 1f, minDistance = 1f, maxDistance = 500f, panLevel = 1f;
-		public bool loop, mute, playOnAwake = true, ignoreListenerVolume, ignoreListenerPause;
+		public float volume = 1f, pitch = 1f;
+		public bool loop, mute, playOnAwake = true;
 		public int priority = 128;
-		public AudioRolloffMode rolloffMode;
 		[NonSerialized] float startedAt = -1f;
 		[NonSerialized] float pausedAt = -1f;
 
@@ -55,7 +52,6 @@ namespace UnityEngine
 		public void PlayOneShot(AudioClip oneShot, float volumeScale) { }
 		public void Stop() { startedAt = -1f; pausedAt = -1f; }
 		public void Pause() { if (startedAt >= 0f && pausedAt < 0f) pausedAt = Time.time; }
-		public void UnPause() { if (pausedAt >= 0f) { startedAt += Time.time - pausedAt; pausedAt = -1f; } }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
 	}
@@ -63,12 +59,10 @@ namespace UnityEngine
 	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 	public enum AnimationBlendMode { Blend, Additive }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 
 	public class AnimationClip : Object
 	{
 		public float length = 1f;
-		public float frameRate = 30f;
 		public WrapMode wrapMode;
 	}
 
@@ -111,7 +105,7 @@ namespace UnityEngine
 	public class Animation : Behaviour, IEnumerable
 	{
 		public AnimationClip clip;
-		public bool playAutomatically = true, animatePhysics;
+		public bool playAutomatically = true;
 		public WrapMode wrapMode;
 		public AnimationClip[] clips = new AnimationClip[0];
 		[NonSerialized] List<AnimationState> states;
@@ -145,15 +139,12 @@ namespace UnityEngine
 
 		public AnimationState this[string name] { get { return States.FirstOrDefault(s => s.name == name); } }
 		public IEnumerator GetEnumerator() { return States.ToList().GetEnumerator(); }
-		public int GetClipCount() { return States.Count; }
-		public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s == null ? null : s.clip; }
 
 		public void AddClip(AnimationClip c, string newName) { if (c != null) Add(c, newName); }
 		public void RemoveClip(string name) { States.RemoveAll(s => s.name == name); }
 		public void RemoveClip(AnimationClip c) { States.RemoveAll(s => s.clip == c); }
 
 		public bool isPlaying { get { return States.Any(s => s.Playing); } }
-		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.Playing; }
 
 		public bool Play() { return clip != null && Play(clip.name); }
 		public bool Play(PlayMode mode) { return Play(); }
@@ -171,7 +162,6 @@ namespace UnityEngine
 			s.startedAt = Time.time;
 			return true;
 		}
-		public AnimationState PlayQueued(string name) { Play(name); return this[name]; }
 		public void CrossFade(string name) { Play(name); }
 		public void CrossFade(string name, float fadeLength) { Play(name); }
 		public void Blend(string name) { Blend(name, 1f, 0.3f); }
@@ -198,9 +188,8 @@ namespace UnityEngine
 	public class ParticleSystem : Component
 	{
 		public bool loop = true, playOnAwake = true;
-		public float duration = 5f, startDelay, startLifetime = 5f, startSpeed = 5f, startSize = 1f, startRotation, emissionRate = 10f, playbackSpeed = 1f, gravityModifier;
+		public float duration = 5f, startDelay, startLifetime = 5f, startSpeed = 5f, startSize = 1f, emissionRate = 10f, gravityModifier;
 		public Color startColor = Color.white;
-		public bool enableEmission = true;
 		public int maxParticles = 1000;
 		[NonSerialized] float startedAt = -1f;
 		[NonSerialized] bool paused;
@@ -214,7 +203,6 @@ namespace UnityEngine
 		}
 
 		public bool isPlaying { get { return startedAt >= 0f && !paused && (loop || Time.time - startedAt < duration + startLifetime); } }
-		public bool isStopped { get { return startedAt < 0f; } }
 		public bool isPaused { get { return paused; } }
 		public int particleCount { get { return particles.Length; } }
 		public float time { get { return startedAt < 0f ? 0f : Time.time - startedAt; } }

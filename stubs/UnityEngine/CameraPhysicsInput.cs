@@ -14,7 +14,6 @@ namespace UnityEngine
 		public float orthographicSize = 5f;
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
 		public float depth;
 		public int cullingMask = -1;
 		public Rect rect = new Rect(0, 0, 1, 1);
@@ -170,7 +169,6 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
 		static Touch[] current = new Touch[0];
 
-		public static bool multiTouchEnabled = true;
 		public static Vector3 acceleration = new Vector3(0f, -1f, 0f);
 		public static DeviceOrientation deviceOrientation = DeviceOrientation.Portrait;
 
@@ -239,8 +237,5 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int button) { return button == 0 && current.Length > 0 && current[0].phase == TouchPhase.Ended; }
 
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-		public static bool GetKey(KeyCode key) { return keysHeld.Contains(key) || keysDown.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return false; }
-		public static bool anyKeyDown { get { return keysDown.Count > 0; } }
 	}
 }

@@ -59,7 +59,6 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout = true;
 
 		#region Coroutines
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
@@ -75,17 +74,14 @@ namespace UnityEngine
 			object[] args = m.GetParameters().Length == 0 ? new object[0] : new[] { value };
 			return Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, args), methodName);
 		}
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 
 		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.methodName == methodName); }
 		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.Runs(routine)); }
 		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
-		public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 		#endregion
 
 		#region Invoke
 		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
 		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
 		public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
 		public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
@@ -121,7 +117,6 @@ namespace UnityEngine
 	{
 		public bool isDone { get; internal set; }
 		public float progress { get { return isDone ? 1f : 0f; } }
-		public bool allowSceneActivation = true;
 		public int priority;
 	}
 	#endregion

@@ -23,11 +23,8 @@ namespace UnityEngine
 		bool enabledValue = true;
 		Material[] mats = new Material[0];
 		public Bounds localBounds = new Bounds(Vector3.zero, Vector3.one);
-		public bool castShadows, receiveShadows;
-		public int sortingOrder;
 
 		public bool enabled { get { return enabledValue; } set { enabledValue = value; } }
-		public bool isVisible { get { return enabledValue && gameObject.activeInHierarchy; } }
 
 		public Material sharedMaterial { get { return mats.Length > 0 ? mats[0] : null; } set { if (mats.Length == 0) mats = new Material[1]; mats[0] = value; } }
 		public Material[] sharedMaterials { get { return mats; } set { mats = value ?? new Material[0]; } }
@@ -64,8 +61,6 @@ namespace UnityEngine
 	public class SkinnedMeshRenderer : Renderer
 	{
 		public Mesh sharedMesh;
-		public Transform[] bones = new Transform[0];
-		public bool updateWhenOffscreen;
 		internal override Bounds LocalBounds() { return sharedMesh != null ? sharedMesh.bounds : localBounds; }
 	}
 
@@ -91,13 +86,10 @@ namespace UnityEngine
 	{
 		public Vector3[] vertices = new Vector3[0];
 		public Vector2[] uv = new Vector2[0];
-		public Vector2[] uv2 = new Vector2[0];
 		public int[] triangles = new int[0];
 		public Color[] colors = new Color[0];
-		public Vector3[] normals = new Vector3[0];
 		Bounds? explicitBounds;
 
-		public int vertexCount { get { return vertices.Length; } }
 		public Bounds bounds
 		{
 			get
@@ -111,8 +103,6 @@ namespace UnityEngine
 			}
 			set { explicitBounds = value; }
 		}
-		public void RecalculateBounds() { explicitBounds = null; }
-		public void RecalculateNormals() { }
 		public void Clear() { vertices = new Vector3[0]; uv = new Vector2[0]; triangles = new int[0]; }
 		public int subMeshCount = 1;
 		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices) { CombineMeshes(combine); }
@@ -125,14 +115,12 @@ namespace UnityEngine
 
 	public class PhysicMaterial : Object
 	{
-		public float bounciness, dynamicFriction, staticFriction;
 	}
 
 	public class Collider : Component
 	{
 		bool enabledValue = true;
 		public bool isTrigger;
-		public PhysicMaterial material, sharedMaterial;
 
 		public bool enabled { get { return enabledValue; } set { enabledValue = value; } }
 		public Rigidbody attachedRigidbody
@@ -161,33 +149,6 @@ namespace UnityEngine
 		internal override Bounds LocalBounds() { return new Bounds(center, size); }
 	}
 
-	public class SphereCollider : Collider
-	{
-		public Vector3 center = Vector3.zero;
-		public float radius = 0.5f;
-		internal override Bounds LocalBounds() { return new Bounds(center, Vector3.one * radius * 2f); }
-	}
-
-	public class CapsuleCollider : Collider
-	{
-		public Vector3 center = Vector3.zero;
-		public float radius = 0.5f, height = 2f;
-		public int direction = 1;
-		internal override Bounds LocalBounds()
-		{
-			Vector3 s = Vector3.one * radius * 2f;
-			s[direction] = Math.Max(height, radius * 2f);
-			return new Bounds(center, s);
-		}
-	}
-
-	public class MeshCollider : Collider
-	{
-		public Mesh sharedMesh;
-		public bool convex;
-		internal override Bounds LocalBounds() { return sharedMesh != null ? sharedMesh.bounds : base.LocalBounds(); }
-	}
-
 	[Flags]
 	public enum RigidbodyConstraints
 	{
@@ -196,19 +157,15 @@ namespace UnityEngine
 	}
 	public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
 	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
-	public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
 
 	/// <summary>No rigid-body simulation here: forces are kept as the velocity they would give, the body does not move.</summary>
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity, angularVelocity;
-		public bool isKinematic, useGravity = true, freezeRotation, detectCollisions = true;
-		public float mass = 1f, drag, angularDrag = 0.05f, maxAngularVelocity = 7f, sleepVelocity, sleepAngularVelocity;
+		public bool isKinematic, useGravity = true;
+		public float mass = 1f, drag;
 		public RigidbodyConstraints constraints;
 		public RigidbodyInterpolation interpolation;
-		public CollisionDetectionMode collisionDetectionMode;
-		public Vector3 centerOfMass;
-		[NonSerialized] bool sleeping;
 
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
@@ -218,7 +175,6 @@ namespace UnityEngine
 		{
 			if (isKinematic)
 				return;
-			sleeping = false;
 			if (mode == ForceMode.VelocityChange)
 				velocity += force;
 			else if (mode == ForceMode.Impulse)
@@ -234,11 +190,5 @@ namespace UnityEngine
 			if (mode == ForceMode.VelocityChange)
 				angularVelocity += torque;
 		}
-		public void AddExplosionForce(float force, Vector3 position, float radius) { }
-		public void MovePosition(Vector3 p) { transform.position = p; }
-		public void MoveRotation(Quaternion r) { transform.rotation = r; }
-		public void Sleep() { sleeping = true; velocity = angularVelocity = Vector3.zero; }
-		public void WakeUp() { sleeping = false; }
-		public bool IsSleeping() { return sleeping || isKinematic || velocity.sqrMagnitude < 1e-6f; }
 	}
 }

@@ -91,11 +91,9 @@ namespace UnityEngine
 	public class Texture : Object
 	{
 		public int width, height;
-		public FilterMode filterMode;
 		public TextureWrapMode wrapMode;
 	}
 
-	public enum FilterMode { Point, Bilinear, Trilinear }
 	public enum TextureWrapMode { Repeat, Clamp }
 	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
@@ -104,7 +102,6 @@ namespace UnityEngine
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
 		public void Apply() { }
-		public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
 	}
 
 	public class Shader : Object
@@ -119,7 +116,6 @@ namespace UnityEngine
 		readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
 		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 		public Shader shader;
-		public int renderQueue = 2000;
 
 		public Material(Shader shader) { this.shader = shader; }
 		public Material(Material source)
@@ -135,7 +131,6 @@ namespace UnityEngine
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale = Vector2.one;
 
 		public void SetColor(string property, Color c) { colors[property] = c; }
 		public Color GetColor(string property) { Color c; return colors.TryGetValue(property, out c) ? c : Color.white; }
@@ -145,7 +140,6 @@ namespace UnityEngine
 		public Vector2 GetTextureOffset(string property) { Vector2 o; return offsets.TryGetValue(property, out o) ? o : Vector2.zero; }
 		public void SetFloat(string property, float f) { floats[property] = f; }
 		public float GetFloat(string property) { float f; return floats.TryGetValue(property, out f) ? f : 0f; }
-		public bool HasProperty(string property) { return true; }
 	}
 
 	/// <summary>Sound is not played here: a clip keeps its name and lasts one second.</summary>
