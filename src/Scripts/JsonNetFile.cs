@@ -34,7 +34,6 @@ public class JsonNetFile
     private JObject remoteValues;
     private RequestState remoteRequestState = RequestState.WAITING;
     private WWW request;
-    private Loader loader;
 
     public JsonNetFile(string localName, string pRemoteName)
     {
@@ -131,21 +130,14 @@ public class JsonNetFile
     // Asks the server for its copy, unless a request is still on its way.
     public void ReloadFromServer()
     {
-        if (request != null && loader != null)
+        if (request != null)
         {
             return;
         }
 
-        if (loader == null)
-        {
-            GameObject loaderGO = new GameObject("JsonNetFile " + remoteName);
-            UnityEngine.Object.DontDestroyOnLoad(loaderGO);
-            loader = loaderGO.AddComponent<Loader>();
-        }
-
         request = new WWW(Settings.Debug.serverURL + remoteName + ".json");
         SetRemoteRequestState(RequestState.WAITING);
-        loader.StartCoroutine(WaitForServer(request));
+        Managers.instance.StartCoroutine(WaitForServer(request));
     }
 
     private IEnumerator WaitForServer(WWW pRequest)
@@ -187,11 +179,6 @@ public class JsonNetFile
     private string SavedPath()
     {
         return Path.Combine(Application.persistentDataPath, remoteName + ".json");
-    }
-
-    // Runs the requests (a plain class has no coroutines of its own); kept across level loads.
-    private class Loader : MonoBehaviour
-    {
     }
 
     #endregion

@@ -7,11 +7,6 @@ public static class LiteManager
 
 	private static LiteBannerDelegate bannerTapped;
 
-	public static bool IsBannerShowing()
-	{
-		return bannerTapped != null;
-	}
-
 	// Shows the banner; pImmediate skips its slide-in; a tap on it calls pTapped.
 	public static void Banner_Show(bool pImmediate, LiteBannerDelegate pTapped)
 	{
@@ -21,14 +16,6 @@ public static class LiteManager
 	public static void Banner_Hide(bool pImmediate)
 	{
 		bannerTapped = null;
-	}
-
-	public static void Banner_Tap()
-	{
-		if (bannerTapped != null)
-		{
-			bannerTapped();
-		}
 	}
 
 	public static void LiteBannerDelegate_Pause()
