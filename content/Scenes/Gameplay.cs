@@ -72,6 +72,10 @@ namespace BagIt.Content
 				ends = new[] { TimeLimit(60f, true, GameplayResult.Autobag_And_EndShift, ProgressionResult.No_Effect) },
 				silver = ConveyorEmpty(), gold = Combo(3),
 				groceries = new[] { "Chips", "Eggs", "Eggs", "Chips", "Watermelon", "Milk", "Eggs", "Watermelon", "Milk" } },
+			new ShiftSpec { scene = "lvl_rampage_4", mode = Rampage, hooks = typeof(BAG_RampageLaneComboScoringHooks), looping = true,
+				star = Destroy(5, 10, 15), ends = new[] { TimeLimit(30f, true, GameplayResult.Autobag_And_EndShift, ProgressionResult.No_Effect) },
+				silver = SmashStreak(5, 2f), gold = Combo(10),
+				groceries = new[] { "Eggs", "Eggs", "Chips", "Soda", "Eggs", "Eggs", "Chips", "Milk" } },
 			// Ultimate Bagger: bag after bag, sent with the bag button (three at most), fuller bags scoring more.
 			new ShiftSpec { scene = "lvl_ultimatebagger_1", mode = Multi, hooks = typeof(BAG_ExpressLaneScoringHooks), star = Score(100, 150, 200),
 				ends = new[] { BagCount(3, ProgressionResult.Block_Progression_OnFailure), DontBreak(2, GroceryType.NONE, GameplayResult.EndShift_Immediate, ProgressionResult.Block_Progression_OnFailure) },
@@ -82,10 +86,6 @@ namespace BagIt.Content
 				star = Elapsed(25f, 40f, 55f), ends = new[] { TimeLimit(20f, true, GameplayResult.Autobag_And_EndShift, ProgressionResult.No_Effect) },
 				silver = Break(8, GroceryType.NONE), gold = Combo(5),
 				groceries = new[] { "Eggs", "Eggs", "Eggs", "Eggs", "Eggs", "Watermelon", "Milk", "Chips" } },
-			new ShiftSpec { scene = "lvl_endlessrampage_2", mode = Rampage, hooks = typeof(BAG_RampageLaneComboScoringHooks), looping = true,
-				star = Destroy(5, 10, 15), ends = new[] { TimeLimit(30f, true, GameplayResult.Autobag_And_EndShift, ProgressionResult.No_Effect) },
-				silver = SmashStreak(5, 2f), gold = Combo(10),
-				groceries = new[] { "Eggs", "Eggs", "Chips", "Soda", "Eggs", "Eggs", "Chips", "Milk" } },
 			// Power Surge: full bags buy time; the bag checked as the clock runs out may win a reprieve; three strikes end it.
 			new ShiftSpec { scene = "lvl_powersurge_1", mode = Multi, hooks = typeof(BAG_PowerSurgeScoringHooks), reprieve = 5f, looping = true,
 				star = ItemsBagged(8, 12, 16), ends = new[] { TimeLimit(30f, true, GameplayResult.Autobag_And_EndShift, ProgressionResult.No_Effect),

@@ -38,7 +38,7 @@ public static class Util
     // "m:ss"
     public static string FormatMinSec(float seconds)
     {
-        int total = Mathf.Max(0, Mathf.CeilToInt(seconds));
+        int total = Mathf.Max(0, (int)seconds); // whole seconds, as the goals judge and the high score saves them
         return (total / 60) + ":" + (total % 60).ToString("00");
     }
 

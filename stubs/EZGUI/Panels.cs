@@ -1,8 +1,8 @@
 // Stand-in for the EZ GUI plug-in's panels: UIPanelBase/UIPanel (a group of controls brought in and dismissed
 // through named transitions), EZTransition (elements that tween the panel, AnimParams) and UIPanelManager (shows one
-// of its panels at a time). A panel brought in is active; a dismissed one is made inactive when its transition
-// ends. The temporary transition delegates are called, once, when the next transition ends (unscaled time, so a
-// paused game's menus still move).
+// of its panels at a time). A panel brought in is active. The temporary transition delegates are called, once, when
+// the next transition ends (unscaled time, so a paused game's menus still move); a dismissed panel is made inactive
+// after them, unless they have started another transition.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -120,12 +120,12 @@ public class UIPanelBase : MonoBehaviour
 	void TransitionEnded(EZTransition t, bool bringIn)
 	{
 		current = null;
-		if (!bringIn)
-			gameObject.SetActive(false);
 		TransitionDelegate call = tempDelegates;
 		tempDelegates = null;
 		if (call != null)
 			call(this, t);
+		if (!bringIn && current == null)
+			gameObject.SetActive(false);
 	}
 }
 

@@ -1,6 +1,5 @@
 // Stand-in for the EZ GUI plug-in's UIManager (the game reaches it as Managers.EZGUI): each frame it reads the
-// touches (or the mouse) from UnityEngine.Input, finds the control under each pointer by a raycast through its UI
-// cameras (or Camera.main), and hands the control and the pointer listeners PRESS when the pointer goes down,
+// touches from UnityEngine.Input, finds the control under each pointer by a raycast through Camera.main, and hands the control and the pointer listeners PRESS when the pointer goes down,
 // DRAG while it moves (a scroll list under it scrolls), and RELEASE then TAP when it comes up over the same
 // control (RELEASE_OFF to the pressed control otherwise). It also holds the default font and its material.
 // There is one at a time: a second one in the scene stays idle while the first lives.
@@ -10,15 +9,6 @@ using UnityEngine;
 
 public class UIManager : MonoBehaviour
 {
-	/// <summary>A camera that sees UI: the layers it hits and how far its rays reach.</summary>
-	[Serializable]
-	public class UICamera
-	{
-		public Camera camera;
-		public LayerMask mask = -1;
-		public float rayDepth = Mathf.Infinity;
-	}
-
 	public delegate void PointerInfoDelegate(POINTER_INFO ptr);
 
 	class Pointer
@@ -30,7 +20,6 @@ public class UIManager : MonoBehaviour
 		public bool dragged;
 	}
 
-	public UICamera[] uiCameras = new UICamera[0];
 	public TextAsset defaultFont;
 	public Material defaultFontMaterial;
 	static UIManager instance;
@@ -52,17 +41,8 @@ public class UIManager : MonoBehaviour
 			instance = this;
 		if (instance != this)
 			return;
-		if (Input.touchCount > 0)
-		{
-			foreach (Touch t in Input.touches)
-				Handle(t.fingerId, t.phase, t.position);
-		}
-		else if (Input.GetMouseButtonDown(0))
-			Handle(-1, TouchPhase.Began, Input.mousePosition);
-		else if (Input.GetMouseButton(0))
-			Handle(-1, TouchPhase.Moved, Input.mousePosition);
-		else if (Input.GetMouseButtonUp(0))
-			Handle(-1, TouchPhase.Ended, Input.mousePosition);
+		foreach (Touch t in Input.touches)
+			Handle(t.fingerId, t.phase, t.position);
 	}
 
 	void Handle(int id, TouchPhase phase, Vector3 pos)
@@ -111,34 +91,20 @@ public class UIManager : MonoBehaviour
 			listeners(ptr);
 	}
 
-	IEnumerable<UICamera> Cameras()
-	{
-		if (uiCameras.Length > 0)
-			return uiCameras;
-		Camera main = Camera.main;
-		return main == null ? new UICamera[0] : new[] { new UICamera { camera = main, mask = main.cullingMask } };
-	}
-
-	/// <summary>The first shown control hit by a ray through the point, searching the cameras in order.</summary>
+	/// <summary>The control of the nearest collider a ray through the point hits (none when that collider is not a control's).</summary>
 	IUIObject Raycast(Vector3 pos, out Camera cam, out Collider hitCollider)
 	{
-		cam = null;
+		cam = Camera.main;
 		hitCollider = null;
-		foreach (UICamera c in Cameras())
+		if (cam == null || !cam.isActiveAndEnabled)
+			return null;
+		foreach (RaycastHit h in Physics.RaycastAll(cam.ScreenPointToRay(pos), Mathf.Infinity, cam.cullingMask))
 		{
-			if (c.camera == null || !c.camera.isActiveAndEnabled)
+			IUIObject o = ControlAt(h.collider.transform);
+			if (o is SpriteRoot && ((SpriteRoot)o).IsHidden())
 				continue;
-			if (cam == null)
-				cam = c.camera;
-			foreach (RaycastHit h in Physics.RaycastAll(c.camera.ScreenPointToRay(pos), c.rayDepth, c.mask))
-			{
-				IUIObject o = ControlAt(h.collider.transform);
-				if (o == null || (o is SpriteRoot && ((SpriteRoot)o).IsHidden()))
-					continue;
-				cam = c.camera;
-				hitCollider = h.collider;
-				return o;
-			}
+			hitCollider = h.collider;
+			return o;
 		}
 		return null;
 	}

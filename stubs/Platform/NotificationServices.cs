@@ -1,7 +1,8 @@
 // Stand-in for the iOS push-notification part of the Unity engine (UnityEngine.NotificationServices and
-// RemoteNotificationType, as PushManager in DiscoManager.cs uses them). There is no push service here:
-// registering is accepted but never completes, so deviceToken stays null.
+// RemoteNotificationType, as PushManager in DiscoManager.cs uses them). There is no push service here: once the
+// game has registered, the device is given a token of random bytes made on this machine (one per run).
 using System;
+using System.Security.Cryptography;
 
 namespace UnityEngine
 {
@@ -14,13 +15,17 @@ namespace UnityEngine
 
 	public static class NotificationServices
 	{
+		static byte[] token;
+
 		public static void RegisterForRemoteNotificationTypes(RemoteNotificationType notificationTypes)
 		{
+			if (token == null)
+				token = RandomNumberGenerator.GetBytes(32);
 		}
 
 		public static byte[] deviceToken
 		{
-			get { return null; }
+			get { return token; }
 		}
 	}
 }

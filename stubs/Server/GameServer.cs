@@ -1,5 +1,6 @@
 // Stand-in for the game's server (Settings.Debug.serverURL, http://127.0.0.1:8642/): it keeps text files, one per
 // URL path, in a folder. A POST stores the form field "text" under the request's path (ServerUtils.TextFile_Save),
+// or the whole form when it has no such field (PushManager's device token),
 // a GET answers the text stored there or 404 (ServerUtils.TextFile_Get, and any other file put in the folder).
 // The tests and the player (--server FOLDER) start it; nothing else of the real server is rebuilt.
 using System;
@@ -55,7 +56,7 @@ namespace BagIt.Server
 				using (StreamReader reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
 					form = reader.ReadToEnd();
 				Directory.CreateDirectory(Path.GetDirectoryName(file));
-				File.WriteAllText(file, HttpUtility.ParseQueryString(form)["text"] ?? "");
+				File.WriteAllText(file, HttpUtility.ParseQueryString(form)["text"] ?? form);
 			}
 			else if (File.Exists(file))
 				body = File.ReadAllBytes(file);

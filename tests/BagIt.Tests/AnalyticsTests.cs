@@ -22,6 +22,7 @@ namespace BagIt.Tests
 			for (int frame = 0; frame < 300 && !Logged().Contains("State : Exit : Start"); frame++)
 				Engine.RunFrames(1);
 			Assert.DoesNotContain("State : Enter : Main Menu", Logged());
+			Assert.InRange(int.Parse(FlurryBinding.LoggedEvents.Last().parameters["Time"]), 0, 60);
 			Engine.RunFrames(1);
 			Assert.Equal("State : Enter : Main Menu", Logged().Last());
 

@@ -1,4 +1,5 @@
 using System.IO;
+using BagIt.Server;
 using UnityEngine;
 using Xunit;
 
@@ -18,7 +19,24 @@ namespace BagIt.Tests
 			DataFile profile = new DataFile(Path.Combine(dir, "profile0.txt"));
 			Assert.Equal("profile0", profile.GetString("name"));
 			Assert.Equal(1, profile.GetInt("analyticsBootCount"));
+			Assert.Equal(1, profile.GetInt("analyticsLaunchCount"));
+			Engine.SendApplicationPause(false);
+			Engine.SendApplicationQuit();
+			Assert.Equal(2, new DataFile(Path.Combine(dir, "profile0.txt")).GetInt("analyticsLaunchCount"));
 			Assert.Empty(Engine.Errors);
+		}
+
+		[Fact]
+		public void TheDeviceTokenIsSentToTheServer()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), "bagit-tests", "server-" + System.Guid.NewGuid().ToString("N"));
+			using (new GameServer(folder))
+			{
+				Game.BootToMainMenu();
+				Game.WaitUntil(() => File.Exists(Path.Combine(folder, "apns", "tokens")));
+				string token = System.BitConverter.ToString(NotificationServices.deviceToken).Replace("-", "");
+				Assert.Contains("token=" + token, File.ReadAllText(Path.Combine(folder, "apns", "tokens")));
+			}
 		}
 
 		[Fact]

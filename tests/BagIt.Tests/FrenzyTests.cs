@@ -21,6 +21,18 @@ namespace BagIt.Tests
 			return Object.FindObjectsOfType<FrenzyPickup>().Where(p => p.pickupType == type).ToArray();
 		}
 
+		// Taps the pickup until it is collected, each time once nothing (the tentacle, a grocery) passes in front of it.
+		static void Collect(FrenzyPickup pickup)
+		{
+			Camera cam = Camera.main;
+			RunUntil(() =>
+			{
+				if (pickup && Physics.RaycastAll(cam.ScreenPointToRay(cam.WorldToScreenPoint(pickup.GetComponent<Collider>().bounds.center)), Mathf.Infinity, -1)[0].collider.gameObject == pickup.gameObject)
+					Fingers.Tap(pickup.name);
+				return !pickup;
+			}, 120);
+		}
+
 		[Fact]
 		public void ChallengeShowsTheIntroWithTheLeaderboardAndTheFirstRoundOpensWithItsTutorialCards()
 		{
@@ -98,10 +110,10 @@ namespace BagIt.Tests
 			// The tentacle knocks the gold milk away for a big coin; the match leaves a time bonus.
 			RunUntil(() => Pickups(FrenzyPickup.FrenzyPickupType.COIN).Length == 1, 60);
 			float left = TimeLeft;
-			Tap(Pickups(FrenzyPickup.FrenzyPickupType.TIME).Single().name);
+			Collect(Pickups(FrenzyPickup.FrenzyPickupType.TIME).Single());
 			Assert.InRange(TimeLeft - left, 2.5f, 3f);
 			int coins = CoinsSaved;
-			Tap(Pickups(FrenzyPickup.FrenzyPickupType.COIN).Single().name);
+			Collect(Pickups(FrenzyPickup.FrenzyPickupType.COIN).Single());
 			Assert.Equal(coins + 100, CoinsSaved);
 			string[] shown = Object.FindObjectsOfType<BAG_TextEffect>().Select(t => t.GetComponent<SpriteText>().Text).ToArray();
 			Assert.Contains("+3sec!", shown);

@@ -27,6 +27,8 @@ namespace BagIt.Tests
 			Engine.RunFrames(15);
 			Assert.Equal(4, PopupManager.GetPopupQueueLength());
 			Assert.Equal("Not signed in", Frontend.Text("Title"));
+			Game.Tap("Info_Button");	// the popup's overlay takes the touch
+			Assert.Equal(GameState.MAIN_MENU, Managers.Game.gameState);
 
 			Game.Tap("Popup_Right_Button");
 			Engine.RunFrames(15);

@@ -20,6 +20,13 @@ namespace BagIt.Tests
 			Bag("BananaR", 5f, 3.5f);
 		}
 
+		// The achievements as the suspend saves them.
+		static DataFile SavedAchievements()
+		{
+			Engine.SendApplicationPause(true);
+			return new DataFile(System.IO.Path.Combine(Application.persistentDataPath, "achievements.txt"));
+		}
+
 		[Fact]
 		public void AStandardShiftPlayedToSuccessSavesStarsHighScoreAndMedalsAndOpensTheNextShift()
 		{
@@ -67,9 +74,26 @@ namespace BagIt.Tests
 			WaitForResultsButtons();
 
 			Assert.Equal(Orientation.RIGHT, InBag("Milk").groceryData.orientation);
+			Assert.Equal("0:" + shift.shiftData.highScore.ToString("00"), shift.resultsPanel.GetComponentsInChildren<SpriteText>().First(t => t.name.Contains("ScoreLabel")).Text);
 			Assert.Equal(3, shift.shiftData.starsEarned);
 			Assert.True(shift.shiftData.earnedSilverMedal && shift.shiftData.earnedGoldMedal);
 			Assert.Equal("3", FlurryBinding.LoggedEvents.Last(e => e.name.StartsWith("Level : Success")).parameters["Stars"]);
+		}
+
+		[Fact]
+		public void ABagFilledToTheBrimCountsTowardsItsAchievement()
+		{
+			Start(3, 1);
+			Bag("Watermelon", 1.5f, 1f);
+			Bag("Watermelon", 4.5f, 1f);
+			Bag("Cereal", 1f, 3.5f);
+			Bag("Cereal", 3f, 3.5f);
+			Bag("Chips", 5f, 3f);
+			Bag("Chips", 5f, 5f);
+			Bag("Milk", 1f, 5.5f, 1);
+			Bag("OJ", 3f, 5.5f, 1);
+			WaitForResultsButtons();
+			Assert.Equal(1, SavedAchievements().GetInt("GameFullBags??Count"));
 		}
 
 		[Fact]
@@ -134,6 +158,9 @@ namespace BagIt.Tests
 			Assert.NotNull(Object.FindObjectsOfType<BAG_TextEffect>().FirstOrDefault(t => t.GetComponent<SpriteText>().Text == "Breakfast!"));
 			Engine.RunFrames(30);
 			Assert.Equal(2 * 10 + 100, shift.starGoal.goalValue);
+			DataFile saved = SavedAchievements();
+			Assert.Equal(1, saved.GetInt("GameObjectsGrouped??Count"));
+			Assert.Equal(1, saved.GetInt("GameObjectsGroupedLevel??Count"));
 		}
 
 		[Fact]

@@ -94,7 +94,7 @@ namespace BagIt.Tests
 		[Fact]
 		public void TheComboRulesAddEightSecondsAtEveryTenInARow()
 		{
-			BAG_BaseMode shift = Start(5, 1);
+			BAG_BaseMode shift = Start(2, 3);
 			int[] bonusAt = Enumerable.Range(1, 31).Where(n => TimeBonus(() => shift.scoringRules.GroceryBrokenCombo(n)) > 0f).ToArray();
 			Assert.Equal(new[] { 10, 20, 30 }, bonusAt);
 		}

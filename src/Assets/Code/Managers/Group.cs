@@ -52,6 +52,8 @@ public class Group
 
         ++levelTriggerCount;
         ++bagTriggerCount;
+        AchievementManager.instance.achGameObjectsGrouped.Increment(1);
+        AchievementManager.instance.achGameObjectsGroupedLevel.Increment(1);
 
         Bounds bounds = foundGroceries[0].GetColliderBounds();
         for (int i = 0; i < foundGroceries.Count; ++i)

@@ -120,9 +120,9 @@ public class Managers : MonoBehaviour
 	{
 		if (paused)
 		{
-			profile.Save();
 			PopupManager.Event_App_Suspend();
 			AnalyticsManager.Event_App_Suspend();
+			profile.Save();
 			AdvertManager.Event_App_Suspend();
 			CurrencyManager.Event_App_Suspend();
 			MoneyManager.OnAppSuspend();
@@ -145,6 +145,7 @@ public class Managers : MonoBehaviour
 
 	private void OnApplicationQuit()
 	{
+		AnalyticsManager.Event_App_Quit();
 		// A forced quit leaves the save files as they are on disk (they were just replaced).
 		if (!forceQuit)
 		{
@@ -152,7 +153,6 @@ public class Managers : MonoBehaviour
 			CurrencyManager.Event_App_Quit();
 			MoneyManager.OnAppQuit();
 		}
-		AnalyticsManager.Event_App_Quit();
 	}
 
 	#endregion

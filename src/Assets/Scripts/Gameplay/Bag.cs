@@ -146,6 +146,10 @@ public class Bag : MonoBehaviour
 
         bagData.fullnessPercent = bagData.GetFullnessPercentage();
         bagData.bagEndTime = Time.timeSinceLevelLoad;
+        if (bagData.fullnessPercent > 99)
+        {
+            AchievementManager.instance.achGameFullBags.Increment(1);
+        }
         EventManager.FireEvent(new EventBase(EventKind.EventBagCheckFinished, bagData));
         EventManager.FireEvent(new EventBase(EventKind.EventBagFinished, bagData));
 

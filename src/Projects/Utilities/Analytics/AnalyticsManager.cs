@@ -314,6 +314,8 @@ public class AnalyticsManager
 	{
 		state = AnalyticsState.Start;
 		levelID = -1;
+		stateTimeStart = System.DateTime.Now;
+		stateFramesStart = Time.frameCount;
 		Session_Start();
 	}
 
