@@ -78,7 +78,6 @@ namespace BagIt.Content
 			label.text = text;
 			label.characterSize = size;
 			label.anchor = SpriteText.Anchor_Pos.Middle_Center;
-			label.alignment = SpriteText.Alignment_Type.Center;
 			label.font = Text("Fonts/Default");
 			label.renderer.sharedMaterial = Material("font");
 			return label;

@@ -7,7 +7,6 @@
 //   key NAME   press a key for a frame (Escape is the Android back button, Menu its menu button)
 //   quit       quit the game
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using BagIt.Server;

@@ -1,6 +1,5 @@
 // settings_packs: the packs of the build (BAG_PackSelectDataProvider), each with its pack file under
 // content/Resources/Packs; the art and stage prefabs of each pack come from the pack select content.
-using UnityEngine;
 
 namespace BagIt.Content
 {

@@ -85,7 +85,6 @@ namespace BagIt.Content
 		{
 			Kit.Sprite<PackedSprite>(go.transform, "FizzyPop_Sprite", 2f, 3f);
 			Animation animation = go.AddComponent<Animation>();
-			animation.playAutomatically = false;
 			animation.clips = System.Array.ConvertAll(new[] { "Pop In", "Pop Out", "Idle", "Idle 0", "Idle 1" },
 				name => new AnimationClip { name = name, length = 0.5f });
 			go.AddComponent<FizzyPopAnim>();

@@ -1,7 +1,6 @@
 // The settings prefabs (settings_global, settings_debug, settings_localization) and the manager prefabs they name,
 // which Managers creates at the start: the EZ GUI manager, the camera, the GUI manager with its overlays and
 // screen anchors, the grocery drag and grouping managers and the achievement manager with its toast.
-using System;
 using UnityEngine;
 
 namespace BagIt.Content
@@ -76,7 +75,6 @@ namespace BagIt.Content
 			Camera camera = go.AddComponent<Camera>();
 			camera.orthographic = true;
 			camera.orthographicSize = 7.5f;
-			camera.clearFlags = CameraClearFlags.SolidColor;
 		}
 
 		static void GUIManager(GameObject go)

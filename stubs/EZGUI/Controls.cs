@@ -20,8 +20,6 @@ public delegate void EZInputDelegate(ref POINTER_INFO ptr);
 public interface IUIObject
 {
 	object Data { get; set; }
-	bool controlIsEnabled { get; set; }
-	GameObject gameObject { get; }
 	void OnInput(ref POINTER_INFO ptr);
 }
 
@@ -107,7 +105,6 @@ public class UIProgressBar : UIControl
 /// <summary>An item of a UIScrollList.</summary>
 public interface IUIListObject
 {
-	GameObject gameObject { get; }
 	Transform transform { get; }
 	int Index { get; set; }
 	bool selected { get; set; }

@@ -1,5 +1,5 @@
 // Stand-in for the EZ GUI plug-in's SpriteText (a text label) and SpriteFont (a bitmap font read from its
-// description file). The label keeps its text, colour, size, spacing, anchor, alignment, font and hidden state;
+// description file). The label keeps its text, colour, size, spacing, anchor, font and hidden state;
 // nothing is drawn, but the renderer's bounds follow the text's measured size and anchor.
 using System;
 using System.Collections.Generic;
@@ -20,7 +20,6 @@ public class SpriteText : MonoBehaviour
 	public float maxWidth;
 	public bool multiline = true;
 	public Anchor_Pos anchor = Anchor_Pos.Upper_Left;
-	public Alignment_Type alignment = Alignment_Type.Left;
 	public TextAsset font;
 	[SerializeField] bool hidden;
 	[NonSerialized] SpriteFont spriteFont;
@@ -38,7 +37,7 @@ public class SpriteText : MonoBehaviour
 
 	public Anchor_Pos Anchor { get { return anchor; } set { SetAnchor(value); } }
 	public void SetAnchor(Anchor_Pos a) { anchor = a; UpdateMesh(); }
-	public void SetAlignment(Alignment_Type a) { alignment = a; }
+	public void SetAlignment(Alignment_Type a) { }
 
 	SpriteFont Font { get { return spriteFont ?? (font != null ? spriteFont = SpriteFont.For(font) : null); } }
 	public void SetFont(SpriteFont f, Material m)
@@ -89,7 +88,6 @@ public class SpriteFont
 {
 	static readonly Dictionary<TextAsset, SpriteFont> loaded = new Dictionary<TextAsset, SpriteFont>();
 	readonly Dictionary<int, float> advances = new Dictionary<int, float>();
-	public string name = "";
 	public float lineHeight = 1f;
 
 	public SpriteFont(TextAsset description)
@@ -100,9 +98,7 @@ public class SpriteFont
 			foreach (Match m in Regex.Matches(line, "(\\w+)=(\"[^\"]*\"|\\S+)"))
 				v[m.Groups[1].Value] = m.Groups[2].Value.Trim('"');
 			string tag = line.Trim().Split(' ')[0];
-			if (tag == "info" && v.ContainsKey("face"))
-				name = v["face"];
-			else if (tag == "common" && v.ContainsKey("lineHeight"))
+			if (tag == "common" && v.ContainsKey("lineHeight"))
 				lineHeight = Math.Max(1f, Number(v["lineHeight"]));
 			else if (tag == "char" && v.ContainsKey("id") && v.ContainsKey("xadvance"))
 				advances[(int)Number(v["id"])] = Number(v["xadvance"]);

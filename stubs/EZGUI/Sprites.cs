@@ -1,5 +1,5 @@
 // Stand-in for the EZ GUI / SpriteManager 2 plug-in's sprites: SpriteRoot (colour, size, anchor, hidden state,
-// material, texture, frame), SpriteBase (a frame animation that plays for its length), AutoSpriteBase (states),
+// material; a texture or frame it is given is not kept), SpriteBase (a frame animation that plays for its length), AutoSpriteBase (states),
 // and the concrete AutoSprite, PackedSprite, Sprite (pixel rectangle of its texture) and SimpleSprite. Nothing is
 // drawn: hiding disables the renderer, and the renderer's bounds follow the sprite's size and anchor.
 using System;
@@ -20,8 +20,6 @@ public class SpriteAnim
 	public int frames = 1;
 	public float framerate = 15f;
 	public int loopCycles;
-
-	public float length { get { return framerate > 0f ? frames / framerate : 0f; } }
 }
 
 [RequireComponent(typeof(MeshRenderer))]
@@ -32,8 +30,6 @@ public class SpriteRoot : MonoBehaviour
 	public Color color = Color.white;
 	public float width = 1f, height = 1f;
 	public ANCHOR_METHOD anchor = ANCHOR_METHOD.MIDDLE_CENTER;
-	public Texture texture;
-	public SPRITE_FRAME frameInfo;
 	[SerializeField] bool hidden;
 
 	public Color Color { get { return color; } set { SetColor(value); } }
@@ -66,9 +62,9 @@ public class SpriteRoot : MonoBehaviour
 			renderer.sharedMaterial = m;
 	}
 
-	public void SetTexture(Texture t) { texture = t; }
+	public void SetTexture(Texture t) { }
 
-	public void SetFrameInfo(SPRITE_FRAME frame) { frameInfo = frame; }
+	public void SetFrameInfo(SPRITE_FRAME frame) { }
 
 	protected virtual void Awake()
 	{
@@ -94,8 +90,6 @@ public class SpriteBase : SpriteRoot
 	[NonSerialized] protected int curAnim, curFrame, cyclesDone;
 	[NonSerialized] protected bool playing;
 	[NonSerialized] float frameTime;
-
-	/// <summary>True while an animation is playing (for its length, or forever if it loops forever).</summary>
 
 	protected void StartAnim(int index, int frame)
 	{

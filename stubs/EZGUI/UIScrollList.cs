@@ -20,7 +20,6 @@ public class UIScrollList : MonoBehaviour, IUIObject
 	[NonSerialized] EZAnimation scrolling;
 
 	public object Data { get; set; }
-	public bool controlIsEnabled { get; set; } = true;
 	public void OnInput(ref POINTER_INFO ptr) { }
 
 	public IUIListObject SelectedItem { get { return selectedItem; } }

@@ -1,8 +1,7 @@
 // Stand-in for the Amazon in-app purchasing plug-in: AmazonIAP and AmazonIAPManager, with only the members the
 // game calls. It answers unpaid, on a later frame through AmazonIAPManager's events: Init's product list comes
 // back (ProductListReceived with the ids asked for, comma-separated, and true); every purchase answers
-// ProductPurchased(productId, false). Only a test's call AmazonIAP.AnswerPaidForTest(productId) makes the next
-// purchase of that product answer ProductPurchased(productId, true).
+// ProductPurchased(productId, false).
 using System;
 using UnityEngine;
 using PlatformStandIns;
@@ -43,13 +42,6 @@ public class AmazonIAPManager : MonoBehaviour, IAnswering
 
 public static class AmazonIAP
 {
-	/// <summary>For tests only: the next Purchase(productId) answers ProductPurchased(productId, true). Needs the
-	/// AmazonIAPManager object that the game creates when its store starts.</summary>
-	public static void AnswerPaidForTest(string productId)
-	{
-		Answers.MarkPaid<AmazonIAPManager>(AmazonIAPManager.ObjectName, productId);
-	}
-
 	public static void Init(string[] productIds)
 	{
 		string productList = string.Join(",", productIds);
@@ -58,8 +50,6 @@ public static class AmazonIAP
 
 	public static void Purchase(string productId)
 	{
-		Answers answers = Answers.Of<AmazonIAPManager>(AmazonIAPManager.ObjectName);
-		bool paid = answers != null && answers.TakePaid(productId);
-		AmazonIAPManager.Send(() => AmazonIAPManager.Purchased(productId, paid));
+		AmazonIAPManager.Send(() => AmazonIAPManager.Purchased(productId, false));
 	}
 }

@@ -1,9 +1,9 @@
 // Stand-in for Prime31's Android in-app billing plug-in (Google Play): IABAndroidManager with the events the
-// game listens to, and the IABAndroid binding (src does not call it yet: MoneyManagerGoogle has still to start
-// billing, purchase and restore through it). It answers unpaid, on a later frame through IABAndroidManager's
-// events: init reports billing supported; every purchase is cancelled (purchaseCancelledEvent); restore finds
-// nothing (transactionsRestoredEvent with no purchase before it). Only a test's call
-// IABAndroid.AnswerPaidForTest(productId) makes the next purchase of that product answer purchaseSucceededEvent.
+// game listens to, and the IABAndroid binding that MoneyManagerGoogle starts billing, purchases and restores
+// through. It answers unpaid, on a later frame through IABAndroidManager's events: init reports billing
+// supported; every purchase is cancelled (purchaseCancelledEvent); restore finds nothing
+// (transactionsRestoredEvent with no purchase before it). Only a test's call IABAndroid.AnswerPaidForTest(productId)
+// makes the next purchase of that product answer purchaseSucceededEvent.
 using System;
 using UnityEngine;
 using PlatformStandIns;

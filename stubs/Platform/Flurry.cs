@@ -1,6 +1,6 @@
 // Stand-in for Prime31's Flurry analytics plug-in: FlurryBinding, with only the members the game calls.
-// Nothing is sent anywhere: the session key is kept in SessionKey, and every event is kept, in the order it was
-// logged, in LoggedEvents (name, a copy of its parameters or null, timed flag), for tests to read or clear.
+// Nothing is sent anywhere: every event is kept, in the order it was logged, in LoggedEvents (name and a copy of
+// its parameters or null), for tests to read or clear.
 using System.Collections.Generic;
 
 public static class FlurryBinding
@@ -10,34 +10,26 @@ public static class FlurryBinding
 		public readonly string name;
 		/// <summary>A copy of the parameters given, or null for an event logged without parameters.</summary>
 		public readonly Dictionary<string, string> parameters;
-		public readonly bool timed;
 
-		internal LoggedEvent(string name, Dictionary<string, string> parameters, bool timed)
+		internal LoggedEvent(string name, Dictionary<string, string> parameters)
 		{
 			this.name = name;
 			this.parameters = parameters == null ? null : new Dictionary<string, string>(parameters);
-			this.timed = timed;
 		}
 	}
 
 	/// <summary>Every event given, in order (for tests).</summary>
 	public static readonly List<LoggedEvent> LoggedEvents = new List<LoggedEvent>();
 
-	/// <summary>The key of the last startSession, or null if no session was started.</summary>
-	public static string SessionKey { get; private set; }
-
-	public static void startSession(string apiKey)
-	{
-		SessionKey = apiKey;
-	}
+	public static void startSession(string apiKey) { }
 
 	public static void logEvent(string eventName, bool isTimed)
 	{
-		LoggedEvents.Add(new LoggedEvent(eventName, null, isTimed));
+		LoggedEvents.Add(new LoggedEvent(eventName, null));
 	}
 
 	public static void logEventWithParameters(string eventName, Dictionary<string, string> parameters, bool isTimed)
 	{
-		LoggedEvents.Add(new LoggedEvent(eventName, parameters, isTimed));
+		LoggedEvents.Add(new LoggedEvent(eventName, parameters));
 	}
 }

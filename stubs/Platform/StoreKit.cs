@@ -12,7 +12,6 @@ using PlatformStandIns;
 
 public class StoreKitProduct
 {
-	public string productIdentifier;
 }
 
 public class StoreKitTransaction
@@ -86,7 +85,7 @@ public static class StoreKitBinding
 
 	public static void requestProductData(string[] productIdentifiers)
 	{
-		List<StoreKitProduct> products = productIdentifiers.Select(id => new StoreKitProduct { productIdentifier = id }).ToList();
+		List<StoreKitProduct> products = productIdentifiers.Select(id => new StoreKitProduct()).ToList();
 		StoreKitManager.Send(() => StoreKitManager.ProductListReceived(products));
 	}
 

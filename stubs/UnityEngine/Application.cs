@@ -18,16 +18,13 @@ namespace UnityEngine
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static string persistentDataPath = ".";
 		public static bool isEditor { get { return platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.WindowsEditor; } }
-		public static bool isPlaying { get { return true; } }
 
 		public static string loadedLevelName { get; internal set; } = "";
 		public static int loadedLevel { get; internal set; } = -1;
 		public static bool isLoadingLevel { get { return Engine.LevelPending; } }
 
 		public static void LoadLevel(string name) { Engine.RequestLevel(name, false, false); }
-		public static void LoadLevel(int index) { LoadLevel(Engine.Levels[index]); }
 		public static AsyncOperation LoadLevelAsync(string name) { return Engine.RequestLevel(name, false, true); }
-		public static AsyncOperation LoadLevelAsync(int index) { return LoadLevelAsync(Engine.Levels[index]); }
 
 		/// <summary>Opening a link: no browser here, the URL is logged.</summary>
 		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); LastOpenedURL = url; }
@@ -80,18 +77,10 @@ namespace UnityEngine
 		}
 
 		public static void Log(object message) { Write("", message); }
-		public static void Log(object message, Object context) { Write("", message); }
 		public static void LogWarning(object message) { Write("Warning: ", message); }
-		public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
 		public static void LogError(object message) { Write("Error: ", message); }
-		public static void LogError(object message, Object context) { Write("Error: ", message); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-		public static void Break() { }
 	}
 
 	public static class SystemInfo

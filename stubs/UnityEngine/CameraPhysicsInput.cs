@@ -6,8 +6,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-
 	public class Camera : Behaviour
 	{
 		public bool orthographic;
@@ -17,8 +15,6 @@ namespace UnityEngine
 		public float depth;
 		public int cullingMask = -1;
 		public Rect rect = new Rect(0, 0, 1, 1);
-		public Color backgroundColor = Color.black;
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 
 		public static Camera main
 		{
@@ -73,10 +69,8 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider;
-		public Vector3 point, normal;
 		public float distance;
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
 	}
 
 	public static class Physics
@@ -91,7 +85,6 @@ namespace UnityEngine
 		}
 
 		public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray, Mathf.Infinity, DefaultRaycastLayers); }
-		public static RaycastHit[] RaycastAll(Ray ray, float distance) { return RaycastAll(ray, distance, DefaultRaycastLayers); }
 		public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask)
 		{
 			List<RaycastHit> hits = new List<RaycastHit>();
@@ -103,20 +96,13 @@ namespace UnityEngine
 			}
 			return hits.OrderBy(h => h.distance).ToArray();
 		}
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, int layerMask) { return RaycastAll(new Ray(origin, direction), distance, layerMask); }
 
-		public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hit, float distance) { return Raycast(ray, out hit, distance, DefaultRaycastLayers); }
 		public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int layerMask)
 		{
 			RaycastHit[] hits = RaycastAll(ray, distance, layerMask);
 			hit = hits.FirstOrDefault();
 			return hits.Length > 0;
 		}
-		public static bool Raycast(Ray ray, float distance) { RaycastHit h; return Raycast(ray, out h, distance, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, float distance, int layerMask) { RaycastHit h; return Raycast(ray, out h, distance, layerMask); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance, int layerMask) { return Raycast(new Ray(origin, direction), out hit, distance, layerMask); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) { RaycastHit h; return Raycast(new Ray(origin, direction), out h, distance, layerMask); }
 
 		public static RaycastHit[] SphereCastAll(Ray ray, float radius, float distance, int layerMask)
 		{
@@ -127,12 +113,10 @@ namespace UnityEngine
 				b.Expand(radius * 2f);
 				float d;
 				if (b.IntersectRay(ray, out d) && d <= distance)
-					hits.Add(new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d) });
+					hits.Add(new RaycastHit { collider = c, distance = d });
 			}
 			return hits.OrderBy(h => h.distance).ToArray();
 		}
-		public static RaycastHit[] SphereCastAll(Ray ray, float radius, float distance) { return SphereCastAll(ray, radius, distance, DefaultRaycastLayers); }
-		public static RaycastHit[] SphereCastAll(Ray ray, float radius) { return SphereCastAll(ray, radius, Mathf.Infinity, DefaultRaycastLayers); }
 
 		public static Collider[] OverlapSphere(Vector3 position, float radius) { return OverlapSphere(position, radius, AllLayers); }
 		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
@@ -147,9 +131,7 @@ namespace UnityEngine
 	{
 		public int fingerId { get; internal set; }
 		public Vector2 position { get; internal set; }
-		public Vector2 deltaPosition { get; internal set; }
 		public float deltaTime { get; internal set; }
-		public int tapCount { get; internal set; }
 		public TouchPhase phase { get; internal set; }
 	}
 
@@ -209,7 +191,7 @@ namespace UnityEngine
 				else
 					f.phase = f.pos != f.prev ? TouchPhase.Moved : TouchPhase.Stationary;
 			}
-			current = fingers.Select(f => new Touch { fingerId = f.id, position = f.pos, deltaPosition = f.pos - f.prev, deltaTime = Time.deltaTime, tapCount = 1, phase = f.phase }).ToArray();
+			current = fingers.Select(f => new Touch { fingerId = f.id, position = f.pos, deltaTime = Time.deltaTime, phase = f.phase }).ToArray();
 			foreach (KeyCode k in keysDown)
 				keysHeld.Add(k);
 		}

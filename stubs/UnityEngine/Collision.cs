@@ -12,7 +12,6 @@ namespace UnityEngine
 		public Collider collider { get; internal set; }
 		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
 		public Transform transform { get { return rigidbody != null ? rigidbody.transform : collider.transform; } }
-		public GameObject gameObject { get { return transform.gameObject; } }
 	}
 
 	static class Contacts

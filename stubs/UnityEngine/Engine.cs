@@ -85,17 +85,6 @@ namespace UnityEngine
 
 		internal static void Register(GameObject go) { scene.Add(go); }
 		internal static List<GameObject> SceneObjects() { return scene; }
-
-		internal static Type FindType(string name)
-		{
-			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type t = a.GetType(name, false);
-				if (t != null)
-					return t;
-			}
-			return null;
-		}
 		#endregion
 
 		#region Messages
@@ -435,7 +424,7 @@ namespace UnityEngine
 
 		class WaitUntilTime { public float time; public int frame; }
 		class WaitNextFrame { public int frame; }
-		class WaitEndOfFrame { public int frame; }
+		class WaitEndOfFrame { }
 
 		static void Step(Coroutine c)
 		{
@@ -473,7 +462,7 @@ namespace UnityEngine
 				if (y is WaitForSeconds)
 					c.waitingOn = new WaitUntilTime { time = Time.time + ((WaitForSeconds)y).seconds, frame = Time.frameCount };
 				else if (y is WaitForEndOfFrame)
-					c.waitingOn = new WaitEndOfFrame { frame = Time.frameCount };
+					c.waitingOn = new WaitEndOfFrame();
 				else if (y is Coroutine || y is AsyncOperation || y is IWaitable)
 					c.waitingOn = y;
 				else
@@ -529,10 +518,6 @@ namespace UnityEngine
 		internal static void CancelInvoke(MonoBehaviour owner, string method)
 		{
 			invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-		}
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return invokes.Any(i => i.owner == (object)owner && i.method == method);
 		}
 
 		static void RunInvokes()

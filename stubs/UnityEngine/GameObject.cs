@@ -15,7 +15,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] componentTypes)
 		{
 			this.name = name;
@@ -80,17 +79,13 @@ namespace UnityEngine
 			return c;
 		}
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-		public Component AddComponent(string className) { return AddComponent(Engine.FindType(className)); }
 
 		public Component GetComponent(Type type) { return components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c)); }
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-		public Component GetComponent(string type) { Type t = Engine.FindType(type); return t == null ? null : GetComponent(t); }
 		public Component[] GetComponents(Type type) { return components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray(); }
-		public T[] GetComponents<T>() { return GetComponents(typeof(T)).Cast<T>().ToArray(); }
 
 		public Component GetComponentInChildren(Type type) { return GetComponentsInChildren(type, false).FirstOrDefault(); }
 		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T)); }
-		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
 		{
 			return transform.SelfAndDescendants()
@@ -103,12 +98,7 @@ namespace UnityEngine
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public Animation animation { get { return GetComponent<Animation>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
-		public bool CompareTag(string t) { return tag == t; }
 		/// <summary>Poses the object as the clip would at that time: nothing moves here.</summary>
 		public void SampleAnimation(AnimationClip clip, float time) { }
 		#endregion

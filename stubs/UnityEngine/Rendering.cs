@@ -27,7 +27,6 @@ namespace UnityEngine
 		public bool enabled { get { return enabledValue; } set { enabledValue = value; } }
 
 		public Material sharedMaterial { get { return mats.Length > 0 ? mats[0] : null; } set { if (mats.Length == 0) mats = new Material[1]; mats[0] = value; } }
-		public Material[] sharedMaterials { get { return mats; } set { mats = value ?? new Material[0]; } }
 		// Like Unity, reading material gives this renderer its own copy.
 		public Material material
 		{
@@ -46,7 +45,6 @@ namespace UnityEngine
 			set { sharedMaterial = value; ownMaterial = true; }
 		}
 		[NonSerialized] bool ownMaterial;
-		public Material[] materials { get { return mats; } set { sharedMaterials = value; } }
 
 		public virtual Bounds bounds { get { return BoundsUtil.ToWorld(transform, LocalBounds()); } }
 		internal virtual Bounds LocalBounds()
@@ -67,27 +65,18 @@ namespace UnityEngine
 	public class MeshFilter : Component
 	{
 		public Mesh sharedMesh;
-		public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
 	}
 
 	public struct CombineInstance
 	{
 		public Mesh mesh;
 		public int subMeshIndex;
-		public Matrix4x4 transform;
-	}
-
-	public struct Matrix4x4
-	{
-		public static Matrix4x4 identity { get { return new Matrix4x4(); } }
 	}
 
 	public class Mesh : Object
 	{
 		public Vector3[] vertices = new Vector3[0];
 		public Vector2[] uv = new Vector2[0];
-		public int[] triangles = new int[0];
-		public Color[] colors = new Color[0];
 		Bounds? explicitBounds;
 
 		public Bounds bounds
@@ -103,7 +92,6 @@ namespace UnityEngine
 			}
 			set { explicitBounds = value; }
 		}
-		public void Clear() { vertices = new Vector3[0]; uv = new Vector2[0]; triangles = new int[0]; }
 		public int subMeshCount = 1;
 		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices) { CombineMeshes(combine); }
 		public void CombineMeshes(CombineInstance[] combine)
@@ -136,7 +124,7 @@ namespace UnityEngine
 			float d;
 			if (!bounds.IntersectRay(ray, out d) || d > distance)
 				return false;
-			hitInfo = new RaycastHit { collider = this, distance = d, point = ray.GetPoint(d) };
+			hitInfo = new RaycastHit { collider = this, distance = d };
 			return true;
 		}
 	}
@@ -163,14 +151,10 @@ namespace UnityEngine
 	{
 		public Vector3 velocity, angularVelocity;
 		public bool isKinematic, useGravity = true;
-		public float mass = 1f, drag;
+		public float mass = 1f;
 		public RigidbodyConstraints constraints;
 		public RigidbodyInterpolation interpolation;
 
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-
-		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
 			if (isKinematic)
@@ -180,8 +164,6 @@ namespace UnityEngine
 			else if (mode == ForceMode.Impulse)
 				velocity += force / mass;
 		}
-		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
-		public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
 		public void AddTorque(float x, float y, float z, ForceMode mode) { AddTorque(new Vector3(x, y, z), mode); }
 		public void AddTorque(Vector3 torque, ForceMode mode)
 		{

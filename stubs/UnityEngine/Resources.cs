@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Text;
 
 namespace UnityEngine
@@ -17,7 +16,6 @@ namespace UnityEngine
 		internal static void ClearCache() { cache.Clear(); }
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
-		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
 		public static Object Load(string path, Type systemTypeInstance)
 		{
@@ -81,32 +79,20 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		readonly byte[] data;
-		public TextAsset() : this(new byte[0]) { }
 		internal TextAsset(byte[] data) { this.data = data; }
-		public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text); }
 		public string text { get { return Encoding.UTF8.GetString(data).TrimStart('\uFEFF'); } }
 		public byte[] bytes { get { return data; } }
 	}
 
-	public class Texture : Object
-	{
-		public int width, height;
-		public TextureWrapMode wrapMode;
-	}
-
-	public enum TextureWrapMode { Repeat, Clamp }
-	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public class Texture : Object { }
 
 	public class Texture2D : Texture
 	{
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
-		public void Apply() { }
+		public Texture2D(int width, int height) { }
 	}
 
 	public class Shader : Object
 	{
-		public static Shader Find(string name) { return new Shader { name = name }; }
 	}
 
 	public class Material : Object
@@ -138,8 +124,6 @@ namespace UnityEngine
 		public Texture GetTexture(string property) { Texture t; return textures.TryGetValue(property, out t) ? t : null; }
 		public void SetTextureOffset(string property, Vector2 o) { offsets[property] = o; }
 		public Vector2 GetTextureOffset(string property) { Vector2 o; return offsets.TryGetValue(property, out o) ? o : Vector2.zero; }
-		public void SetFloat(string property, float f) { floats[property] = f; }
-		public float GetFloat(string property) { float f; return floats.TryGetValue(property, out f) ? f : 0f; }
 	}
 
 	/// <summary>Sound is not played here: a clip keeps its name and lasts one second.</summary>

@@ -13,13 +13,10 @@ namespace UnityEngine
 	{
 		internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
 		public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
-		public void AddField(string fieldName, int value) { AddField(fieldName, value.ToString()); }
 	}
 
 	public class AssetBundle : Object
 	{
-		public Object Load(string name) { return null; }
-		public void Unload(bool unloadAllLoadedObjects) { }
 	}
 
 	public class WWW : IDisposable, IWaitable
@@ -58,7 +55,6 @@ namespace UnityEngine
 		}
 
 		public bool isDone { get { return request.IsCompleted; } }
-		public float progress { get { return isDone ? 1f : 0f; } }
 		public string error { get { return isDone ? failure : null; } }
 		public byte[] bytes { get { return isDone ? request.Result : new byte[0]; } }
 		public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }

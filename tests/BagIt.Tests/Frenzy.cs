@@ -1,10 +1,7 @@
 // Frenzy the way the player joins it: the main menu's Play, then Challenge. A returning player's earlier rounds (the
 // frenzy shift's successful playthroughs) and coins are in the save before they tap; the round's chances of gold
 // groceries and time bonuses are set where a test needs them certain.
-using System;
-using BagIt.Player;
 using UnityEngine;
-using Xunit;
 using static BagIt.Tests.Game;
 
 namespace BagIt.Tests

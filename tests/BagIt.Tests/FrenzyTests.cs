@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using BagIt.Player;
 using UnityEngine;
 using Xunit;
 using static BagIt.Tests.Game;

@@ -1,6 +1,5 @@
 // The player's hands for the frontend tests: start the game (quitting the one before, as a player would), tap
 // what shows on the screen, press keys, and wait for what runs on the wall clock (fades, the server).
-using System;
 using System.IO;
 using BagIt.Player;
 using UnityEngine;

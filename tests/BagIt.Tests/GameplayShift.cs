@@ -1,9 +1,7 @@
 // Plays a shift the way the player joins it: boots the game, loads a shift of a pack straight from the frontend
 // (pack select comes from its own work), taps play on the intro, and drags groceries with a finger into the bag.
-using System;
 using BagIt.Player;
 using UnityEngine;
-using Xunit;
 using static BagIt.Tests.Game;
 
 namespace BagIt.Tests

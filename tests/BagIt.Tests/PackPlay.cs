@@ -1,7 +1,5 @@
 // The steps of the pack tests: the frontend reached as a player does (boot, Play, Classic), taps by object name,
 // and the errors a run may meet while other areas' prefabs are still missing.
-using System;
-using BagIt.Player;
 using UnityEngine;
 using Xunit;
 using static BagIt.Tests.Game;
