@@ -4,140 +4,43 @@
 // shakes Crash, CrashRotation, ShakeRotation and PunchScale, which end where they began.
 using UnityEngine;
 
-public class AnimatePosition : EZVectorAnimation
+public class AnimatePosition : EZVectorAnimation<AnimatePosition>
 {
 	protected override Vector3 Value { get { return target.transform.localPosition; } set { target.transform.localPosition = value; } }
-
-	public static AnimatePosition Do(GameObject go, ANIM_MODE mode, Vector3 dest, Interpolator interp, float dur, float delay = 0f, CompletionDelegate startDel = null, CompletionDelegate endDel = null)
-	{
-		AnimatePosition a = new AnimatePosition();
-		a.Setup(go, mode, false, Vector3.zero, dest, interp, dur, delay, startDel, endDel);
-		return a;
-	}
-	public static AnimatePosition Do(GameObject go, ANIM_MODE mode, Vector3 start, Vector3 dest, Interpolator interp, float dur, float delay = 0f, CompletionDelegate startDel = null, CompletionDelegate endDel = null)
-	{
-		AnimatePosition a = new AnimatePosition();
-		a.Setup(go, mode, true, start, dest, interp, dur, delay, startDel, endDel);
-		return a;
-	}
 }
 
-public class AnimateScale : EZVectorAnimation
+public class AnimateScale : EZVectorAnimation<AnimateScale>
 {
 	protected override Vector3 Value { get { return target.transform.localScale; } set { target.transform.localScale = value; } }
-
-	public static AnimateScale Do(GameObject go, ANIM_MODE mode, Vector3 dest, Interpolator interp, float dur, float delay = 0f, CompletionDelegate startDel = null, CompletionDelegate endDel = null)
-	{
-		AnimateScale a = new AnimateScale();
-		a.Setup(go, mode, false, Vector3.zero, dest, interp, dur, delay, startDel, endDel);
-		return a;
-	}
-	public static AnimateScale Do(GameObject go, ANIM_MODE mode, Vector3 start, Vector3 dest, Interpolator interp, float dur, float delay = 0f, CompletionDelegate startDel = null, CompletionDelegate endDel = null)
-	{
-		AnimateScale a = new AnimateScale();
-		a.Setup(go, mode, true, start, dest, interp, dur, delay, startDel, endDel);
-		return a;
-	}
 }
 
-public class AnimateRotation : EZVectorAnimation
+public class AnimateRotation : EZVectorAnimation<AnimateRotation>
 {
 	protected override Vector3 Value { get { return target.transform.localEulerAngles; } set { target.transform.localEulerAngles = value; } }
-
-	public static AnimateRotation Do(GameObject go, ANIM_MODE mode, Vector3 dest, Interpolator interp, float dur, float delay = 0f, CompletionDelegate startDel = null, CompletionDelegate endDel = null)
-	{
-		AnimateRotation a = new AnimateRotation();
-		a.Setup(go, mode, false, Vector3.zero, dest, interp, dur, delay, startDel, endDel);
-		return a;
-	}
-	public static AnimateRotation Do(GameObject go, ANIM_MODE mode, Vector3 start, Vector3 dest, Interpolator interp, float dur, float delay = 0f, CompletionDelegate startDel = null, CompletionDelegate endDel = null)
-	{
-		AnimateRotation a = new AnimateRotation();
-		a.Setup(go, mode, true, start, dest, interp, dur, delay, startDel, endDel);
-		return a;
-	}
 }
 
-public class FadeSprite : EZColorAnimation
+public class FadeSprite : EZColorAnimation<FadeSprite, SpriteRoot>
 {
-	protected SpriteRoot sprite;
-	protected override bool TargetGone { get { return sprite == null; } }
-	protected override Color Value { get { return sprite.Color; } set { sprite.SetColor(value); } }
-
-	public static FadeSprite Do(SpriteRoot s, ANIM_MODE mode, Color dest, Interpolator interp, float dur, float delay = 0f, CompletionDelegate startDel = null, CompletionDelegate endDel = null)
-	{
-		FadeSprite a = new FadeSprite { sprite = s };
-		a.Setup(mode, false, Color.clear, dest, interp, dur, delay, startDel, endDel);
-		return a;
-	}
-	public static FadeSprite Do(SpriteRoot s, ANIM_MODE mode, Color start, Color dest, Interpolator interp, float dur, float delay = 0f, CompletionDelegate startDel = null, CompletionDelegate endDel = null)
-	{
-		FadeSprite a = new FadeSprite { sprite = s };
-		a.Setup(mode, true, start, dest, interp, dur, delay, startDel, endDel);
-		return a;
-	}
+	protected override Color Value { get { return target.Color; } set { target.SetColor(value); } }
 }
 
-public class FadeSpriteAlpha : FadeSprite
+public class FadeSpriteAlpha : EZColorAnimation<FadeSpriteAlpha, SpriteRoot>
 {
 	protected override Color Value
 	{
-		get { return sprite.Color; }
-		set { Color c = sprite.Color; c.a = value.a; sprite.SetColor(c); }
-	}
-
-	public static new FadeSpriteAlpha Do(SpriteRoot s, ANIM_MODE mode, Color dest, Interpolator interp, float dur, float delay = 0f, CompletionDelegate startDel = null, CompletionDelegate endDel = null)
-	{
-		FadeSpriteAlpha a = new FadeSpriteAlpha { sprite = s };
-		a.Setup(mode, false, Color.clear, dest, interp, dur, delay, startDel, endDel);
-		return a;
-	}
-	public static new FadeSpriteAlpha Do(SpriteRoot s, ANIM_MODE mode, Color start, Color dest, Interpolator interp, float dur, float delay = 0f, CompletionDelegate startDel = null, CompletionDelegate endDel = null)
-	{
-		FadeSpriteAlpha a = new FadeSpriteAlpha { sprite = s };
-		a.Setup(mode, true, start, dest, interp, dur, delay, startDel, endDel);
-		return a;
+		get { return target.Color; }
+		set { Color c = target.Color; c.a = value.a; target.SetColor(c); }
 	}
 }
 
-public class FadeText : EZColorAnimation
+public class FadeText : EZColorAnimation<FadeText, SpriteText>
 {
-	SpriteText text;
-	protected override bool TargetGone { get { return text == null; } }
-	protected override Color Value { get { return text.Color; } set { text.SetColor(value); } }
-
-	public static FadeText Do(SpriteText t, ANIM_MODE mode, Color dest, Interpolator interp, float dur, float delay = 0f, CompletionDelegate startDel = null, CompletionDelegate endDel = null)
-	{
-		FadeText a = new FadeText { text = t };
-		a.Setup(mode, false, Color.clear, dest, interp, dur, delay, startDel, endDel);
-		return a;
-	}
-	public static FadeText Do(SpriteText t, ANIM_MODE mode, Color start, Color dest, Interpolator interp, float dur, float delay = 0f, CompletionDelegate startDel = null, CompletionDelegate endDel = null)
-	{
-		FadeText a = new FadeText { text = t };
-		a.Setup(mode, true, start, dest, interp, dur, delay, startDel, endDel);
-		return a;
-	}
+	protected override Color Value { get { return target.Color; } set { target.SetColor(value); } }
 }
 
-public class FadeMaterial : EZColorAnimation
+public class FadeMaterial : EZColorAnimation<FadeMaterial, Material>
 {
-	Material material;
-	protected override bool TargetGone { get { return material == null; } }
-	protected override Color Value { get { return material.color; } set { material.color = value; } }
-
-	public static FadeMaterial Do(Material m, ANIM_MODE mode, Color dest, Interpolator interp, float dur, float delay = 0f, CompletionDelegate startDel = null, CompletionDelegate endDel = null)
-	{
-		FadeMaterial a = new FadeMaterial { material = m };
-		a.Setup(mode, false, Color.clear, dest, interp, dur, delay, startDel, endDel);
-		return a;
-	}
-	public static FadeMaterial Do(Material m, ANIM_MODE mode, Color start, Color dest, Interpolator interp, float dur, float delay = 0f, CompletionDelegate startDel = null, CompletionDelegate endDel = null)
-	{
-		FadeMaterial a = new FadeMaterial { material = m };
-		a.Setup(mode, true, start, dest, interp, dur, delay, startDel, endDel);
-		return a;
-	}
+	protected override Color Value { get { return target.color; } set { target.color = value; } }
 }
 
 /// <summary>Shakes the position by up to magnitude, dying down over the duration.</summary>
@@ -148,9 +51,7 @@ public class Crash : EZShakeAnimation
 
 	public static Crash Do(GameObject go, Vector3 mag, float dur, float delay, CompletionDelegate startDel = null, CompletionDelegate endDel = null)
 	{
-		Crash a = new Crash();
-		a.Setup(go, mag, dur, delay, startDel, endDel);
-		return a;
+		return Start(new Crash(), go, mag, dur, delay, startDel, endDel);
 	}
 }
 
@@ -163,9 +64,7 @@ public class CrashRotation : EZShakeAnimation
 
 	public static CrashRotation Do(GameObject go, Vector3 mag, Vector3 oscillations, float dur, float delay, CompletionDelegate startDel = null, CompletionDelegate endDel = null)
 	{
-		CrashRotation a = new CrashRotation { oscillations = oscillations };
-		a.Setup(go, mag, dur, delay, startDel, endDel);
-		return a;
+		return Start(new CrashRotation { oscillations = oscillations }, go, mag, dur, delay, startDel, endDel);
 	}
 }
 
@@ -178,9 +77,7 @@ public class ShakeRotation : EZShakeAnimation
 
 	public static ShakeRotation Do(GameObject go, Vector3 mag, float oscillations, float dur, float delay, CompletionDelegate startDel = null, CompletionDelegate endDel = null)
 	{
-		ShakeRotation a = new ShakeRotation { oscillations = oscillations };
-		a.Setup(go, mag, dur, delay, startDel, endDel);
-		return a;
+		return Start(new ShakeRotation { oscillations = oscillations }, go, mag, dur, delay, startDel, endDel);
 	}
 }
 
@@ -192,8 +89,6 @@ public class PunchScale : EZShakeAnimation
 
 	public static PunchScale Do(GameObject go, Vector3 mag, float dur, float delay, CompletionDelegate startDel = null, CompletionDelegate endDel = null)
 	{
-		PunchScale a = new PunchScale();
-		a.Setup(go, mag, dur, delay, startDel, endDel);
-		return a;
+		return Start(new PunchScale(), go, mag, dur, delay, startDel, endDel);
 	}
 }

@@ -178,77 +178,67 @@ class EZAnimator : MonoBehaviour
 	}
 }
 
-/// <summary>A tween of a Vector3 (position, scale, rotation) between a start and an end value.</summary>
-public abstract class EZVectorAnimation : EZAnimation
+/// <summary>A tween A of a value T of its target O (a Vector3 of a GameObject, a Color of a sprite, text or
+/// material) from a start to an end value, started with A.Do.</summary>
+public abstract class EZTween<A, O, T> : EZAnimation where A : EZTween<A, O, T>, new() where O : UnityEngine.Object where T : struct
 {
-	protected GameObject target;
+	protected O target;
 	ANIM_MODE mode;
-	Vector3 start, end;
-	bool hasStart;
+	T? from;
+	T start, end;
 
-	protected abstract Vector3 Value { get; set; }
-	protected override bool TargetGone { get { return target == null; } }
+	protected abstract T Value { get; set; }
+	protected abstract T Plus(T a, T b);
+	protected abstract T Lerp(T a, T b, float p);
+	protected override bool TargetGone { get { return (UnityEngine.Object)target == null; } }
 
-	protected void Setup(GameObject go, ANIM_MODE m, bool twoValues, Vector3 from, Vector3 to, Interpolator interp, float dur, float del, CompletionDelegate s, CompletionDelegate e)
+	/// <summary>Without a start value the tween starts from the target's value when it starts moving.</summary>
+	public static A Do(O o, ANIM_MODE mode, T dest, Interpolator interp, float dur, float delay = 0f, CompletionDelegate startDel = null, CompletionDelegate endDel = null)
 	{
-		target = go;
-		mode = m;
-		hasStart = twoValues;
-		start = from;
-		end = to;
-		Begin(dur, del, interp, s, e);
+		return Start(o, mode, null, dest, interp, dur, delay, startDel, endDel);
+	}
+	public static A Do(O o, ANIM_MODE mode, T start, T dest, Interpolator interp, float dur, float delay = 0f, CompletionDelegate startDel = null, CompletionDelegate endDel = null)
+	{
+		return Start(o, mode, start, dest, interp, dur, delay, startDel, endDel);
+	}
+
+	static A Start(O o, ANIM_MODE m, T? from, T to, Interpolator interp, float dur, float del, CompletionDelegate s, CompletionDelegate e)
+	{
+		A anim = new A();
+		anim.target = o;
+		anim.mode = m;
+		anim.from = from;
+		anim.end = to;
+		anim.Begin(dur, del, interp, s, e);
+		return anim;
 	}
 
 	protected override void Capture()
 	{
-		Vector3 current = Value;
-		if (!hasStart && mode == ANIM_MODE.From)
+		T current = Value;
+		if (from == null && mode == ANIM_MODE.From)
 		{
 			start = end;
 			end = current;
 			return;
 		}
-		Vector3 from = hasStart ? start : current;
-		end = mode == ANIM_MODE.By ? from + end : end;
-		start = from;
+		start = from ?? current;
+		end = mode == ANIM_MODE.By ? Plus(start, end) : end;
 	}
 
-	protected override void Apply(float p) { Value = start + (end - start) * p; }
+	protected override void Apply(float p) { Value = Lerp(start, end, p); }
 }
 
-/// <summary>A tween of a Color between a start and an end value.</summary>
-public abstract class EZColorAnimation : EZAnimation
+public abstract class EZVectorAnimation<A> : EZTween<A, GameObject, Vector3> where A : EZVectorAnimation<A>, new()
 {
-	ANIM_MODE mode;
-	Color start, end;
-	bool hasStart;
+	protected override Vector3 Plus(Vector3 a, Vector3 b) { return a + b; }
+	protected override Vector3 Lerp(Vector3 a, Vector3 b, float p) { return a + (b - a) * p; }
+}
 
-	protected abstract Color Value { get; set; }
-
-	protected void Setup(ANIM_MODE m, bool twoValues, Color from, Color to, Interpolator interp, float dur, float del, CompletionDelegate s, CompletionDelegate e)
-	{
-		mode = m;
-		hasStart = twoValues;
-		start = from;
-		end = to;
-		Begin(dur, del, interp, s, e);
-	}
-
-	protected override void Capture()
-	{
-		Color current = Value;
-		if (!hasStart && mode == ANIM_MODE.From)
-		{
-			start = end;
-			end = current;
-			return;
-		}
-		Color from = hasStart ? start : current;
-		end = mode == ANIM_MODE.By ? from + end : end;
-		start = from;
-	}
-
-	protected override void Apply(float p) { Value = start + (end - start) * p; }
+public abstract class EZColorAnimation<A, O> : EZTween<A, O, Color> where A : EZColorAnimation<A, O>, new() where O : UnityEngine.Object
+{
+	protected override Color Plus(Color a, Color b) { return a + b; }
+	protected override Color Lerp(Color a, Color b, float p) { return a + (b - a) * p; }
 }
 
 /// <summary>A shake or punch of a Vector3 around its value at the start; it ends back at that value.</summary>
@@ -262,11 +252,12 @@ public abstract class EZShakeAnimation : EZAnimation
 	/// <summary>The offset from the base value at progress p (zero at p = 1).</summary>
 	protected abstract Vector3 Offset(float p);
 
-	protected void Setup(GameObject go, Vector3 mag, float dur, float del, CompletionDelegate s, CompletionDelegate e)
+	protected static A Start<A>(A anim, GameObject go, Vector3 mag, float dur, float del, CompletionDelegate s, CompletionDelegate e) where A : EZShakeAnimation
 	{
-		target = go;
-		magnitude = mag;
-		Begin(dur, del, linear, s, e);
+		anim.target = go;
+		anim.magnitude = mag;
+		anim.Begin(dur, del, linear, s, e);
+		return anim;
 	}
 
 	protected override void Capture() { baseValue = Value; }

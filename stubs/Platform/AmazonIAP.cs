@@ -3,41 +3,16 @@
 // back (ProductListReceived with the ids asked for, comma-separated, and true); every purchase answers
 // ProductPurchased(productId, false).
 using System;
-using UnityEngine;
 using PlatformStandIns;
 
-public class AmazonIAPManager : MonoBehaviour, IAnswering
+public class AmazonIAPManager : AnsweringManager<AmazonIAPManager>
 {
-	internal const string ObjectName = "AmazonIAPManager";
-
 	public static event Action<string, bool> ProductListReceived;
 	public static event Action<string, bool> ProductPurchased;
 	public static event Action<string, bool> ProductDataReceived;
 
-	readonly Answers answers = new Answers();
-	Answers IAnswering.Answers { get { return answers; } }
-
-	void Update()
-	{
-		answers.Deliver();
-	}
-
-	internal static void Send(Action answer)
-	{
-		Answers.Send<AmazonIAPManager>(ObjectName, answer);
-	}
-
-	internal static void ListReceived(string productList, bool success)
-	{
-		if (ProductListReceived != null)
-			ProductListReceived(productList, success);
-	}
-
-	internal static void Purchased(string productId, bool success)
-	{
-		if (ProductPurchased != null)
-			ProductPurchased(productId, success);
-	}
+	internal static void ListReceived(string productList, bool success) { ProductListReceived?.Invoke(productList, success); }
+	internal static void Purchased(string productId, bool success) { ProductPurchased?.Invoke(productId, success); }
 }
 
 public static class AmazonIAP

@@ -5,13 +5,10 @@
 // (transactionsRestoredEvent with no purchase before it). Only a test's call IABAndroid.AnswerPaidForTest(productId)
 // makes the next purchase of that product answer purchaseSucceededEvent.
 using System;
-using UnityEngine;
 using PlatformStandIns;
 
-public class IABAndroidManager : MonoBehaviour, IAnswering
+public class IABAndroidManager : AnsweringManager<IABAndroidManager>
 {
-	internal const string ObjectName = "IABAndroidManager";
-
 	public static event Action<bool> billingSupportedEvent;
 	public static event Action<string, string> purchaseSucceededEvent;
 	public static event Action<string, string> purchaseFailedEvent;
@@ -20,42 +17,10 @@ public class IABAndroidManager : MonoBehaviour, IAnswering
 	public static event Action transactionsRestoredEvent;
 	public static event Action<string> transactionRestoreFailedEvent;
 
-	readonly Answers answers = new Answers();
-	Answers IAnswering.Answers { get { return answers; } }
-
-	void Update()
-	{
-		answers.Deliver();
-	}
-
-	internal static void Send(Action answer)
-	{
-		Answers.Send<IABAndroidManager>(ObjectName, answer);
-	}
-
-	internal static void BillingSupported(bool supported)
-	{
-		if (billingSupportedEvent != null)
-			billingSupportedEvent(supported);
-	}
-
-	internal static void PurchaseSucceeded(string productId, string payload)
-	{
-		if (purchaseSucceededEvent != null)
-			purchaseSucceededEvent(productId, payload);
-	}
-
-	internal static void PurchaseCancelled(string productId, string payload)
-	{
-		if (purchaseCancelledEvent != null)
-			purchaseCancelledEvent(productId, payload);
-	}
-
-	internal static void TransactionsRestored()
-	{
-		if (transactionsRestoredEvent != null)
-			transactionsRestoredEvent();
-	}
+	internal static void BillingSupported(bool supported) { billingSupportedEvent?.Invoke(supported); }
+	internal static void PurchaseSucceeded(string productId, string payload) { purchaseSucceededEvent?.Invoke(productId, payload); }
+	internal static void PurchaseCancelled(string productId, string payload) { purchaseCancelledEvent?.Invoke(productId, payload); }
+	internal static void TransactionsRestored() { transactionsRestoredEvent?.Invoke(); }
 }
 
 public static class IABAndroid
@@ -64,7 +29,7 @@ public static class IABAndroid
 	/// IABAndroidManager object that the game creates when its store starts.</summary>
 	public static void AnswerPaidForTest(string productId)
 	{
-		Answers.MarkPaid<IABAndroidManager>(IABAndroidManager.ObjectName, productId);
+		IABAndroidManager.MarkPaid(productId);
 	}
 
 	public static void init(string publicKey)
@@ -74,11 +39,8 @@ public static class IABAndroid
 
 	public static void purchaseProduct(string productId)
 	{
-		Answers answers = Answers.Of<IABAndroidManager>(IABAndroidManager.ObjectName);
-		if (answers != null && answers.TakePaid(productId))
-			IABAndroidManager.Send(() => IABAndroidManager.PurchaseSucceeded(productId, string.Empty));
-		else
-			IABAndroidManager.Send(() => IABAndroidManager.PurchaseCancelled(productId, string.Empty));
+		IABAndroidManager.SendPurchase(productId, () => IABAndroidManager.PurchaseSucceeded(productId, string.Empty),
+			() => IABAndroidManager.PurchaseCancelled(productId, string.Empty));
 	}
 
 	public static void restoreTransactions()

@@ -1,31 +1,28 @@
 // Not a plug-in: how the store and SDK stand-ins of this folder answer. A native plug-in never answers inside
 // the call that asked; it answers later, through the GameObject that carries its manager, found by name as
-// UnitySendMessage finds it. So each answer is queued on that manager and delivered, in order, by its Update on
-// a later frame. With no such object in the scene the answer is lost (and logged). The one-shot "paid" marks
-// that a test sets (AnswerPaidForTest) live on the same manager, so they end with it.
+// UnitySendMessage finds it (the object is named after the manager's class). So each answer is queued on that
+// manager and delivered, in order, by its Update on a later frame. With no such object in the scene the answer is
+// lost (and logged). The one-shot "paid" marks that a test sets (AnswerPaidForTest) live on the same manager, so
+// they end with it.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 namespace PlatformStandIns
 {
-	internal interface IAnswering
-	{
-		Answers Answers { get; }
-	}
-
-	internal sealed class Answers
+	/// <summary>The base of a manager M that answers are queued on and delivered by.</summary>
+	public abstract class AnsweringManager<M> : MonoBehaviour where M : AnsweringManager<M>
 	{
 		readonly List<KeyValuePair<int, Action>> queue = new List<KeyValuePair<int, Action>>();
-		readonly HashSet<string> paidForTest = new HashSet<string>();
+		internal readonly HashSet<string> paidForTest = new HashSet<string>();
 
 		internal void Post(Action answer)
 		{
 			queue.Add(new KeyValuePair<int, Action>(Time.frameCount, answer));
 		}
 
-		/// <summary>Delivers, in order, the answers posted before this frame.</summary>
-		internal void Deliver()
+		// Delivers, in order, the answers posted before this frame.
+		void Update()
 		{
 			while (queue.Count > 0 && queue[0].Key < Time.frameCount)
 			{
@@ -35,43 +32,36 @@ namespace PlatformStandIns
 			}
 		}
 
-		internal void MarkPaid(string productId)
+		/// <summary>The manager on the active object named after M, or null.</summary>
+		internal static M Find()
 		{
-			paidForTest.Add(productId);
+			GameObject go = GameObject.Find(typeof(M).Name);
+			return go == null ? null : go.GetComponent<M>();
 		}
 
-		/// <summary>True once for a product a test marked paid; false for every other purchase.</summary>
-		internal bool TakePaid(string productId)
+		internal static void Send(Action answer)
 		{
-			return productId != null && paidForTest.Remove(productId);
+			M manager = Find();
+			if (manager == null)
+				Debug.Log("Platform stand-in: no " + typeof(M).Name + " object in the scene; its answer is lost.");
+			else
+				manager.Post(answer);
 		}
 
-		/// <summary>The answers of the manager T on the active object named objectName, or null.</summary>
-		internal static Answers Of<T>(string objectName) where T : Component
+		/// <summary>Sends paid once for a product a test marked paid, unpaid for every other purchase.</summary>
+		internal static void SendPurchase(string productId, Action paid, Action unpaid)
 		{
-			GameObject go = GameObject.Find(objectName);
-			IAnswering receiver = go == null ? null : go.GetComponent<T>() as IAnswering;
-			return receiver == null ? null : receiver.Answers;
-		}
-
-		internal static void Send<T>(string objectName, Action answer) where T : Component
-		{
-			Answers answers = Of<T>(objectName);
-			if (answers == null)
-			{
-				Debug.Log("Platform stand-in: no " + objectName + " object in the scene; its answer is lost.");
-				return;
-			}
-			answers.Post(answer);
+			M manager = Find();
+			Send(manager != null && manager.paidForTest.Remove(productId) ? paid : unpaid);
 		}
 
 		/// <summary>The test hook's work: marks productId paid on the manager, which must exist already.</summary>
-		internal static void MarkPaid<T>(string objectName, string productId) where T : Component
+		internal static void MarkPaid(string productId)
 		{
-			Answers answers = Of<T>(objectName);
-			if (answers == null)
-				throw new InvalidOperationException("No " + objectName + " object yet: the game creates it when its store starts (MoneyManager.Init).");
-			answers.MarkPaid(productId);
+			M manager = Find();
+			if (manager == null)
+				throw new InvalidOperationException("No " + typeof(M).Name + " object yet: the game creates it when its store starts (MoneyManager.Init).");
+			manager.paidForTest.Add(productId);
 		}
 	}
 }

@@ -9,66 +9,32 @@ using System;
 using UnityEngine;
 using PlatformStandIns;
 
-public class SkyNetSDKController : MonoBehaviour, IAnswering
+public class SkyNetSDKController : AnsweringManager<SkyNetSDKController>
 {
-	internal const string ObjectName = "SkyNetSDKController";
-
 	public static event Action<string> __loggedIn;
 	public static event Action<string> __loggedOut;
 	public static event Action<string> __productsSynced;
 	public static event Action<string> __productPurchased;
 	public static event Action<string> __dashboardDisappear;
 
-	readonly Answers answers = new Answers();
-	Answers IAnswering.Answers { get { return answers; } }
 	internal bool playerSignedIn;
-
-	void Update()
-	{
-		answers.Deliver();
-	}
-
-	internal static SkyNetSDKController Find()
-	{
-		GameObject go = GameObject.Find(ObjectName);
-		return go == null ? null : go.GetComponent<SkyNetSDKController>();
-	}
 
 	internal static SkyNetSDKController FindOrCreate()
 	{
 		SkyNetSDKController controller = Find();
 		if (controller == null)
 		{
-			GameObject go = new GameObject(ObjectName);
+			GameObject go = new GameObject(typeof(SkyNetSDKController).Name);
 			DontDestroyOnLoad(go);
 			controller = go.AddComponent<SkyNetSDKController>();
 		}
 		return controller;
 	}
 
-	internal static void LoggedIn(string data)
-	{
-		if (__loggedIn != null)
-			__loggedIn(data);
-	}
-
-	internal static void ProductsSynced(string data)
-	{
-		if (__productsSynced != null)
-			__productsSynced(data);
-	}
-
-	internal static void ProductPurchased(string data)
-	{
-		if (__productPurchased != null)
-			__productPurchased(data);
-	}
-
-	internal static void DashboardDisappear(string data)
-	{
-		if (__dashboardDisappear != null)
-			__dashboardDisappear(data);
-	}
+	internal static void LoggedIn(string data) { __loggedIn?.Invoke(data); }
+	internal static void ProductsSynced(string data) { __productsSynced?.Invoke(data); }
+	internal static void ProductPurchased(string data) { __productPurchased?.Invoke(data); }
+	internal static void DashboardDisappear(string data) { __dashboardDisappear?.Invoke(data); }
 }
 
 public static class SkyNet
@@ -78,12 +44,12 @@ public static class SkyNet
 	public static void AnswerPaidForTest(string productId)
 	{
 		SkyNetSDKController controller = SkyNetSDKController.FindOrCreate();
-		((IAnswering)controller).Answers.MarkPaid(productId);
+		controller.paidForTest.Add(productId);
 		if (!controller.playerSignedIn)
 		{
 			controller.playerSignedIn = true;
-			((IAnswering)controller).Answers.Post(() => SkyNetSDKController.LoggedIn(string.Empty));
-			((IAnswering)controller).Answers.Post(() => SkyNetSDKController.ProductsSynced(string.Empty));
+			controller.Post(() => SkyNetSDKController.LoggedIn(string.Empty));
+			controller.Post(() => SkyNetSDKController.ProductsSynced(string.Empty));
 		}
 	}
 
@@ -100,10 +66,9 @@ public static class SkyNet
 	public static void PurchaseProduct(string productId)
 	{
 		SkyNetSDKController controller = SkyNetSDKController.FindOrCreate();
-		Answers answers = ((IAnswering)controller).Answers;
-		if (controller.playerSignedIn && answers.TakePaid(productId))
-			answers.Post(() => SkyNetSDKController.ProductPurchased(productId));
+		if (controller.playerSignedIn && controller.paidForTest.Remove(productId))
+			controller.Post(() => SkyNetSDKController.ProductPurchased(productId));
 		else
-			answers.Post(() => SkyNetSDKController.DashboardDisappear(string.Empty));
+			controller.Post(() => SkyNetSDKController.DashboardDisappear(string.Empty));
 	}
 }

@@ -7,7 +7,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine;
 using PlatformStandIns;
 
 public class StoreKitProduct
@@ -19,10 +18,8 @@ public class StoreKitTransaction
 	public string productIdentifier;
 }
 
-public class StoreKitManager : MonoBehaviour, IAnswering
+public class StoreKitManager : AnsweringManager<StoreKitManager>
 {
-	internal const string ObjectName = "StoreKitManager";
-
 	public static event Action<List<StoreKitProduct>> productListReceived;
 	public static event Action<string> productListRequestFailed;
 	public static event Action<StoreKitTransaction> purchaseSuccessful;
@@ -31,42 +28,10 @@ public class StoreKitManager : MonoBehaviour, IAnswering
 	public static event Action restoreTransactionsFinished;
 	public static event Action<string> restoreTransactionsFailed;
 
-	readonly Answers answers = new Answers();
-	Answers IAnswering.Answers { get { return answers; } }
-
-	void Update()
-	{
-		answers.Deliver();
-	}
-
-	internal static void Send(Action answer)
-	{
-		Answers.Send<StoreKitManager>(ObjectName, answer);
-	}
-
-	internal static void ProductListReceived(List<StoreKitProduct> products)
-	{
-		if (productListReceived != null)
-			productListReceived(products);
-	}
-
-	internal static void PurchaseSuccessful(StoreKitTransaction transaction)
-	{
-		if (purchaseSuccessful != null)
-			purchaseSuccessful(transaction);
-	}
-
-	internal static void PurchaseCancelled(string error)
-	{
-		if (purchaseCancelled != null)
-			purchaseCancelled(error);
-	}
-
-	internal static void RestoreTransactionsFinished()
-	{
-		if (restoreTransactionsFinished != null)
-			restoreTransactionsFinished();
-	}
+	internal static void ProductListReceived(List<StoreKitProduct> products) { productListReceived?.Invoke(products); }
+	internal static void PurchaseSuccessful(StoreKitTransaction transaction) { purchaseSuccessful?.Invoke(transaction); }
+	internal static void PurchaseCancelled(string error) { purchaseCancelled?.Invoke(error); }
+	internal static void RestoreTransactionsFinished() { restoreTransactionsFinished?.Invoke(); }
 }
 
 public static class StoreKitBinding
@@ -75,7 +40,7 @@ public static class StoreKitBinding
 	/// StoreKitManager object that the game creates when its store starts.</summary>
 	public static void AnswerPaidForTest(string productId)
 	{
-		Answers.MarkPaid<StoreKitManager>(StoreKitManager.ObjectName, productId);
+		StoreKitManager.MarkPaid(productId);
 	}
 
 	public static bool canMakePayments()
@@ -91,14 +56,9 @@ public static class StoreKitBinding
 
 	public static void purchaseProduct(string productIdentifier, int quantity)
 	{
-		Answers answers = Answers.Of<StoreKitManager>(StoreKitManager.ObjectName);
-		if (answers != null && answers.TakePaid(productIdentifier))
-		{
-			StoreKitTransaction transaction = new StoreKitTransaction { productIdentifier = productIdentifier };
-			StoreKitManager.Send(() => StoreKitManager.PurchaseSuccessful(transaction));
-		}
-		else
-			StoreKitManager.Send(() => StoreKitManager.PurchaseCancelled("Payment cancelled: " + productIdentifier + " was not paid for."));
+		StoreKitTransaction transaction = new StoreKitTransaction { productIdentifier = productIdentifier };
+		StoreKitManager.SendPurchase(productIdentifier, () => StoreKitManager.PurchaseSuccessful(transaction),
+			() => StoreKitManager.PurchaseCancelled("Payment cancelled: " + productIdentifier + " was not paid for."));
 	}
 
 	public static void restoreCompletedTransactions()

@@ -48,14 +48,10 @@ public static class FacebookControl
 		callback(new Friend[0], new Friend[0]);
 	}
 	
-	// The player, as Facebook knows them: no name and no score.
+	// The player, as Facebook knows them: no name and no score (as Game Center's player, but from Facebook).
 	public static void GetMe(bool init, Action<Friend> callback)
 	{
-		Friend me = new Friend();
-		me.name = string.Empty;
-		me.userId = string.Empty;
-		me.plays = true;
-		me.isPlayer = true;
+		Friend me = GameCenterControl.GetPlayer();
 		me.dataSource = ScoreDataSource.Facebook;
 		callback(me);
 	}

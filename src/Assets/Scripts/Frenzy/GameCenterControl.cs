@@ -45,13 +45,7 @@ public static class GameCenterControl
 	// The local player, as Game Center knows them: no name and no score.
 	public static Friend GetPlayer()
 	{
-		Friend player = new Friend();
-		player.name = string.Empty;
-		player.userId = string.Empty;
-		player.plays = true;
-		player.isPlayer = true;
-		player.dataSource = ScoreDataSource.GameCenter;
-		return player;
+		return new Friend { name = string.Empty, userId = string.Empty, plays = true, isPlayer = true, dataSource = ScoreDataSource.GameCenter };
 	}
 	
 	public static void PostScore(int score, string boardId)
