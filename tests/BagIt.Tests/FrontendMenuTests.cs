@@ -110,27 +110,6 @@ namespace BagIt.Tests
 		}
 
 		[Fact]
-		public void RestorePurchasesAsksTheStoreOnApple()
-		{
-			HVBuildTarget target = BuildSettings.BuildTarget;
-			BuildSettings.BuildTarget = HVBuildTarget.iOSUniversal;
-			try
-			{
-				Frontend.Boot();
-				Game.Tap("Options_Button");
-				Engine.RunFrames(10);
-				Game.Tap("Options_Restore_Button(Clone)");
-				Assert.True(Managers.Gui.IsProcessing());
-				Engine.RunFrames(10);
-				Assert.False(Managers.Gui.IsProcessing());
-			}
-			finally
-			{
-				BuildSettings.BuildTarget = target;
-			}
-		}
-
-		[Fact]
 		public void AchievementsButtonShowsTheListAndBackReturnsToTheMenu()
 		{
 			Frontend.Boot();

@@ -89,7 +89,6 @@ namespace BagIt.Tests
 			Assert.Empty(Current.bag.bagData.groceries);
 			Assert.Equal("lvl_standard_1", Application.loadedLevelName);
 
-			// (The shift select screen that then comes in is the frontend's: until it is built, it is missing there.)
 			Fingers.Tap("Pause_Button");
 			Fingers.Tap("Pause_Levels_Button");
 			RunUntil(() => Application.loadedLevelName == "lvl_frontend");

@@ -1,7 +1,5 @@
-// The steps of the pack tests: the frontend reached as a player does (boot, Play, Classic), taps by object name,
-// and the errors a run may meet while other areas' prefabs are still missing.
+// The steps of the pack tests: the frontend reached as a player does (boot, Play, Classic).
 using UnityEngine;
-using Xunit;
 using static BagIt.Tests.Game;
 
 namespace BagIt.Tests
@@ -27,13 +25,6 @@ namespace BagIt.Tests
 			WaitUntil(() => Managers.Game.gameState == GameState.PACK_SELECT && Managers.Game.inputActive, 20000);
 			PackSelectIcon first = GameObject.Find(PackList + "Pack_Standard(Clone)").GetComponent<PackSelectIcon>();
 			WaitUntil(() => first.transform.localScale == first.selectedSize, 20000);
-		}
-
-		/// <summary>Only missing prefabs of other areas (the gameplay groceries, the popups, the loading panel) may
-		/// have failed.</summary>
-		public static void AssertOnlyMissingPrefabErrors()
-		{
-			Assert.All(Engine.Errors, e => Assert.Contains("The Object you want to instantiate is null", e.Message));
 		}
 	}
 }

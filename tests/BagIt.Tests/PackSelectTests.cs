@@ -34,7 +34,7 @@ namespace BagIt.Tests
 			Game.Tap("Pack_Back_Button");
 			Game.WaitUntil(() => Managers.Game.gameState == GameState.MAIN_MENU && Managers.Game.inputActive, 20000);
 			Assert.NotNull(GameObject.Find("Play_Button"));
-			PackPlay.AssertOnlyMissingPrefabErrors();
+			Assert.Empty(Engine.Errors);
 		}
 
 		[Fact]
@@ -52,7 +52,7 @@ namespace BagIt.Tests
 				Game.Tap(PackPlay.PackList + "Pack_Rampage(Clone)/button");
 				Assert.Equal(1, PopupManager.GetPopupQueueLength());
 				Assert.Equal(GameState.PACK_SELECT, Managers.Game.gameState);
-				PackPlay.AssertOnlyMissingPrefabErrors();
+				Assert.Empty(Engine.Errors);
 			}
 			finally
 			{

@@ -6,8 +6,7 @@ namespace BagIt.Tests
 {
 	public class PackShiftSelectTests
 	{
-		// A player who has three stars on Standard's first shift and has every shift of it open. (A shut shift
-		// shows its shelf grocery blacked out: those groceries, Groceries/<Name>, are not built yet.)
+		// A player who has three stars on Standard's first shift and has every shift of it open.
 		static ShiftPack StandardPlayedOnce()
 		{
 			ShiftPack standard = Managers.Game.GetShiftPackFromID(1);
@@ -47,7 +46,7 @@ namespace BagIt.Tests
 			Assert.Same(standard, Managers.Game.currentShiftPack);
 			Assert.Equal(1, Managers.Game.currentShiftPack.currentShiftIndex);
 			Assert.Equal("lvl_standard_2", Managers.Game.currentShiftPack.GetShiftData().sceneFilename);
-			PackPlay.AssertOnlyMissingPrefabErrors();
+			Assert.Empty(Engine.Errors);
 		}
 
 		[Fact]
@@ -62,7 +61,7 @@ namespace BagIt.Tests
 			Engine.RunFrames(1);
 			Assert.Null(GameObject.Find("Frontend/Shift_Select/Shift_Button(Clone)"));
 			Assert.NotNull(GameObject.Find(PackPlay.PackList + "Pack_Standard(Clone)/button"));
-			PackPlay.AssertOnlyMissingPrefabErrors();
+			Assert.Empty(Engine.Errors);
 		}
 	}
 }

@@ -59,7 +59,7 @@ namespace BagIt.Tests
 				Managers.Profile.IAP_GameUnlock_Unlocked_Set(true);
 				Assert.Contains(pack, Managers.Game.UnlockQualifiedPacks(0, 6));
 				Assert.True(pack.IsUnlocked());
-				PackPlay.AssertOnlyMissingPrefabErrors();
+				Assert.Empty(Engine.Errors);
 			}
 			finally
 			{
