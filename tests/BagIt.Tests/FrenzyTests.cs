@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using BagIt.Player;
 using UnityEngine;
 using Xunit;
 using static BagIt.Tests.Game;
@@ -28,7 +27,7 @@ namespace BagIt.Tests
 			RunUntil(() =>
 			{
 				if (pickup && Physics.RaycastAll(cam.ScreenPointToRay(cam.WorldToScreenPoint(pickup.GetComponent<Collider>().bounds.center)), Mathf.Infinity, -1)[0].collider.gameObject == pickup.gameObject)
-					Fingers.Tap(pickup.name);
+					Tap(pickup.name);
 				return !pickup;
 			}, 120);
 		}

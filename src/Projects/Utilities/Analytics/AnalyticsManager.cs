@@ -512,7 +512,7 @@ public class AnalyticsManager
 
 		switch (BuildSettings.BuildTarget)
 		{
-		    case HVBuildTarget.iOSiPhoneOnly:
+		    case HVBuildTarget.iPhone:
 		    case HVBuildTarget.iOSUniversal:
 		        {
 		            channel = VALUE_META_CHANNEL_APPLE;
