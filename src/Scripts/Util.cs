@@ -35,10 +35,10 @@ public static class Util
         return coins.ToString("N0");
     }
 
-    // "m:ss"
+    // "m:ss", in whole seconds rounded down, as the goals judge and the high score saves them
     public static string FormatMinSec(float seconds)
     {
-        int total = Mathf.Max(0, (int)seconds); // whole seconds, as the goals judge and the high score saves them
+        int total = Mathf.Max(0, (int)seconds);
         return (total / 60) + ":" + (total % 60).ToString("00");
     }
 

@@ -1,6 +1,7 @@
 // Stand-in for the EZ GUI plug-in's UIManager (the game reaches it as Managers.EZGUI): each frame it reads the
-// touches from UnityEngine.Input, finds the control under each pointer by a raycast through Camera.main, and hands the control and the pointer listeners PRESS when the pointer goes down,
-// DRAG while it moves (a scroll list under it scrolls), and RELEASE then TAP when it comes up over the same
+// touches from UnityEngine.Input, finds the control under each pointer by a raycast through Camera.main (the
+// nearest collider takes the touch), and hands the control and the pointer listeners PRESS when the pointer goes
+// down, DRAG while it moves (a scroll list under it scrolls), and RELEASE then TAP when it comes up over the same
 // control (RELEASE_OFF to the pressed control otherwise). It also holds the default font and its material.
 // There is one at a time: a second one in the scene stays idle while the first lives.
 using System;

@@ -48,7 +48,7 @@ public static class FacebookControl
 		callback(new Friend[0], new Friend[0]);
 	}
 	
-	// The player, as Facebook knows them: no name and no score (as Game Center's player, but from Facebook).
+	// The player, as Facebook knows them: no name and no score.
 	public static void GetMe(bool init, Action<Friend> callback)
 	{
 		Friend me = GameCenterControl.GetPlayer();
