@@ -68,6 +68,7 @@ public class PackSelectIconFizzyPop : MonoBehaviour
 		asset.gameObject.SetActiveRecursively( true );
 		
 		hidden 	= false;
+		hiding	= false;
 		
 		anim.Play("Pop In");
 		

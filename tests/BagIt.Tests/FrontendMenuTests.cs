@@ -187,10 +187,11 @@ namespace BagIt.Tests
 		}
 
 		[Fact]
-		public void SecretTapCodesUploadAndDownloadTheSaveFiles()
+		public void SecretTapCodesUploadAndDownloadTheSaveFilesOnlyOutsidePublishBuilds()
 		{
 			string folder = Path.Combine(Path.GetTempPath(), "bagit-tests", "server-" + System.Guid.NewGuid().ToString("N"));
 			string stored = Path.Combine(folder, "textfiles", SystemInfo.deviceUniqueIdentifier + "_profile0");
+			HVBuildType type = BuildSettings.BuildType;
 			using (new GameServer(folder))
 			{
 				string dir = Frontend.Boot();
@@ -198,13 +199,28 @@ namespace BagIt.Tests
 				Game.Tap("Info_Button");
 				Engine.RunFrames(5);
 				SecretCode("055055011");
-				Game.WaitUntil(() => File.Exists(stored) && File.Exists(Path.Combine(folder, "textfiles", SystemInfo.deviceUniqueIdentifier + "_achievements")));
-				Assert.Contains("analyticsBootCount=1", File.ReadAllText(stored));
+				Engine.RunFrames(100);
+				Assert.False(File.Exists(stored));
 
-				File.WriteAllText(stored, "name=profile0\nsettingsLanguage=French\n");
-				SecretCode("012345");
-				Game.WaitUntil(() => Engine.QuitRequested);
-				Assert.Contains("settingsLanguage=French", Frontend.SaveFile(dir));
+				BuildSettings.BuildType = HVBuildType.Debug;
+				try
+				{
+					Frontend.Boot(dir);
+					Game.Tap("Info_Button");
+					Engine.RunFrames(5);
+					SecretCode("055055011");
+					Game.WaitUntil(() => File.Exists(stored) && File.Exists(Path.Combine(folder, "textfiles", SystemInfo.deviceUniqueIdentifier + "_achievements")));
+					Assert.Contains("analyticsBootCount=2", File.ReadAllText(stored));
+
+					File.WriteAllText(stored, "name=profile0\nsettingsLanguage=French\n");
+					SecretCode("012345");
+					Game.WaitUntil(() => Engine.QuitRequested);
+					Assert.Contains("settingsLanguage=French", Frontend.SaveFile(dir));
+				}
+				finally
+				{
+					BuildSettings.BuildType = type;
+				}
 			}
 		}
 

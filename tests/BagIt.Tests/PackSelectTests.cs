@@ -59,5 +59,34 @@ namespace BagIt.Tests
 				PopupManager.ClearPopupQueue();
 			}
 		}
+
+		// Drags the pack's icon across the screen to x, and waits for the carousel to settle on the next pack.
+		static void Swipe(string pack, float x, string next)
+		{
+			string button = PackPlay.PackList + "Pack_" + pack + "(Clone)/button";
+			Vector2 at;
+			BagIt.Player.Fingers.ScreenPointOf(button, out at);
+			BagIt.Player.Fingers.Drag(button, new Vector2(x, at.y));
+			Game.WaitUntil(() => Icon(next).GetComponent<UIListItemContainer>().selected, 20000);
+		}
+
+		[Fact]
+		public void FrankenfizzysFizzyPopPopsOutWheneverTheCarouselLeavesIt()
+		{
+			PackPlay.ToMainMenu();
+			PackPlay.ToPackSelect();
+			string[] packs = { "Standard", "Rampage", "Puzzle", "UltimateBagger", "EndlessRampage", "PowerSurge", "Frankenfizzy" };
+			for (int i = 1; i < packs.Length; i++)
+				Swipe(packs[i - 1], 0f, packs[i]);
+			Animation fizzyPop = Icon("Frankenfizzy").GetComponentInChildren<Animation>();
+			Assert.True(fizzyPop["Pop In"].enabled);
+
+			Swipe("Frankenfizzy", 640f, "PowerSurge");
+			Assert.True(fizzyPop["Pop Out"].enabled);
+			Swipe("PowerSurge", 0f, "Frankenfizzy");
+			Assert.True(fizzyPop["Pop In"].enabled);
+			Swipe("Frankenfizzy", 640f, "PowerSurge");
+			Assert.True(fizzyPop["Pop Out"].enabled);
+		}
 	}
 }

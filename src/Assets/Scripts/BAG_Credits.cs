@@ -271,8 +271,11 @@ public class BAG_Credits : MonoBehaviour
 		
 		secretActionStack = new Dictionary<string,SecretAction>();
 		
-		secretActionStack.Add("055055011",new SecretAction( () => { Debug_SaveToServer(); } ));
-		secretActionStack.Add("012345",new SecretAction( () => { Debug_GetFromServer(); } ));
+		if ( BuildSettings.BuildType != HVBuildType.Publish )
+		{
+			secretActionStack.Add("055055011",new SecretAction( () => { Debug_SaveToServer(); } ));
+			secretActionStack.Add("012345",new SecretAction( () => { Debug_GetFromServer(); } ));
+		}
 		
 		float pX0 = Screen.width / 2;
 		float pY0 = Screen.height / 3;

@@ -105,13 +105,14 @@ public class BAG_LanguageSelect : MonoBehaviour
 			
 			Managers.Gui.PlayForwardButtonPress();
 			Vector3 curPos = Vector3.zero;
+			string currentName = LanguageManager.language != null ? LanguageManager.language.name : LanguageManager.data[0].languageName;
 			
 			for (int i = 0; i < flagSprites.Length; i++)
 			{
 				string langName = GetLanguageFromFlag( flagSprites[i] );
 				
 				// dont show flag for current language
-				if ( langName != LanguageManager.language.name )
+				if ( langName != currentName )
 				{
 					curPos.y -= 2.0f;
 					AnimatePosition.Do(flagButtons[i].gameObject,EZAnimation.ANIM_MODE.To,curPos,EZAnimation.quadraticOut,0.2f,0);

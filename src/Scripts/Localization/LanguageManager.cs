@@ -169,9 +169,14 @@ public class LanguageManager
 				lXmlSerializer		= new XmlSerializer(typeof(Language));
 				lFStream			= new FileStream(EXTERNAL_PATH + "/" + xName + ".xml", FileMode.Open);		// Load from external.
 
-				lLanguage			= lXmlSerializer.Deserialize(lFStream) as Language;
-
-				lFStream.Close();
+				try
+				{
+					lLanguage		= lXmlSerializer.Deserialize(lFStream) as Language;
+				}
+				finally
+				{
+					lFStream.Close();
+				}
 				lFStream			= null;
 				
 				return lLanguage;
@@ -351,7 +356,7 @@ public class LanguageManager
 				{
 					if (language.debugRandom)
 					{
-						lChars[i] = language.debugList.ToCharArray()[UnityEngine.Random.Range(0, language.debugList.Length-1)];
+						lChars[i] = language.debugList.ToCharArray()[UnityEngine.Random.Range(0, language.debugList.Length)];
 					}
 					else
 					{

@@ -52,7 +52,7 @@ public class LanguageUtils
 			
 			for (int j = 0;  j < aInput.GetLength(1); j++)
 			{
-				lRow += "\"" + Format_Output(aInput[i,j] == null ? String.Empty : aInput[i,j]) + "\",";
+				lRow += "\"" + Format_Output(aInput[i,j] == null ? String.Empty : aInput[i,j]).Replace("\"", "\"\"") + "\",";
 			}
 			
 			lRow = lRow.Length > 0 ? lRow.Substring(0, lRow.Length-1) : lRow;

@@ -41,7 +41,7 @@ public class CoinPopup : Popup
 			}
 		}
 		float z = num + (num2 - num) * 0.5f;
-		messageLabel.transform.localPosition = new Vector3(messageLabel.transform.position.x, z, -1f);
+		messageLabel.transform.localPosition = new Vector3(messageLabel.transform.localPosition.x, z, -1f);
 		Managers.Audio.PlaySound(ResourceManager.commonBundle.RetrieveAsset("sfx_popup_appear") as AudioClip);
 		base.Show();
 	}

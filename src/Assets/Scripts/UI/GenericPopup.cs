@@ -39,7 +39,7 @@ public class GenericPopup : Popup
 			}
 		}
 		float z = num + (num2 - num) * 0.5f;
-		messageLabel.transform.localPosition = new Vector3(messageLabel.transform.position.x, z, -1f);
+		messageLabel.transform.localPosition = new Vector3(messageLabel.transform.localPosition.x, z, -1f);
 		if (popupData.audioClip != null)
 		{
 			Managers.Audio.PlaySound(popupData.audioClip);

@@ -376,7 +376,7 @@ public class BAG_Options : MonoBehaviour
 
 		if(duration == 0f && delay == 0f)
 		{
-			liteUpsellButton.transform.position = liteUpsellShowPos;
+			liteUpsellButton.transform.localPosition = liteUpsellShowPos;
 		}
 		else
 		{
@@ -397,7 +397,7 @@ public class BAG_Options : MonoBehaviour
 
 		if(duration == 0f && delay == 0f)
 		{
-			liteUpsellButton.transform.position = liteUpsellHidePos;
+			liteUpsellButton.transform.localPosition = liteUpsellHidePos;
 		}
 		else
 		{

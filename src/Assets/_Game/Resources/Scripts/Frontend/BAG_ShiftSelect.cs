@@ -260,8 +260,11 @@ public class BAG_ShiftSelect : MonoBehaviour
 			else
 			{
 				// create black outline
-				shiftButtonGroceries[i].bodyRenderer.material.color = Color.black;
-				shiftButtonGroceries[i].faceRenderer.material.color = Color.black;
+				if(shiftButtonGroceries[i] != null)
+				{
+					shiftButtonGroceries[i].bodyRenderer.material.color = Color.black;
+					shiftButtonGroceries[i].faceRenderer.material.color = Color.black;
+				}
 				
 				// if there are unlock combination available, use mysterious shift button
 				bool hasUnlockCombination = false;

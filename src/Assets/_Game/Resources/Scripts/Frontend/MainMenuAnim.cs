@@ -179,7 +179,10 @@ public class MainMenuAnim : MonoBehaviour
 		if(milk != null)
 		{
 			if(milkMove != null)
-			yield return null;
+			{
+				milkMove.End();
+				yield return null;
+			}
 			milkMove = AnimatePosition.Do(milk.gameObject, EZAnimation.ANIM_MODE.To, milkHiddenPos, EZAnimation.circOut, 1.0f, 0.0f, null, null);
 		}
 		if(soda != null)

@@ -713,6 +713,7 @@ public static class PopupCatalog
 			DeviceManager.Android_Buttons_Set(new DeviceManager.AndroidButtonEvent(popup.LeftButton), null, new DeviceManager.AndroidButtonEvent(popup.LeftButton));
 		}, delegate
 		{
+			DeviceManager.Android_Buttons_Restore();
 		}, null);
 	}
 

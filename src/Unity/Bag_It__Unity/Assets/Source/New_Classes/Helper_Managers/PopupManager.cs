@@ -34,7 +34,10 @@ public class PopupManager
 	
 	private static void OnPopupDequeued(Popup popup)
 	{
-		queuedPopupData.Dequeue();
+		if (queuedPopupData.Count > 0)
+		{
+			queuedPopupData.Dequeue();
+		}
 		if (queuedPopupData.Count > 0)
 		{
 			ShowPopup(queuedPopupData.Peek());
@@ -43,8 +46,9 @@ public class PopupManager
 		{
 			if (EventQueueIsEmpty != null)
 			{
-				EventQueueIsEmpty();
+				System.Action queueIsEmpty = EventQueueIsEmpty;
 				EventQueueIsEmpty = null;
+				queueIsEmpty();
 			}
 			Managers.Gui.StartCoroutine(Managers.Gui.HidePopupOverlay(POPUP_OVERLAY_DURATION));
 		}
@@ -258,8 +262,8 @@ public class PopupManager
 			
 			if (queuedPopupData.Count == 0)
 			{
-				EventQueueIsEmpty();
 				EventQueueIsEmpty = null;
+				queueEmptyCallback();
 			}
 		}
 	}
