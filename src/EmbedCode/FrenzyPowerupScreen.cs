@@ -175,6 +175,10 @@ public class FrenzyPowerupScreen : MonoBehaviour
 
         PositionUIForScreenWidth();
 
+        while (selectedPowerupsUI.Count > 0)
+        {
+            AnimateDeselectedPowerup(null, selectedPowerupsUI.Count - 1);
+        }
         selectedPowerups.Clear();
 
         for (int i = 0; i < powerupPriceLabels.Length; ++i)

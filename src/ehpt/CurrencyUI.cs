@@ -24,6 +24,7 @@ public class CurrencyUI : MonoBehaviour
     void OnEnable()
     {
         CurrencyManager.CurrencyChanged += OnCurrencyChanged;
+        prevCount = CurrencyManager.GetCurrency();
         currencyTally.SetTally(CurrencyManager.GetCurrency()); // set tally when ui is re-enabled
     }
 

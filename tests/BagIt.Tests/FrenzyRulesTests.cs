@@ -62,5 +62,21 @@ namespace BagIt.Tests
 			Assert.Equal("Snacks", MultiplierRoller.CurrentGroup.name);
 			Assert.Equal(400, CurrencyManager.Currency_Get());
 		}
+
+		[Fact]
+		public void MakingTheOnlyLuckyGroupLeavesNoneToRollFor()
+		{
+			Boot(3, 500);
+			foreach (Group group in Managers.Grouping.groups)
+				group.useInFrenzy = group.name == "MilkAndJuice";
+			Challenge();
+			Play();
+			CloseCards("Coins");
+			BagMilkAndJuice();
+			Assert.Equal(2, Mode.scoringRules.GetMultiplier());
+			RunUntil(() => Mode.multiplierHUD.groupLabel.transform.localScale == Vector3.one, 300);
+			Assert.Null(MultiplierRoller.CurrentGroup);
+			Assert.Equal(string.Empty, Mode.multiplierHUD.groupLabel.Text);
+		}
 	}
 }

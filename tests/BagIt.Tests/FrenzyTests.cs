@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using UnityEngine;
 using Xunit;
 using static BagIt.Tests.Game;
@@ -126,12 +127,7 @@ namespace BagIt.Tests
 			Play("Multiplier");
 			CloseCards("Multiplier");
 			Assert.Equal("Milk and juice!", MultiplierRoller.CurrentGroup.triggerVFXTextLocalized);
-			Bag("Milk", 0.5f, 1f);
-			Bag("Milk", 1.5f, 1f);
-			Bag("Milk", 3.5f, 1f);
-			Bag("Milk", 4.5f, 1f);
-			Bag("Milk", 0.5f, 3f);
-			Bag("OJ", 5.5f, 1f);
+			BagMilkAndJuice();
 			Assert.Equal(2, Mode.scoringRules.GetMultiplier());
 			RunUntil(() => MultiplierRoller.CurrentGroup != null);
 			Assert.Equal("Two melons!", MultiplierRoller.CurrentGroup.triggerVFXTextLocalized);
@@ -223,6 +219,21 @@ namespace BagIt.Tests
 			Engine.RunFrames(2);
 			Assert.True(Shown(Mode.frenzyUpsell));
 			Assert.Equal("GET COINS", GameObject.Find("Upsell_Title").GetComponent<SpriteText>().Text);
+
+			// Closed while the server has still to answer for the prices, the shop takes its sync overlay with it.
+			Game.WaitUntil(() => !Managers.Gui.IsProcessing(), 10000);
+			Tap("Upsell_Close");
+			using (HttpListener server = new HttpListener())
+			{
+				server.Prefixes.Add(Settings.Debug.serverURL);
+				server.Start();
+				Tap("Coins_Button");
+				Assert.True(Managers.Gui.IsProcessing());
+				Tap("Upsell_Close");
+			}
+			Game.WaitUntil(() => CurrencyManager.prices.GetRemoteRequestState() != JsonNetFile.RequestState.WAITING);
+			Assert.False(Shown(Mode.frenzyUpsell));
+			Assert.False(Managers.Gui.IsProcessing());
 		}
 
 		[Fact]

@@ -50,6 +50,7 @@ public class FrenzyLeaderboardEntry : MonoBehaviour {
 	
 	void OnEnable () {
 		if (friend != null) {
+			friend.PictureUpdated -= OnFriendPictureUpdated;
 			friend.PictureUpdated += OnFriendPictureUpdated;
 			friend.GetPicture();
 		}

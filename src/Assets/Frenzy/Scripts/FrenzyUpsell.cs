@@ -333,6 +333,9 @@ public class FrenzyUpsell : MonoBehaviour {
 
 	public void Hide() {
 		CurrencyManager.prices.RequestStateUpdated -= OnCurrencyFileStateChanged;
+		if (CurrencyManager.prices.GetRemoteRequestState() == JsonNetFile.RequestState.WAITING) {
+			Managers.Gui.HideProcessing();
+		}
 		transform.position = new Vector3(-30, 0, -16);
 		gameObject.SetActiveRecursively(false);
 	}

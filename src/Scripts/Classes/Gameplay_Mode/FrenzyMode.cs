@@ -732,7 +732,7 @@ public class FrenzyMode : BAG_BaseMode {
 			
 		selectedPowerups.Sort((Powerup x, Powerup y) => {
 			if(x.priority > y.priority) return -1;
-			return 1;
+			return x.priority < y.priority ? 1 : 0;
 		});
 		
 		for(int i=0; i < selectedPowerups.Count; ++i) {

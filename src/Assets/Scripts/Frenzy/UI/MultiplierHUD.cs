@@ -137,7 +137,7 @@ public class MultiplierHUD : MonoBehaviour
                     {
                         groupLabel.SetColor(new Color(1, 1, 1, groupLabel.Color.a));
                         pRoller.Roll();
-                        SetGroupNameLabel(MultiplierRoller.CurrentGroup.triggerVFXTextLocalized);
+                        SetGroupNameLabel(MultiplierRoller.CurrentGroup != null ? MultiplierRoller.CurrentGroup.triggerVFXTextLocalized : string.Empty);
                         AnimateScale.Do(groupLabel.gameObject, EZAnimation.ANIM_MODE.To, Vector3.one, EZAnimation.quarticIn, 0.2f, 0.0f, null, null);
                     }
                 );

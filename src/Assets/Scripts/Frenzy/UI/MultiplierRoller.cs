@@ -33,7 +33,7 @@ public class MultiplierRoller : MonoBehaviour
         else
         {
             Group prevGroup = currentGroup;
-            while (currentGroup == prevGroup && (validGroups.Count > 1 || !validGroups.Contains(prevGroup)))
+            while (currentGroup == prevGroup && validGroups.Count > 0 && (validGroups.Count > 1 || !validGroups.Contains(prevGroup)))
             {
                 currentGroup = validGroups[Random.Range(0, validGroups.Count)];
             }
@@ -57,10 +57,11 @@ public class MultiplierRoller : MonoBehaviour
             }
             else
             {
+                tempGroup = validGroups.Count > 0 ? validGroups[0] : null;
                 rollCycle = 0f;
             }
 
-            pGroupLabel.Text = tempGroup.triggerVFXTextLocalized;
+            pGroupLabel.Text = tempGroup != null ? tempGroup.triggerVFXTextLocalized : string.Empty;
 
             PunchScale.Do(pGroupLabel.gameObject, Vector3.one, rollCycle, 0f, null, null);
             yield return new WaitForSeconds(rollCycle);

@@ -34,7 +34,7 @@ public class PowerupGoldBomb : Powerup
         List<BAG_Grocery> groceriesInRange = new List<BAG_Grocery>();
         for (int i = 0; i < goldGroceries.Count; i++)
         {
-            groceriesInRange.AddRange(FrenzyMode.inst.grid.GetGroceriesInRadius(goldGroceries[i], bombRadius));
+            groceriesInRange.AddRange(FrenzyMode.inst.grid.GetGroceriesInRadius(goldGroceries[i], bombRadius).FindAll(g => !groceriesInRange.Contains(g)));
         }
 
         for (int i=groceriesInRange.Count-1;i>=0;i--) // must go backwards when removing items as it changes the startup of the list
