@@ -36,7 +36,13 @@ namespace BagIt.Player
 				switch (words[0])
 				{
 					case "frames":
-						Engine.RunFrames(words.Length > 1 ? int.Parse(words[1]) : 1);
+						int frames = 1;
+						if (words.Length > 1 && !int.TryParse(words[1], out frames))
+						{
+							Console.WriteLine("usage: frames N");
+							break;
+						}
+						Engine.RunFrames(frames);
 						Console.WriteLine("frame " + Time.frameCount + ", level " + Application.loadedLevelName);
 						break;
 					case "tap":

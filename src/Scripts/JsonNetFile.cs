@@ -157,12 +157,14 @@ public class JsonNetFile
 
         if (values == null)
         {
+            pRequest.Dispose();
             SetRemoteRequestState(RequestState.FAILED);
             yield break;
         }
 
         remoteValues = values;
         File.WriteAllText(SavedPath(), pRequest.text);
+        pRequest.Dispose();
         savedValues = values;
         SetRemoteRequestState(RequestState.SUCCEEDED);
     }

@@ -490,7 +490,7 @@ public class Profile
     {
         float lTime = 0.0f;
 
-        if (saveData.HasKey(RATING_STATE))
+        if (saveData.HasKey(RATING_TIME))
         {
             lTime = saveData.GetFloat(RATING_TIME);
         }

@@ -27,7 +27,7 @@ public class SaveUtil
         string internalPath = GetInternalDataPath();
         string externalPath = GetExternalDataPath();
         DataFile internalDataFile = new DataFile(internalPath + "/" + saveFileName + ".txt");
-        DataFile externalDataFile = new DataFile(externalPath + saveFileName + ".txt");
+        DataFile externalDataFile = new DataFile(externalPath + "/" + saveFileName + ".txt");
         Util.Log("Searching for data file at " + internalDataFile.filePath);
         Util.Log("Searching for data file at " + externalDataFile.filePath);
         return MergeDataFiles(internalDataFile, internalDataFile, externalDataFile);

@@ -49,5 +49,6 @@ public class PushManager : MonoBehaviour
 
         WWW addRequest = new WWW(requestUrl, form);
         yield return addRequest;
+        addRequest.Dispose();
     }
 }

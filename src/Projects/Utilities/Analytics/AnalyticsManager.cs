@@ -172,6 +172,7 @@ public class AnalyticsManager
 	static private int levelSessionFramesStart = 0;
 	static private int levelID = -1;
 	static private int levelIDPrevious = -1;
+	static private bool levelQuit = false;
 
 	static private int[] levelTypeCounts 	= new int[9];
 	static private float[] levelTypeTimes 	= new float[9];
@@ -665,7 +666,7 @@ public class AnalyticsManager
 		}
 		else
 		{
-			if (levelID >= 0)
+			if (levelID >= 0 && !levelQuit)
 			{
 				Level_End(AnalyticsLevelEnd.NextLevel, AnalyticsLevelEndType.Normal);
 			}
@@ -695,6 +696,7 @@ public class AnalyticsManager
 		LogEvent(LABEL_LEVEL_START + LABEL_DELIMETER + Level_MakeName(levelID, levelType), parameters);
 
 		levelSessionActive = true;
+		levelQuit = false;
 
 		levelTypeCounts[(int)levelType]++;
 
@@ -705,6 +707,7 @@ public class AnalyticsManager
 	public static void Level_Resume()
 	{
 		levelID = levelIDPrevious;
+		levelQuit = false;
 		levelTimeStart = System.DateTime.Now;
 		levelFramesStart = Time.frameCount;
 		levelStarsStart = levelStarsLast;
@@ -860,6 +863,7 @@ public class AnalyticsManager
 		}
 
 		Level_End(endBy, endType);
+		levelQuit = true;
 	}
 
 	private static void Level_StarDeltaFirstTime(int pStarCount)

@@ -79,6 +79,7 @@ public class BundleRetriever
         {
             bundle = null;
         }
+        download.Dispose();
     }
 
     private bool IsBundleStoredLocally(string bundleName)

@@ -200,7 +200,10 @@ public class GUIManager : MonoBehaviour
 		fadeOverlay.renderer.enabled = true;
 		fadeOverlay.collider.enabled = true;
 
+		fadeOverlayStartColor = new Color32(0, 0, 0, 0);
 		fadeOverlayTargetColor = Color.black;
+		fadeOverlayFadeDuration = 0.5f;
+		fadeOverlayFadeTimer = 0f;
 		FadeSprite.Do(fadeOverlay, EZAnimation.ANIM_MODE.FromTo, (Color) new Color32(0, 0, 0, 0), Color.black, new EZAnimation.Interpolator(EZAnimation.linear), 0.5f, 0f, null, pCompleted);
 	}
 

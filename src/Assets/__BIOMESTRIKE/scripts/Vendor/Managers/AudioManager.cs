@@ -15,6 +15,7 @@ public class AudioManager : MonoBehaviour {
 	private int musicSequenceIndex;
 	private bool loopMusicSequence;
 	private MusicPlayState musicPlayState;
+	private int crossfadeCount;
 
 	private SoundInstance[] sfxInstances;
 	
@@ -100,6 +101,7 @@ public class AudioManager : MonoBehaviour {
 		for(int i = 0; i < sfxInstances.Length; i ++){
 			sfxInstances[i].audioSource.Stop();
 			sfxInstances[i].userCount = 0;
+			sfxInstances[i].isPaused = false;
 		}
 		
 		groupBonusSource.Stop();
@@ -234,6 +236,7 @@ public class AudioManager : MonoBehaviour {
 	}
 	
 	IEnumerator CrossfadeMusicTracks(int musicSourceIndex, float crossfadeDuration){
+		int crossfade = ++crossfadeCount;
 		float crossfadeTimer = 0;
 		float[] initialVolumes = new float[musicSources.Length];
 		for(int i = 0; i < musicSources.Length; i ++){
@@ -244,7 +247,7 @@ public class AudioManager : MonoBehaviour {
 			musicSources[musicSourceIndex].Play();
 		}
 		
-		while(crossfadeTimer < crossfadeDuration){
+		while(crossfadeTimer < crossfadeDuration && crossfade == crossfadeCount){
 			for(int i = 0; i < musicSources.Length; i ++){
 				if(i == musicSourceIndex){
 					musicSources[i].volume = Mathf.Lerp(0, musicVolume, crossfadeTimer/crossfadeDuration);
@@ -255,6 +258,11 @@ public class AudioManager : MonoBehaviour {
 			
 			crossfadeTimer += Time.deltaTime;
 			yield return null;
+		}
+		
+		// a later crossfade has taken the sources over
+		if(crossfade != crossfadeCount){
+			yield break;
 		}
 		
 		for(int i = 0; i < musicSources.Length; i ++){
