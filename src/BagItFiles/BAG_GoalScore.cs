@@ -223,7 +223,7 @@ public class BAG_GoalScore : BAG_StarGoal
 	
 	private string FormatValue(float formatValue)
 	{
-		return string.Format("{0:0,0}", formatValue);
+		return string.Format("{0:#,0}", formatValue);
 	}
 
 }

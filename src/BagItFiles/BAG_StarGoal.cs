@@ -69,8 +69,8 @@ public abstract class BAG_StarGoal : MonoBehaviour
 		{
 			failMessage = GENERIC_FAIL_MESSAGE_KEY;
 		}
-		failMessage = LanguageManager.String_TryGetValue(failMessage);
-		return failMessage;
+		string message = LanguageManager.String_TryGetValue(failMessage);
+		return message;
 	}
 	
 	public virtual IEnumerator DoResultsPanelTally(BAG_Results resultsScreen)

@@ -71,5 +71,8 @@ public static class Util
             Debug.DrawLine(new Vector3(max.x, y, max.z), new Vector3(min.x, y, max.z), color, duration);
             Debug.DrawLine(new Vector3(min.x, y, max.z), new Vector3(min.x, y, min.z), color, duration);
         }
+        if (!onlyBottom)
+            foreach (Vector3 c in new Vector3[] { min, new Vector3(max.x, 0f, min.z), new Vector3(max.x, 0f, max.z), new Vector3(min.x, 0f, max.z) })
+                Debug.DrawLine(new Vector3(c.x, min.y, c.z), new Vector3(c.x, max.y, c.z), color, duration);
     }
 }

@@ -125,7 +125,12 @@ public class BAG_TextEffect : MonoBehaviour {
 						if(spriteText != null)
 						{
 							FadeText.Do(spriteText, EZAnimation.ANIM_MODE.To, fadeColor, 
-								EZAnimation.linear, 0.2f, duration, null, null);
+								EZAnimation.linear, 0.2f, duration, null, delegate(EZAnimation anim3) {
+									if(this != null && gameObject != null)
+									{
+										Destroy(gameObject);
+									}
+								});
 						}
 					}
 				});

@@ -457,6 +457,14 @@ public class SodaBottle : BAG_Grocery
     {
         if (prevFizzinessState != fizzinessState)
         {
+            if (prevFizzinessState == FizzinessState.DANGER)
+            {
+                Managers.Audio.StopSound(dangerIdleSoundInstance);
+                dangerIdleSoundInstance = -1;
+                Managers.Audio.StopSound(dangerDrumSoundInstance);
+                dangerDrumSoundInstance = -1;
+            }
+
             if (fizzinessState == FizzinessState.DANGER)
             {
                 if (dangerTransitionSound != null)
@@ -484,7 +492,12 @@ public class SodaBottle : BAG_Grocery
                     Managers.Audio.PlaySound(bloatedTransitionSound);
                 }
 
+                StopCoroutine("FizzyIdleBubbles");
                 StartCoroutine("FizzyIdleBubbles");
+            }
+            else if (fizzinessState == FizzinessState.NORMAL)
+            {
+                StopCoroutine("FizzyIdleBubbles");
             }
         }
 

@@ -74,7 +74,7 @@ public class BAG_Intro : MonoBehaviour
 		}
 		else
 		{
-			modeNameLabel.Text = "Undefined Mode!";
+			modeLocaliseText.key = "Undefined Mode!";
 		}
         modeLocaliseText.Refresh();
 		
@@ -130,7 +130,7 @@ public class BAG_Intro : MonoBehaviour
                 }
                 else
                 {
-                    scoreLabel.Text = string.Format("{0:0,0}", Managers.Game.currentShift.shiftData.highScore);
+                    scoreLabel.Text = string.Format("{0:#,0}", Managers.Game.currentShift.shiftData.highScore);
                 }
             }
             else

@@ -75,6 +75,8 @@ public class BAG_Grocery : MonoBehaviour
     private float idleWaitTime;
 
     private int goldIdleSoundInstance = -1;
+    private Material normalBodyMaterial;
+    private GameObject goldVFX;
 
     protected virtual void Awake ()
     {
@@ -331,7 +333,8 @@ public class BAG_Grocery : MonoBehaviour
         // hijack the grocery's material to create a glow effect
         Texture bodyTexture = bodyRenderer.material.mainTexture;
         Material bodyMaterial = bodyRenderer.material;
-        bodyRenderer.material = new Material(Settings.Gameplay.glowEffectMaterial);
+        Material glowMaterial = new Material(Settings.Gameplay.glowEffectMaterial);
+        bodyRenderer.material = glowMaterial;
         bodyRenderer.material.mainTexture = bodyTexture;
         bodyRenderer.material.SetColor("_Color", Color.gray);
 
@@ -350,6 +353,7 @@ public class BAG_Grocery : MonoBehaviour
 
         yield return new WaitForSeconds((pulseCount * pulseDuration));
         bodyRenderer.material = bodyMaterial;
+        Destroy(glowMaterial);
         doingGlowEffect = false;
 
         if (effectDone != null)
@@ -432,6 +436,11 @@ public class BAG_Grocery : MonoBehaviour
         {
             case GroceryFrenzyState.NORMAL:
             {
+                if ( normalBodyMaterial != null )
+                {
+                    bodyRenderer.material = normalBodyMaterial;
+                }
+                Destroy(goldVFX);
                 SetColor(Color.gray);
                 Managers.Audio.StopSound(goldIdleSoundInstance );
                 goldIdleSoundInstance = -1;
@@ -441,11 +450,13 @@ public class BAG_Grocery : MonoBehaviour
             {
                 if ( goldMaterial != null )
                 {
+                    normalBodyMaterial = bodyRenderer.material;
                     bodyRenderer.material = goldMaterial;
                 }
 
                 GameObject vfx = Instantiate ( FrenzyMode.inst.resources.goldGroceryVFX , GetColliderBounds().center , Quaternion.identity ) as GameObject;
                 vfx.transform.parent = _transform;
+                goldVFX = vfx;
                 goldIdleSoundInstance = Managers.Audio.PlaySound(FrenzyMode.inst.resources.goldGroceryIdleSfx, true, true);
                 break;
             }

@@ -179,9 +179,9 @@ public class BAG_GoalDestroyGroceries : BAG_StarGoal
         }
 
         // convert into from text id to actual language
-        failMessage = LanguageManager.String_TryGetValue(failMessage);
+        string message = LanguageManager.String_TryGetValue(failMessage);
 
-        return failMessage;
+        return message;
     }
 
     /// <summary>

@@ -57,11 +57,11 @@ public class BAG_GoalSingleBagFullness : BAG_Goal
         }
 
         // convert into from text id to actual language
-        failMessage = LanguageManager.String_TryGetValue(failMessage);
+        string message = LanguageManager.String_TryGetValue(failMessage);
 
         // replace tags
-        failMessage = failMessage.Replace("<FULLNESS_VALUE>", bagFullnessThreshold.ToString());
+        message = message.Replace("<FULLNESS_VALUE>", bagFullnessThreshold.ToString());
 
-        return failMessage;
+        return message;
     }
 }

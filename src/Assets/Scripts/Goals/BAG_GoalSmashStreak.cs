@@ -89,8 +89,8 @@ public class BAG_GoalSmashStreak : BAG_Goal
         }
 
         // convert into from text id to actual language
-        failMessage = LanguageManager.String_TryGetValue(failMessage);
+        string message = LanguageManager.String_TryGetValue(failMessage);
 
-        return failMessage;
+        return message;
     }
 }

@@ -292,8 +292,8 @@ public class BAG_GoalTimeLimit : BAG_Goal
         }
 
         // convert into from text id to actual language
-        failMessage = LanguageManager.String_TryGetValue(failMessage);
+        string message = LanguageManager.String_TryGetValue(failMessage);
 
-        return failMessage;
+        return message;
     }
 }

@@ -724,9 +724,9 @@ public class BAG_Grid : MonoBehaviour
             end = new Vector2(rightColumn + gridDistance, topRow);
         }
 
-        for (int i = (int)start.x; i < (int)end.x; i++)
+        for (int i = Mathf.Max((int)start.x, 0); i < Mathf.Min((int)end.x, gridX); i++)
         {
-            for (int j = (int)start.y; j < (int)end.y; j++)
+            for (int j = Mathf.Max((int)start.y, 0); j < Mathf.Min((int)end.y, gridY); j++)
             {
                 int x = Mathf.Clamp(i, 0, gridX - 1);
                 int y = Mathf.Clamp(j, 0, gridY - 1);

@@ -85,6 +85,8 @@ public class BAG_BaseScoringRules : MonoBehaviour
                 else
                 {
                     EndCombo();
+                    lastDestroyedTime = brokenGroceryComboList[i].timeBroken;
+                    comboCounter ++;
                 }
             }
             

@@ -93,7 +93,7 @@ public class BAG_Paused : MonoBehaviour
 				}
 				else
 				{
-					scoreLabel.Text = string.Format("{0:0,0}", Managers.Game.currentShift.shiftData.highScore);
+					scoreLabel.Text = string.Format("{0:#,0}", Managers.Game.currentShift.shiftData.highScore);
 				}
 			}
 			else

@@ -53,8 +53,8 @@ public class BAG_GoalBagCount : BAG_Goal {
 		{
 			failMessage = "GamePlay.Goals.BagCounts.Fail";
 		}
-		failMessage = LanguageManager.String_TryGetValue(failMessage);
-		return failMessage;
+		string message = LanguageManager.String_TryGetValue(failMessage);
+		return message;
 	}
 	
 }

@@ -123,8 +123,8 @@ public class BAG_GoalBreakGrocery : BAG_Goal
         {
             failMessage = "GamePlay.Goals.Break.Fail";
         }
-        failMessage = LanguageManager.String_TryGetValue(failMessage);
-        return failMessage;
+        string message = LanguageManager.String_TryGetValue(failMessage);
+        return message;
     }
 #endregion
 }

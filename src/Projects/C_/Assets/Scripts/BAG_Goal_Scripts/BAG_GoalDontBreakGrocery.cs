@@ -208,9 +208,9 @@ public class BAG_GoalDontBreakGrocery : BAG_Goal {
 			}
 		}
 		
-		failMessage = LanguageManager.String_TryGetValue(failMessage);
-		failMessage = failMessage.Replace("<GROCERY_NAME>",lastBrokenGrocery.groceryName);
-		return failMessage;
+		string message = LanguageManager.String_TryGetValue(failMessage);
+		message = message.Replace("<GROCERY_NAME>",lastBrokenGrocery.groceryName);
+		return message;
 	}
 	#endregion
 	#region Strike_Functions

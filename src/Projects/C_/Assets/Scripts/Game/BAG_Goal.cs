@@ -81,7 +81,7 @@ public abstract class BAG_Goal : MonoBehaviour {
 		{
 			failMessage = "GamePlay.Goals.Default.Fail";
 		}
-		failMessage = LanguageManager.String_TryGetValue(failMessage);
-		return failMessage;
+		string message = LanguageManager.String_TryGetValue(failMessage);
+		return message;
 	}
 }
