@@ -12,7 +12,7 @@ namespace BagIt.Content
 	public static partial class Scenes
 	{
 		static readonly string[] frenzyGroceries = {
-			"Milk", "Milk", "Milk", "Milk", "Milk", "OJ", "Watermelon", "Watermelon", "OJ", "OJ", "OJ",
+			"Milk", "Milk", "Milk", "Milk", "Milk", "Milk", "OJ", "Watermelon", "Watermelon", "OJ", "OJ", "OJ",
 			"Eggs", "Eggs", "Chips", "Soda", "Baguette", "Cereal", "BananaL", "BananaR" };
 
 		static partial void RegisterFrenzy()

@@ -96,7 +96,8 @@ namespace BagIt.Tests
 			GameplayShift.Bag(grocery, x, y, taps);
 		}
 
-		/// <summary>Bags the belt's five milks, never three side by side, then the juice beside the fourth: milk and juice.</summary>
+		/// <summary>Bags the belt's six milks (the first, second and fifth a match, the sixth alone), then the juice beside
+		/// the fourth: milk and juice.</summary>
 		public static void BagMilkAndJuice()
 		{
 			Bag("Milk", 0.5f, 1f);
@@ -104,6 +105,7 @@ namespace BagIt.Tests
 			Bag("Milk", 3.5f, 1f);
 			Bag("Milk", 4.5f, 1f);
 			Bag("Milk", 0.5f, 3f);
+			Bag("Milk", 0.5f, 1f);
 			Bag("OJ", 5.5f, 1f);
 		}
 

@@ -480,7 +480,7 @@ public class BAG_Grid : MonoBehaviour
         return smallestCount;
     }
 
-    public int GetEstimatedDistanceToGroceriesBelow(BAG_Grocery grocery, Bounds bounds)
+    public int GetEstimatedDistanceToGroceriesBelow(BAG_Grocery grocery, Bounds bounds, Orientation orientation)
     {
         int smallestCount = 9999;
 
@@ -493,7 +493,7 @@ public class BAG_Grid : MonoBehaviour
         int lowLeftColumn = Mathf.FloorToInt(_lbCorner.x);
         int lowRightColumn = Mathf.FloorToInt(_lbCorner.y);
 
-        for (int i = x; i < x + grocery.groceryData.GetShapeWidth(); i++)
+        for (int i = x; i < x + grocery.groceryData.GetShapeWidth(orientation); i++)
         {
             int tempSmallestCount = 0;
 
@@ -504,7 +504,7 @@ public class BAG_Grid : MonoBehaviour
                 int l = j - lowRightColumn;
 
                 // if this is a gap in our item, we can drop lower
-                if (l >= 0 && grocery.groceryData.GetShapeValue(k, l) == 1)
+                if (l >= 0 && grocery.groceryData.GetShapeValue(k, l, orientation) == 1)
                 {
                     tempSmallestCount = 0;
                     continue;
@@ -870,13 +870,19 @@ public class BAG_Grid : MonoBehaviour
         {
             Bounds bounds = grocery.GetColliderBounds();
 
+            // turned a quarter from the grocery's orientation, the bounds turn with it
+            if (sizeX != grocery.groceryData.GetShapeWidth())
+            {
+                bounds.extents = new Vector3(bounds.extents.y, bounds.extents.x, bounds.extents.z);
+            }
+
             bounds.center = _transform.TransformPoint(new Vector3(locationX, locationY)) + (bounds.center - bounds.min);
 
             // object's estimated places to move up
-            int extension = (locationY + grocery.groceryData.GetShapeHeight()-1) - (gridY-1);
+            int extension = (locationY + sizeY-1) - (gridY-1);
             
             // no. of spaces it can drop down
-            int distanceUnder = GetEstimatedDistanceToGroceriesBelow(grocery, bounds);
+            int distanceUnder = GetEstimatedDistanceToGroceriesBelow(grocery, bounds, orientation);
 
             if (distanceUnder < extension)
             {

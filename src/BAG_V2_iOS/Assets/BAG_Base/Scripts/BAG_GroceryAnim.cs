@@ -24,6 +24,11 @@ public class BAG_GroceryAnim : MonoBehaviour
     private List<GroceryAnimSequence> bodySequences;
     private bool eyeSequencesChanged = true;
     private bool mouthSequencesChanged = true;
+    // the number of each sequence's latest playback: a delayed stop ends only the playback that started it
+    private Dictionary<GroceryAnimSequence, int> eyePlays = new Dictionary<GroceryAnimSequence, int>();
+    private Dictionary<GroceryAnimSequence, int> mouthPlays = new Dictionary<GroceryAnimSequence, int>();
+    private Dictionary<GroceryAnimSequence, int> bodyPlays = new Dictionary<GroceryAnimSequence, int>();
+    private int plays;
 
     private Mesh faceMesh;
     private Vector2[] faceUV;
@@ -209,13 +214,14 @@ public class BAG_GroceryAnim : MonoBehaviour
                     mouthSequencesChanged = true;
                     if (!animSequence.loop)
                     {
+                        mouthPlays[animSequence] = ++plays;
                         if (animSequence.duration > 0.0f && !explicitStop)
                         {
-                            StartCoroutine(StopMouthAnimDelay(animSequence.reactionType, animSequence.duration));
+                            StartCoroutine(StopMouthAnimDelay(animSequence, plays, animSequence.duration));
                         }
                         else if (animSequence.animClip != null && !explicitStop)
                         {
-                            StartCoroutine(StopMouthAnimDelay(animSequence.reactionType, animSequence.animClip.length));
+                            StartCoroutine(StopMouthAnimDelay(animSequence, plays, animSequence.animClip.length));
                         }
                     }
                 }
@@ -235,13 +241,14 @@ public class BAG_GroceryAnim : MonoBehaviour
                     eyeSequencesChanged = true;
                     if (!animSequence.loop)
                     {
+                        eyePlays[animSequence] = ++plays;
                         if (animSequence.duration > 0.0f && !explicitStop)
                         {
-                            StartCoroutine(StopEyeAnimDelay(animSequence.reactionType, animSequence.duration));
+                            StartCoroutine(StopEyeAnimDelay(animSequence, plays, animSequence.duration));
                         }
                         else if (animSequence.animClip != null && !explicitStop)
                         {
-                            StartCoroutine(StopEyeAnimDelay(animSequence.reactionType, animSequence.animClip.length));
+                            StartCoroutine(StopEyeAnimDelay(animSequence, plays, animSequence.animClip.length));
                         }
                     }
                 }
@@ -356,7 +363,8 @@ public class BAG_GroceryAnim : MonoBehaviour
                     else
                     {
                         animSequence.animClip.wrapMode = WrapMode.ClampForever;
-                        StartCoroutine(StopBodyAnimDelay(animSequence.reactionType, animSequence.animClip.length));
+                        bodyPlays[animSequence] = ++plays;
+                        StartCoroutine(StopBodyAnimDelay(animSequence, plays, animSequence.animClip.length));
                     }
                     anim.Blend(animSequence.animClip.ToString());
                     bodySequences.Add(animSequence);
@@ -429,22 +437,31 @@ public class BAG_GroceryAnim : MonoBehaviour
         return null;
     }
 
-    IEnumerator StopBodyAnimDelay(ReactionType reaction, float delay)
+    IEnumerator StopBodyAnimDelay(GroceryAnimSequence sequence, int play, float delay)
     {
         yield return new WaitForSeconds(delay);
-        StopBodyAnim(reaction);
+        if (bodyPlays[sequence] == play)
+        {
+            StopBodyAnim(sequence.reactionType);
+        }
     }
 
-    IEnumerator StopMouthAnimDelay(ReactionType reaction, float delay)
+    IEnumerator StopMouthAnimDelay(GroceryAnimSequence sequence, int play, float delay)
     {
         yield return new WaitForSeconds(delay);
-        StopMouthAnim(reaction);
+        if (mouthPlays[sequence] == play)
+        {
+            StopMouthAnim(sequence.reactionType);
+        }
     }
 
-    IEnumerator StopEyeAnimDelay(ReactionType reaction, float delay)
+    IEnumerator StopEyeAnimDelay(GroceryAnimSequence sequence, int play, float delay)
     {
         yield return new WaitForSeconds(delay);
-        StopEyeAnim(reaction);
+        if (eyePlays[sequence] == play)
+        {
+            StopEyeAnim(sequence.reactionType);
+        }
     }
 
     IEnumerator StopFaceAnimDelay(ReactionType reaction, float delay)
