@@ -40,15 +40,15 @@ public static class PopupCatalog
 		string pCancelButtonText = string.Empty;
 		if (endlessPack)
 		{
-			text = LanguageManager.String_TryGetValue("Reward.UnlockedPack.Title");
-			pOkayButtonText = LanguageManager.String_TryGetValue("Reward.UnlockedEndless.Button.TryIt");
-			pCancelButtonText = LanguageManager.String_TryGetValue("Reward.UnlockedEndless.Button.NotNow");
+			text = LanguageManager.String_TryGetValue(UNLOCKED_ENDLESS_TITLE);
+			pOkayButtonText = LanguageManager.String_TryGetValue(UNLOCKED_ENDLESS_OK);
+			pCancelButtonText = LanguageManager.String_TryGetValue(UNLOCKED_ENDLESS_CLOSE);
 		}
 		else
 		{
-			text = LanguageManager.String_TryGetValue("Reward.UnlockedPack.Title");
-			pOkayButtonText = LanguageManager.String_TryGetValue("Reward.UnlockedPack.Button.TryIt");
-			pCancelButtonText = LanguageManager.String_TryGetValue("Reward.UnlockedPack.Button.NotNow");
+			text = LanguageManager.String_TryGetValue(UNLOCKED_PACK_TITLE);
+			pOkayButtonText = LanguageManager.String_TryGetValue(UNLOCKED_PACK_OK);
+			pCancelButtonText = LanguageManager.String_TryGetValue(UNLOCKED_PACK_CLOSE);
 		}
 		PopupManager.PopUp_Show_Reward(pRewardType, num.ToString(), text, pUnlockedPack.packArtPrefab, Vector3.one * 0.68f, LanguageManager.String_TryGetValue(pUnlockedPack.unlockMessage), pOkayButtonText, pCancelButtonText, delegate(Popup pPopup)
 		{
@@ -106,14 +106,14 @@ public static class PopupCatalog
 		{
 			pArtPrefab = shiftPack.rowUnlockIconPrefabs[num];
 		}
-		string pMessage = "Reward.UnlockedLevels.Message";
+		string pMessage = UNLOCKED_LEVELS_BODY;
 		if (num < shiftPack.rowUnlockMessages.Length && shiftPack.rowUnlockMessages[num] != string.Empty)
 		{
 			pMessage = shiftPack.rowUnlockMessages[num];
 		}
-		string text = "Reward.UnlockedPack.Title";
-		string text2 = "Reward.UnlockedLevels.Button.Okay";
-		string text3 = "Reward.UnlockedLevels.Button.Close";
+		string text = UNLOCKED_LEVELS_TITLE;
+		string text2 = UNLOCKED_LEVELS_OK;
+		string text3 = UNLOCKED_LEVELS_CLOSE;
 		PopupManager.PopUp_Show_Reward(RewardType.Stars, pFirstLevelInRow.starsToUnlock.ToString(), LanguageManager.String_TryGetValue(text), pArtPrefab, Vector3.one * 1.2f, LanguageManager.String_TryGetValue(pMessage), LanguageManager.String_TryGetValue(text2), LanguageManager.String_TryGetValue(text3), delegate(Popup pPopup)
 		{
 			DeviceManager.Android_Buttons_Set(new DeviceManager.AndroidButtonEvent(pPopup.LeftButton), null, new DeviceManager.AndroidButtonEvent(pPopup.LeftButton));
@@ -309,7 +309,7 @@ public static class PopupCatalog
 	public static void Popup_PackUnlock_RampagePurchaseConfirmed()
 	{
 		Managers.Game.currentShiftPack = Managers.Game.shiftPacks[1];
-		PopupManager.PopUp_Show_Reward(RewardType.Purchase, string.Empty, LanguageManager.String_TryGetValue("Reward.UnlockedPack.Title"), Managers.Game.shiftPacks[1].packArtPrefab, Vector3.one * 0.68f, LanguageManager.String_TryGetValue("LiteGameUnlock.PopUp.UnlockedRampage.Message"), LanguageManager.String_TryGetValue("LiteGameUnlock.PopUp.LetsGoButton"), LanguageManager.String_TryGetValue("LiteGameUnlock.PopUp.BackButton"), delegate(Popup pPopup)
+		PopupManager.PopUp_Show_Reward(RewardType.Purchase, string.Empty, LanguageManager.String_TryGetValue(UNLOCKED_PACK_TITLE), Managers.Game.shiftPacks[1].packArtPrefab, Vector3.one * 0.68f, LanguageManager.String_TryGetValue("LiteGameUnlock.PopUp.UnlockedRampage.Message"), LanguageManager.String_TryGetValue("LiteGameUnlock.PopUp.LetsGoButton"), LanguageManager.String_TryGetValue("LiteGameUnlock.PopUp.BackButton"), delegate(Popup pPopup)
 		{
 			DeviceManager.Android_Buttons_Save();
 			DeviceManager.Android_Buttons_Set(new DeviceManager.AndroidButtonEvent(pPopup.LeftButton), null, new DeviceManager.AndroidButtonEvent(pPopup.LeftButton));
@@ -364,7 +364,7 @@ public static class PopupCatalog
 	public static void Popup_PackUnlock_PuzzlePurchaseConfirmed()
 	{
 		Managers.Game.currentShiftPack = Managers.Game.shiftPacks[2];
-		PopupManager.PopUp_Show_Reward(RewardType.Purchase, string.Empty, LanguageManager.String_TryGetValue("Reward.UnlockedPack.Title"), Managers.Game.shiftPacks[2].packArtPrefab, Vector3.one * 0.68f, LanguageManager.String_TryGetValue("LiteGameUnlock.PopUp.UnlockedPuzzle.Message"), LanguageManager.String_TryGetValue("LiteGameUnlock.PopUp.LetsGoButton"), LanguageManager.String_TryGetValue("LiteGameUnlock.PopUp.BackButton"), delegate(Popup pPopup)
+		PopupManager.PopUp_Show_Reward(RewardType.Purchase, string.Empty, LanguageManager.String_TryGetValue(UNLOCKED_PACK_TITLE), Managers.Game.shiftPacks[2].packArtPrefab, Vector3.one * 0.68f, LanguageManager.String_TryGetValue("LiteGameUnlock.PopUp.UnlockedPuzzle.Message"), LanguageManager.String_TryGetValue("LiteGameUnlock.PopUp.LetsGoButton"), LanguageManager.String_TryGetValue("LiteGameUnlock.PopUp.BackButton"), delegate(Popup pPopup)
 		{
 			DeviceManager.Android_Buttons_Save();
 			DeviceManager.Android_Buttons_Set(new DeviceManager.AndroidButtonEvent(pPopup.LeftButton), null, new DeviceManager.AndroidButtonEvent(pPopup.LeftButton));
@@ -420,7 +420,7 @@ public static class PopupCatalog
 	{
 		ShiftPack shiftPackFromID = Managers.Game.GetShiftPackFromID(7);
 		Managers.Game.currentShiftPack = shiftPackFromID;
-		PopupManager.PopUp_Show_Reward(RewardType.Purchase, string.Empty, LanguageManager.String_TryGetValue("Reward.UnlockedPack.Title"), shiftPackFromID.packArtPrefab, Vector3.one * 0.68f, LanguageManager.String_TryGetValue("LiteGameUnlock.PopUp.UnlockedFrankenfizzy.Message"), LanguageManager.String_TryGetValue("LiteGameUnlock.PopUp.LetsGoButton"), LanguageManager.String_TryGetValue("LiteGameUnlock.PopUp.BackButton"), delegate(Popup pPopup)
+		PopupManager.PopUp_Show_Reward(RewardType.Purchase, string.Empty, LanguageManager.String_TryGetValue(UNLOCKED_PACK_TITLE), shiftPackFromID.packArtPrefab, Vector3.one * 0.68f, LanguageManager.String_TryGetValue("LiteGameUnlock.PopUp.UnlockedFrankenfizzy.Message"), LanguageManager.String_TryGetValue("LiteGameUnlock.PopUp.LetsGoButton"), LanguageManager.String_TryGetValue("LiteGameUnlock.PopUp.BackButton"), delegate(Popup pPopup)
 		{
 			DeviceManager.Android_Buttons_Save();
 			DeviceManager.Android_Buttons_Set(new DeviceManager.AndroidButtonEvent(pPopup.LeftButton), null, new DeviceManager.AndroidButtonEvent(pPopup.LeftButton));
@@ -476,7 +476,7 @@ public static class PopupCatalog
 	{
 		ShiftPack shiftPackFromID = Managers.Game.GetShiftPackFromID(9);
 		Managers.Game.currentShiftPack = shiftPackFromID;
-		PopupManager.PopUp_Show_Reward(RewardType.Purchase, string.Empty, LanguageManager.String_TryGetValue("Reward.UnlockedPack.Title"), shiftPackFromID.packArtPrefab, Vector3.one * 0.6f, LanguageManager.String_TryGetValue("Unlock.Pack.BalancedBreakfast"), LanguageManager.String_TryGetValue("LiteGameUnlock.PopUp.LetsGoButton"), LanguageManager.String_TryGetValue("LiteGameUnlock.PopUp.BackButton"), delegate(Popup pPopup)
+		PopupManager.PopUp_Show_Reward(RewardType.Purchase, string.Empty, LanguageManager.String_TryGetValue(UNLOCKED_PACK_TITLE), shiftPackFromID.packArtPrefab, Vector3.one * 0.6f, LanguageManager.String_TryGetValue("Unlock.Pack.BalancedBreakfast"), LanguageManager.String_TryGetValue("LiteGameUnlock.PopUp.LetsGoButton"), LanguageManager.String_TryGetValue("LiteGameUnlock.PopUp.BackButton"), delegate(Popup pPopup)
 		{
 			DeviceManager.Android_Buttons_Save();
 			DeviceManager.Android_Buttons_Set(new DeviceManager.AndroidButtonEvent(pPopup.LeftButton), null, new DeviceManager.AndroidButtonEvent(pPopup.LeftButton));
