@@ -26,31 +26,31 @@ public static class PopupCatalog
 	public static void Popup_Reward_PackUnlock(ShiftPack pUnlockedPack, RewardType pRewardType)
 	{
 		bool endlessPack = pUnlockedPack.shifts.Count == 1;
-		int num = 0;
+		int neededCollectibles = 0;
 		if (pRewardType == RewardType.Stars)
 		{
-			num = pUnlockedPack.starsToUnlock;
+			neededCollectibles = pUnlockedPack.starsToUnlock;
 		}
 		else if (pRewardType == RewardType.Medals)
 		{
-			num = pUnlockedPack.medalsToUnlock;
+			neededCollectibles = pUnlockedPack.medalsToUnlock;
 		}
-		string text = string.Empty;
-		string pOkayButtonText = string.Empty;
-		string pCancelButtonText = string.Empty;
+		string title = string.Empty;
+		string okayButtonText = string.Empty;
+		string cancelButtonText = string.Empty;
 		if (endlessPack)
 		{
-			text = LanguageManager.String_TryGetValue(UNLOCKED_ENDLESS_TITLE);
-			pOkayButtonText = LanguageManager.String_TryGetValue(UNLOCKED_ENDLESS_OK);
-			pCancelButtonText = LanguageManager.String_TryGetValue(UNLOCKED_ENDLESS_CLOSE);
+			title = LanguageManager.String_TryGetValue(UNLOCKED_ENDLESS_TITLE);
+			okayButtonText = LanguageManager.String_TryGetValue(UNLOCKED_ENDLESS_OK);
+			cancelButtonText = LanguageManager.String_TryGetValue(UNLOCKED_ENDLESS_CLOSE);
 		}
 		else
 		{
-			text = LanguageManager.String_TryGetValue(UNLOCKED_PACK_TITLE);
-			pOkayButtonText = LanguageManager.String_TryGetValue(UNLOCKED_PACK_OK);
-			pCancelButtonText = LanguageManager.String_TryGetValue(UNLOCKED_PACK_CLOSE);
+			title = LanguageManager.String_TryGetValue(UNLOCKED_PACK_TITLE);
+			okayButtonText = LanguageManager.String_TryGetValue(UNLOCKED_PACK_OK);
+			cancelButtonText = LanguageManager.String_TryGetValue(UNLOCKED_PACK_CLOSE);
 		}
-		PopupManager.PopUp_Show_Reward(pRewardType, num.ToString(), text, pUnlockedPack.packArtPrefab, Vector3.one * 0.68f, LanguageManager.String_TryGetValue(pUnlockedPack.unlockMessage), pOkayButtonText, pCancelButtonText, delegate(Popup pPopup)
+		PopupManager.PopUp_Show_Reward(pRewardType, neededCollectibles.ToString(), title, pUnlockedPack.packArtPrefab, Vector3.one * 0.68f, LanguageManager.String_TryGetValue(pUnlockedPack.unlockMessage), okayButtonText, cancelButtonText, delegate(Popup pPopup)
 		{
 			DeviceManager.Android_Buttons_Save();
 			DeviceManager.Android_Buttons_Set(new DeviceManager.AndroidButtonEvent(pPopup.LeftButton), null, new DeviceManager.AndroidButtonEvent(pPopup.LeftButton));
@@ -98,23 +98,22 @@ public static class PopupCatalog
 
 	public static void Popup_Reward_LevelRowUnlock(ShiftData pFirstLevelInRow)
 	{
-		int index = pFirstLevelInRow.index;
-		int num = index / 4;
+		int row = pFirstLevelInRow.index / 4;
 		ShiftPack shiftPack = pFirstLevelInRow.shiftPack;
-		GameObject pArtPrefab = shiftPack.packTypePrefab;
-		if (num < shiftPack.rowUnlockIconPrefabs.Length && shiftPack.rowUnlockIconPrefabs[num] != null)
+		GameObject artPrefab = shiftPack.packTypePrefab;
+		if (row < shiftPack.rowUnlockIconPrefabs.Length && shiftPack.rowUnlockIconPrefabs[row] != null)
 		{
-			pArtPrefab = shiftPack.rowUnlockIconPrefabs[num];
+			artPrefab = shiftPack.rowUnlockIconPrefabs[row];
 		}
-		string pMessage = UNLOCKED_LEVELS_BODY;
-		if (num < shiftPack.rowUnlockMessages.Length && shiftPack.rowUnlockMessages[num] != string.Empty)
+		string message = UNLOCKED_LEVELS_BODY;
+		if (row < shiftPack.rowUnlockMessages.Length && shiftPack.rowUnlockMessages[row] != string.Empty)
 		{
-			pMessage = shiftPack.rowUnlockMessages[num];
+			message = shiftPack.rowUnlockMessages[row];
 		}
-		string text = UNLOCKED_LEVELS_TITLE;
-		string text2 = UNLOCKED_LEVELS_OK;
-		string text3 = UNLOCKED_LEVELS_CLOSE;
-		PopupManager.PopUp_Show_Reward(RewardType.Stars, pFirstLevelInRow.starsToUnlock.ToString(), LanguageManager.String_TryGetValue(text), pArtPrefab, Vector3.one * 1.2f, LanguageManager.String_TryGetValue(pMessage), LanguageManager.String_TryGetValue(text2), LanguageManager.String_TryGetValue(text3), delegate(Popup pPopup)
+		string title = UNLOCKED_LEVELS_TITLE;
+		string okayButtonText = UNLOCKED_LEVELS_OK;
+		string closeButtonText = UNLOCKED_LEVELS_CLOSE;
+		PopupManager.PopUp_Show_Reward(RewardType.Stars, pFirstLevelInRow.starsToUnlock.ToString(), LanguageManager.String_TryGetValue(title), artPrefab, Vector3.one * 1.2f, LanguageManager.String_TryGetValue(message), LanguageManager.String_TryGetValue(okayButtonText), LanguageManager.String_TryGetValue(closeButtonText), delegate(Popup pPopup)
 		{
 			DeviceManager.Android_Buttons_Set(new DeviceManager.AndroidButtonEvent(pPopup.LeftButton), null, new DeviceManager.AndroidButtonEvent(pPopup.LeftButton));
 		}, null, delegate(Popup pPopup)
@@ -673,9 +672,9 @@ public static class PopupCatalog
 
 	public static void Popup_Coins_Freebie(int pFreeCoinCount)
 	{
-		string text = LanguageManager.String_TryGetValue("Popup.FreeCoins.Message");
-		text = string.Format(text, "[#FFDE59]" + pFreeCoinCount.ToString("N0") + "[#FFFFFF]");
-		PopupManager.Popup_Show_Coin(LanguageManager.String_TryGetValue("Popup.FreeCoins.Title"), text, LanguageManager.String_TryGetValue("GameCenter.PopUp.Disabled.Button"), null, Vector3.one, Vector3.zero, delegate(Popup popup)
+		string message = LanguageManager.String_TryGetValue("Popup.FreeCoins.Message");
+		message = string.Format(message, "[#FFDE59]" + pFreeCoinCount.ToString("N0") + "[#FFFFFF]");
+		PopupManager.Popup_Show_Coin(LanguageManager.String_TryGetValue("Popup.FreeCoins.Title"), message, LanguageManager.String_TryGetValue("GameCenter.PopUp.Disabled.Button"), null, Vector3.one, Vector3.zero, delegate(Popup popup)
 		{
 			CoinPopup coinPopup = popup as CoinPopup;
 			LanguageManager.FontTemplate_Set("Popup.FreeCoins.Message", ref coinPopup.messageLabel, coinPopup.messageLabel.transform.localPosition);
@@ -695,8 +694,7 @@ public static class PopupCatalog
 		}
 		PopupManager.Popup_Show_Coin(LanguageManager.String_TryGetValue("Popup.FreeCoins.Title"), string.Empty, LanguageManager.String_TryGetValue("GameCenter.PopUp.Disabled.Button"), FrenzyMode.inst.resources.tutorialCoinsEarnedPrefab, Vector3.one, Vector3.zero, delegate(Popup popup)
 		{
-			CoinsEarnedUI component = popup.GetIcon().GetComponent<CoinsEarnedUI>();
-			component.SetData(pStarCount, pMedalCount, pStarCoins, pMedalCoins);
+			popup.GetIcon().GetComponent<CoinsEarnedUI>().SetData(pStarCount, pMedalCount, pStarCoins, pMedalCoins);
 			DeviceManager.Android_Buttons_Save();
 			DeviceManager.Android_Buttons_Set(new DeviceManager.AndroidButtonEvent(popup.LeftButton), null, new DeviceManager.AndroidButtonEvent(popup.LeftButton));
 		}, delegate
@@ -801,11 +799,11 @@ public static class PopupCatalog
 
 	public static void Popup_Challenge_Sent(string pFriendName, string pPlayerScore)
 	{
-		string text = LanguageManager.String_TryGetValue("GameCenter.Challenge.Confirmation.To");
-		string text2 = LanguageManager.String_TryGetValue("GameCenter.Challenge.Message");
-		text = text + " " + pFriendName;
-		text2 = text2.Replace("<POINTS>", "[#FFDE59]" + pPlayerScore + "[#FFFFFF]");
-		PopupManager.PopUp_Show_Generic(pTitle: string.Empty, pIconPrefab: FrenzyMode.inst.resources.gameCenterIconPrefab, pIconScale: Vector3.one, pIconOffset: Vector3.up, pMessage: text + "\n\n" + text2, pOkayButtonText: LanguageManager.String_TryGetValue("GameCenter.PopUp.Disabled.Button"), pCancelButtonText: string.Empty, pSound: null, pOnReveal: delegate(Popup popup)
+		string recipient = LanguageManager.String_TryGetValue("GameCenter.Challenge.Confirmation.To");
+		string challenge = LanguageManager.String_TryGetValue("GameCenter.Challenge.Message");
+		recipient = recipient + " " + pFriendName;
+		challenge = challenge.Replace("<POINTS>", "[#FFDE59]" + pPlayerScore + "[#FFFFFF]");
+		PopupManager.PopUp_Show_Generic(pTitle: string.Empty, pIconPrefab: FrenzyMode.inst.resources.gameCenterIconPrefab, pIconScale: Vector3.one, pIconOffset: Vector3.up, pMessage: recipient + "\n\n" + challenge, pOkayButtonText: LanguageManager.String_TryGetValue("GameCenter.PopUp.Disabled.Button"), pCancelButtonText: string.Empty, pSound: null, pOnReveal: delegate(Popup popup)
 		{
 			GenericPopup genericPopup = (GenericPopup)popup;
 			LanguageManager.FontTemplate_Set("GameCenter.Challenge.Confirmation.Message", ref genericPopup.messageLabel, genericPopup.messageLabel.transform.localPosition);
@@ -867,8 +865,8 @@ public static class PopupCatalog
 
 	public static void Popup_Seedy_Lite_Upsell()
 	{
-		string pMessage = LanguageManager.String_TryGetValue("Popup.BootyPromo.Message.1");
-		PopupManager.PopUp_Show_Generic(LanguageManager.String_TryGetValue("Popup.BootyPromo.Title"), Settings.Gui.tryFrenzyPrefab, Vector3.one, Vector3.zero, pMessage, LanguageManager.String_TryGetValue("Reward.UnlockedPack.Button.TryIt"), LanguageManager.String_TryGetValue("Reward.UnlockedPack.Button.NotNow"), null, delegate(Popup popup)
+		string message = LanguageManager.String_TryGetValue("Popup.BootyPromo.Message.1");
+		PopupManager.PopUp_Show_Generic(LanguageManager.String_TryGetValue("Popup.BootyPromo.Title"), Settings.Gui.tryFrenzyPrefab, Vector3.one, Vector3.zero, message, LanguageManager.String_TryGetValue("Reward.UnlockedPack.Button.TryIt"), LanguageManager.String_TryGetValue("Reward.UnlockedPack.Button.NotNow"), null, delegate(Popup popup)
 		{
 			DeviceManager.Android_Buttons_Save();
 			DeviceManager.Android_Buttons_Set(new DeviceManager.AndroidButtonEvent(popup.LeftButton), null, new DeviceManager.AndroidButtonEvent(popup.LeftButton));
@@ -884,9 +882,9 @@ public static class PopupCatalog
 
 	public static void Popup_Upsell_Coins(int pAddedCoins)
 	{
-		string text = LanguageManager.String_TryGetValue("Upsell.PurchasedCoins");
-		text = string.Format(text, "[#FFDE59]" + pAddedCoins.ToString("N0") + "[#FFFFFF]");
-		PopupManager.Popup_Show_Coin(LanguageManager.String_TryGetValue("Upsell.PurchaseComplete"), text, LanguageManager.String_TryGetValue("GameCenter.PopUp.Disabled.Button"), FrenzyMode.inst.resources.coinsIconPrefab, Vector3.one, Vector3.zero, delegate(Popup popup)
+		string message = LanguageManager.String_TryGetValue("Upsell.PurchasedCoins");
+		message = string.Format(message, "[#FFDE59]" + pAddedCoins.ToString("N0") + "[#FFFFFF]");
+		PopupManager.Popup_Show_Coin(LanguageManager.String_TryGetValue("Upsell.PurchaseComplete"), message, LanguageManager.String_TryGetValue("GameCenter.PopUp.Disabled.Button"), FrenzyMode.inst.resources.coinsIconPrefab, Vector3.one, Vector3.zero, delegate(Popup popup)
 		{
 			CoinPopup coinPopup = (CoinPopup)popup;
 			LanguageManager.FontTemplate_Set("Upsell.PurchasedCoins", ref coinPopup.messageLabel, coinPopup.messageLabel.transform.localPosition);
@@ -914,9 +912,9 @@ public static class PopupCatalog
 
 	public static void Popup_Upsell_SpreadWord(int pAddedCoins)
 	{
-		string text = LanguageManager.String_TryGetValue("Upsell.SpreadWord");
-		text = string.Format(text, "[#FFDE59]" + pAddedCoins.ToString("N0") + "[#FFFFFF]");
-		PopupManager.Popup_Show_Coin(string.Empty, text, LanguageManager.String_TryGetValue("GameCenter.PopUp.Disabled.Button"), null, Vector3.one, Vector3.zero, delegate(Popup popup)
+		string message = LanguageManager.String_TryGetValue("Upsell.SpreadWord");
+		message = string.Format(message, "[#FFDE59]" + pAddedCoins.ToString("N0") + "[#FFFFFF]");
+		PopupManager.Popup_Show_Coin(string.Empty, message, LanguageManager.String_TryGetValue("GameCenter.PopUp.Disabled.Button"), null, Vector3.one, Vector3.zero, delegate(Popup popup)
 		{
 			CoinPopup coinPopup = (CoinPopup)popup;
 			LanguageManager.FontTemplate_Set("Upsell.SpreadWord", ref coinPopup.messageLabel, coinPopup.messageLabel.transform.localPosition);
@@ -930,10 +928,10 @@ public static class PopupCatalog
 
 	public static void Popup_Error_Purchase()
 	{
-		AudioClip pSound = (AudioClip)Resources.Load("Gameplay/SFX/sfx_level_fail");
-		string pString = "Popup.Error.Purchase.Title";
-		string pString2 = "Popup.Error.Purchase.Message";
-		PopupManager.PopUp_Show_Generic(pTitle: LanguageManager.String_TryGetValue(pString), pIconPrefab: Resources.Load("Common/Icons/ui_popup_icon_quit") as GameObject, pIconScale: new Vector3(1.1f, 1.1f, 0.8f), pIconOffset: new Vector3(0f, 1f, 0f), pMessage: LanguageManager.String_TryGetValue(pString2), pOkayButtonText: LanguageManager.String_TryGetValue("Popup.Error.Purchase.Button.Okay"), pCancelButtonText: string.Empty, pSound: pSound, pOnReveal: delegate(Popup pPopup)
+		AudioClip sound = (AudioClip)Resources.Load("Gameplay/SFX/sfx_level_fail");
+		string titleKey = "Popup.Error.Purchase.Title";
+		string messageKey = "Popup.Error.Purchase.Message";
+		PopupManager.PopUp_Show_Generic(pTitle: LanguageManager.String_TryGetValue(titleKey), pIconPrefab: Resources.Load("Common/Icons/ui_popup_icon_quit") as GameObject, pIconScale: new Vector3(1.1f, 1.1f, 0.8f), pIconOffset: new Vector3(0f, 1f, 0f), pMessage: LanguageManager.String_TryGetValue(messageKey), pOkayButtonText: LanguageManager.String_TryGetValue("Popup.Error.Purchase.Button.Okay"), pCancelButtonText: string.Empty, pSound: sound, pOnReveal: delegate(Popup pPopup)
 		{
 			pPopup.data = "Error Pop-Up";
 			DeviceManager.Android_Buttons_Save();
