@@ -18,8 +18,8 @@ public class GenericPopup : Popup
 		this.Reset();
 		headerLabel.Text = popupData.title;
 		messageLabel.Text = popupData.message;
-		float num = leftButton.renderer.bounds.max.y;
-		float num2 = headerLabel.renderer.bounds.min.y;
+		float bottomY = leftButton.renderer.bounds.max.y;
+		float topY = headerLabel.renderer.bounds.min.y;
 		if (popupData.graphic != null)
 		{
 			icon = (UnityEngine.Object.Instantiate(popupData.graphic) as GameObject);
@@ -27,19 +27,19 @@ public class GenericPopup : Popup
 			icon.transform.parent = base.transform;
 			icon.transform.localPosition = iconTransform.localPosition + popupData.graphicOffset;
 			icon.transform.localScale = popupData.graphicScale;
-			Renderer[] componentsInChildren = icon.GetComponentsInChildren<Renderer>();
-			if (componentsInChildren.Length > 0)
+			Renderer[] renderers = icon.GetComponentsInChildren<Renderer>();
+			if (renderers.Length > 0)
 			{
-				Bounds bounds = componentsInChildren[0].bounds;
-				for (int i = 1; i < componentsInChildren.Length; i++)
+				Bounds bounds = renderers[0].bounds;
+				for (int i = 1; i < renderers.Length; i++)
 				{
-					bounds.Encapsulate(componentsInChildren[i].bounds);
+					bounds.Encapsulate(renderers[i].bounds);
 				}
-				num2 = bounds.min.y;
+				topY = bounds.min.y;
 			}
 		}
-		float z = num + (num2 - num) * 0.5f;
-		messageLabel.transform.localPosition = new Vector3(messageLabel.transform.localPosition.x, z, -1f);
+		float messageY = bottomY + (topY - bottomY) * 0.5f;
+		messageLabel.transform.localPosition = new Vector3(messageLabel.transform.localPosition.x, messageY, -1f);
 		if (popupData.audioClip != null)
 		{
 			Managers.Audio.PlaySound(popupData.audioClip);

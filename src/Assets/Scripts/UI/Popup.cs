@@ -75,19 +75,19 @@ public class Popup : MonoBehaviour
 		{
 			rightButtonX = rightButton.transform.localPosition.x;
 		}
-		bool flag = true;
-		bool flag2 = true;
+		bool hasRightButton = true;
+		bool hasLeftButton = true;
 		if (leftButton != null)
 		{
-			Vector3 localPosition = leftButton.transform.localPosition;
-			localPosition.x = leftButtonX;
-			leftButton.transform.localPosition = localPosition;
+			Vector3 leftPosition = leftButton.transform.localPosition;
+			leftPosition.x = leftButtonX;
+			leftButton.transform.localPosition = leftPosition;
 		}
 		if (rightButton != null)
 		{
-			Vector3 localPosition2 = rightButton.transform.localPosition;
-			localPosition2.x = rightButtonX;
-			rightButton.transform.localPosition = localPosition2;
+			Vector3 rightPosition = rightButton.transform.localPosition;
+			rightPosition.x = rightButtonX;
+			rightButton.transform.localPosition = rightPosition;
 		}
 		if (popupData.rightButtonText == string.Empty)
 		{
@@ -95,7 +95,7 @@ public class Popup : MonoBehaviour
 			{
 				rightButton.gameObject.SetActiveRecursively(false);
 			}
-			flag = false;
+			hasRightButton = false;
 		}
 		if (popupData.leftButtonText == string.Empty)
 		{
@@ -103,19 +103,19 @@ public class Popup : MonoBehaviour
 			{
 				leftButton.gameObject.SetActiveRecursively(false);
 			}
-			flag2 = false;
+			hasLeftButton = false;
 		}
-		if (flag && !flag2 && rightButton != null)
+		if (hasRightButton && !hasLeftButton && rightButton != null)
 		{
-			Vector3 localPosition3 = rightButton.transform.localPosition;
-			localPosition3.x = 0f;
-			rightButton.transform.localPosition = localPosition3;
+			Vector3 rightPosition = rightButton.transform.localPosition;
+			rightPosition.x = 0f;
+			rightButton.transform.localPosition = rightPosition;
 		}
-		if (flag2 && !flag && leftButton != null)
+		if (hasLeftButton && !hasRightButton && leftButton != null)
 		{
-			Vector3 localPosition4 = leftButton.transform.localPosition;
-			localPosition4.x = 0f;
-			leftButton.transform.localPosition = localPosition4;
+			Vector3 leftPosition = leftButton.transform.localPosition;
+			leftPosition.x = 0f;
+			leftButton.transform.localPosition = leftPosition;
 		}
 		base.transform.localScale = Vector3.zero;
 		panel.AddTempTransitionDelegate(delegate
