@@ -515,7 +515,7 @@ public class BAG_ShiftSelect : MonoBehaviour
 	{
 		if (ptr.evt == POINTER_INFO.INPUT_EVENT.TAP)
 		{
-			int shiftIndex = (int)((UIButton3D)ptr.targetObj).Data;
+			int shiftIndex = (int)ptr.targetObj.Data;
 			Managers.Game.LoadShift(shiftIndex);
 			Managers.Gui.PlayForwardButtonPress();
 		}

@@ -21,7 +21,7 @@ public class LanguageLocaliseSpriteText : MonoBehaviour, ILanguageRuntimeAsset
     {
         if (!initialized)
         {
-            LanguageManager.Assets_Runtime_Add((ILanguageRuntimeAsset)this);
+            LanguageManager.Assets_Runtime_Add(this);
             //get the local components
             spriteText = this.GetComponent<SpriteText>();
             if( spriteText != null )
@@ -53,6 +53,6 @@ public class LanguageLocaliseSpriteText : MonoBehaviour, ILanguageRuntimeAsset
 
     public void OnDestroy()
     {
-        LanguageManager.Assets_Runtime_Remove((ILanguageRuntimeAsset)this);
+        LanguageManager.Assets_Runtime_Remove(this);
     }
 }

@@ -6,7 +6,7 @@ public class LanguageLocaliseSpriteTextValue : MonoBehaviour, ILanguageRuntimeAs
 
     public void Start()
     {
-        LanguageManager.Assets_Runtime_Add((ILanguageRuntimeAsset)this);
+        LanguageManager.Assets_Runtime_Add(this);
         Refresh();
     }
 
@@ -25,6 +25,6 @@ public class LanguageLocaliseSpriteTextValue : MonoBehaviour, ILanguageRuntimeAs
 
     public void OnDestroy()
     {
-        LanguageManager.Assets_Runtime_Remove((ILanguageRuntimeAsset)this);
+        LanguageManager.Assets_Runtime_Remove(this);
     }
 }

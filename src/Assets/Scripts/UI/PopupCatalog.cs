@@ -61,23 +61,23 @@ public static class PopupCatalog
 			{
 				if (endlessPack)
 				{
-					RewardPopup.GoToReward((RewardPopup)pPopup, pUnlockedPack, GameState.GAMEPLAY);
+					RewardPopup.GoToReward(pPopup, pUnlockedPack, GameState.GAMEPLAY);
 				}
 				else
 				{
-					RewardPopup.GoToReward((RewardPopup)pPopup, pUnlockedPack, GameState.SHIFT_SELECT);
+					RewardPopup.GoToReward(pPopup, pUnlockedPack, GameState.SHIFT_SELECT);
 				}
 			}
 			else
 			{
-				((RewardPopup)pPopup).__closed = delegate
+				pPopup.__closed = delegate
 				{
 					if (!RatingManager.Process(true, true, true, delegate(Popup pPopupGeneric)
 					{
 						RewardPopup.GoToReward(pPopupGeneric, pUnlockedPack, GameState.PACK_SELECT);
 					}))
 					{
-						RewardPopup.GoToReward((RewardPopup)pPopup, pUnlockedPack, GameState.PACK_SELECT);
+						RewardPopup.GoToReward(pPopup, pUnlockedPack, GameState.PACK_SELECT);
 					}
 				};
 			}
@@ -89,7 +89,7 @@ public static class PopupCatalog
 			}
 			AnalyticsManager.PopUp_Reward_Event(pUnlockedPack.id - 1, AnalyticsManager.AnalyticsPopUpRewardButtonEvent.Continue);
 			DeviceManager.Android_Buttons_Restore();
-			((RewardPopup)pPopup).__closed = delegate
+			pPopup.__closed = delegate
 			{
 				RatingManager.Process(true, true, true, null);
 			};
@@ -119,14 +119,14 @@ public static class PopupCatalog
 		}, null, delegate(Popup pPopup)
 		{
 			AnalyticsManager.PopUp_Reward_Event(pFirstLevelInRow.shiftPack.id - 1, pFirstLevelInRow.index, AnalyticsManager.AnalyticsPopUpRewardButtonEvent.Go);
-			((RewardPopup)pPopup).__closed = delegate
+			pPopup.__closed = delegate
 			{
 				if (!RatingManager.Process(true, true, true, delegate(Popup pPopupGeneric)
 				{
 					RewardPopup.GoToReward(pPopupGeneric, pFirstLevelInRow.shiftPack, GameState.SHIFT_SELECT);
 				}))
 				{
-					RewardPopup.GoToReward((RewardPopup)pPopup, pFirstLevelInRow.shiftPack, GameState.SHIFT_SELECT);
+					RewardPopup.GoToReward(pPopup, pFirstLevelInRow.shiftPack, GameState.SHIFT_SELECT);
 				}
 			};
 		}, delegate(Popup pPopup)
@@ -136,7 +136,7 @@ public static class PopupCatalog
 				Managers.Game.currentShift.resultsPanel.AndroidButtons_Set();
 			}
 			AnalyticsManager.PopUp_Reward_Event(pFirstLevelInRow.shiftPack.id - 1, pFirstLevelInRow.index, AnalyticsManager.AnalyticsPopUpRewardButtonEvent.Continue);
-			((RewardPopup)pPopup).__closed = delegate
+			pPopup.__closed = delegate
 			{
 				RatingManager.Process(true, true, true, null);
 			};
@@ -319,13 +319,13 @@ public static class PopupCatalog
 		{
 			if (Managers.Game.gameState != GameState.SHIFT_SELECT)
 			{
-				RewardPopup.GoToReward((RewardPopup)pPopup, Managers.Game.shiftPacks[1], GameState.SHIFT_SELECT);
+				RewardPopup.GoToReward(pPopup, Managers.Game.shiftPacks[1], GameState.SHIFT_SELECT);
 			}
 		}, delegate(Popup pPopup)
 		{
 			if (Managers.Game.gameState == GameState.GAMEPLAY)
 			{
-				RewardPopup.GoToReward((RewardPopup)pPopup, Managers.Game.shiftPacks[1], GameState.SHIFT_SELECT);
+				RewardPopup.GoToReward(pPopup, Managers.Game.shiftPacks[1], GameState.SHIFT_SELECT);
 			}
 		});
 	}
@@ -374,13 +374,13 @@ public static class PopupCatalog
 		{
 			if (Managers.Game.gameState != GameState.SHIFT_SELECT)
 			{
-				RewardPopup.GoToReward((RewardPopup)pPopup, Managers.Game.shiftPacks[2], GameState.SHIFT_SELECT);
+				RewardPopup.GoToReward(pPopup, Managers.Game.shiftPacks[2], GameState.SHIFT_SELECT);
 			}
 		}, delegate(Popup pPopup)
 		{
 			if (Managers.Game.gameState == GameState.GAMEPLAY)
 			{
-				RewardPopup.GoToReward((RewardPopup)pPopup, Managers.Game.shiftPacks[2], GameState.SHIFT_SELECT);
+				RewardPopup.GoToReward(pPopup, Managers.Game.shiftPacks[2], GameState.SHIFT_SELECT);
 			}
 		});
 	}
@@ -430,13 +430,13 @@ public static class PopupCatalog
 		{
 			if (Managers.Game.gameState != GameState.SHIFT_SELECT)
 			{
-				RewardPopup.GoToReward((RewardPopup)pPopup, shiftPackFromID, GameState.SHIFT_SELECT);
+				RewardPopup.GoToReward(pPopup, shiftPackFromID, GameState.SHIFT_SELECT);
 			}
 		}, delegate(Popup pPopup)
 		{
 			if (Managers.Game.gameState == GameState.GAMEPLAY)
 			{
-				RewardPopup.GoToReward((RewardPopup)pPopup, shiftPackFromID, GameState.SHIFT_SELECT);
+				RewardPopup.GoToReward(pPopup, shiftPackFromID, GameState.SHIFT_SELECT);
 			}
 		});
 	}
@@ -486,13 +486,13 @@ public static class PopupCatalog
 		{
 			if (Managers.Game.gameState != GameState.SHIFT_SELECT)
 			{
-				RewardPopup.GoToReward((RewardPopup)pPopup, Managers.Game.currentShiftPack, GameState.SHIFT_SELECT);
+				RewardPopup.GoToReward(pPopup, Managers.Game.currentShiftPack, GameState.SHIFT_SELECT);
 			}
 		}, delegate(Popup pPopup)
 		{
 			if (Managers.Game.gameState == GameState.GAMEPLAY)
 			{
-				RewardPopup.GoToReward((RewardPopup)pPopup, Managers.Game.currentShiftPack, GameState.SHIFT_SELECT);
+				RewardPopup.GoToReward(pPopup, Managers.Game.currentShiftPack, GameState.SHIFT_SELECT);
 			}
 		});
 	}
