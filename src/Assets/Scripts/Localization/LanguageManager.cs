@@ -450,38 +450,38 @@ public class LanguageManager
 	// Description : Quick reference to colors, offsets and sizes for LanguageString values
 	public static LanguageFontTemplate FontTemplate_Get(string pName)
 	{
-		LanguageFontTemplate lColorTemplate = null;
+		LanguageFontTemplate lFontTemplate = null;
 		
 		if (language != null)
-			language.fontTemplateDict.TryGetValue(pName, out lColorTemplate);
+			language.fontTemplateDict.TryGetValue(pName, out lFontTemplate);
 		
-		return lColorTemplate;
+		return lFontTemplate;
 	}
 
 	public static void FontTemplate_Set(string pName, ref SpriteText pText, Vector3 originalPosition)
 	{
-		LanguageFontTemplate lColorTemplate	= FontTemplate_Get(pName);
+		LanguageFontTemplate lFontTemplate	= FontTemplate_Get(pName);
 		string lCurrentText;
 		
-		if (lColorTemplate != null)
+		if (lFontTemplate != null)
         {
 			lCurrentText			= pText.Text;
 			
-			LanguageFont lFont	= GetFont(lColorTemplate.fontName);
+			LanguageFont lFont	= GetFont(lFontTemplate.fontName);
 			pText.SetFont(lFont.font, lFont.GetMaterial());
 
-			pText.multiline			= lColorTemplate.multiLine;
-			pText.maxWidth			= lColorTemplate.maxWidth;
-			pText.characterSpacing	= lColorTemplate.fontSpacing;
+			pText.multiline			= lFontTemplate.multiLine;
+			pText.maxWidth			= lFontTemplate.maxWidth;
+			pText.characterSpacing	= lFontTemplate.fontSpacing;
 			pText.Text				= lCurrentText;							// Unity font change bug					
 	
-			pText.SetCharacterSize(lColorTemplate.fontSize);
-			pText.SetLineSpacing(lColorTemplate.lineSpacing);
+			pText.SetCharacterSize(lFontTemplate.fontSize);
+			pText.SetLineSpacing(lFontTemplate.lineSpacing);
 			pText.UpdateMesh();
 
 			Vector3 lTransPosition	= originalPosition;
-			lTransPosition.x		+= lColorTemplate.X * pText.transform.lossyScale.x;
-			lTransPosition.y		+= lColorTemplate.Y * pText.transform.lossyScale.y;
+			lTransPosition.x		+= lFontTemplate.X * pText.transform.lossyScale.x;
+			lTransPosition.y		+= lFontTemplate.Y * pText.transform.lossyScale.y;
 			pText.transform.localPosition		= lTransPosition;
 		}
         else
