@@ -348,11 +348,11 @@ public class PackSelectIcon : MonoBehaviour, ILanguageRuntimeAsset
 			iapBadge.transform.localScale = Vector3.one;
 		}
 		
-		PurchaseLock l = iapBadge.GetComponentInChildren<PurchaseLock>();
+		PurchaseLock purchaseLock = iapBadge.GetComponentInChildren<PurchaseLock>();
 		
-		if(l != null)
+		if(purchaseLock != null)
 		{
-			l.scaleIn = false;
+			purchaseLock.scaleIn = false;
 		}
 		
 		iapBadge.SetActiveRecursively(true);
@@ -398,16 +398,16 @@ public class PackSelectIcon : MonoBehaviour, ILanguageRuntimeAsset
 		
 		padlockBadge.SetActiveRecursively(true);
 		
-		string medalType = string.Empty;
+		string hideName = string.Empty;
 		
 		if(pack.starsToUnlock > 0)
 		{
-			medalType = "MedalIcon";
+			hideName = "MedalIcon";
 			padlockBadge.GetComponentInChildren<SpriteText>().Text = pack.starsToUnlock.ToString();
 		}
 		else if(pack.medalsToUnlock > 0)
 		{
-			medalType = "StarIcon";
+			hideName = "StarIcon";
 			padlockBadge.GetComponentInChildren<SpriteText>().Text = pack.medalsToUnlock.ToString();
 		}
 		
@@ -415,7 +415,7 @@ public class PackSelectIcon : MonoBehaviour, ILanguageRuntimeAsset
 		{
 			Transform child = padlockBadge.transform.GetChild(i);
 			
-			if(string.Compare(child.name, medalType) == 0)
+			if(string.Compare(child.name, hideName) == 0)
 			{
 				child.GetComponent<PackedSprite>().Hide(true);
 			}

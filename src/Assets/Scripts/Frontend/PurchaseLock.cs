@@ -42,19 +42,19 @@ public class PurchaseLock : MonoBehaviour
 			AnimateScale.Do(glow.gameObject, EZAnimation.ANIM_MODE.FromTo, Vector3.zero,	Vector3.one, 		EZAnimation.quarticOut, 	0.5f, 0.9f );
 		}
 
-		AnimateScale s = AnimateScale.Do(glow.gameObject, EZAnimation.ANIM_MODE.FromTo, Vector3.one, Vector3.one * 0.9f, EZAnimation.quadraticIn, -1 * Random.Range(0.6f, 1f), 1.9f);
-		s.pingPong = true;
+		AnimateScale scaleAnim = AnimateScale.Do(glow.gameObject, EZAnimation.ANIM_MODE.FromTo, Vector3.one, Vector3.one * 0.9f, EZAnimation.quadraticIn, -1 * Random.Range(0.6f, 1f), 1.9f);
+		scaleAnim.pingPong = true;
 		
 		foreach(Transform t in sparkles.transform)
 		{
 			float durTime 	 = Random.Range(0.6f, 1.1f);
 			float delayTime  = -1 * Random.Range(0.6f, 1.4f);
 
-			s = AnimateScale.Do(t.gameObject, EZAnimation.ANIM_MODE.FromTo, Vector3.one * 0.4f, Vector3.one, 	EZAnimation.linear, 	delayTime, durTime);		
-			s.pingPong = true;
+			scaleAnim = AnimateScale.Do(t.gameObject, EZAnimation.ANIM_MODE.FromTo, Vector3.one * 0.4f, Vector3.one, 	EZAnimation.linear, 	delayTime, durTime);		
+			scaleAnim.pingPong = true;
 			
-			FadeSpriteAlpha by = FadeSpriteAlpha.Do(t.GetComponent<SpriteRoot>(), EZAnimation.ANIM_MODE.FromTo, new Color(1,1,1,0.2f), new Color(1,1,1,1),	EZAnimation.linear, 	delayTime, durTime );
-			by.pingPong = true;
+			FadeSpriteAlpha fadeAnim = FadeSpriteAlpha.Do(t.GetComponent<SpriteRoot>(), EZAnimation.ANIM_MODE.FromTo, new Color(1,1,1,0.2f), new Color(1,1,1,1),	EZAnimation.linear, 	delayTime, durTime );
+			fadeAnim.pingPong = true;
 		}
 		
 		if(keyholeBeams != null)
@@ -64,8 +64,8 @@ public class PurchaseLock : MonoBehaviour
 			
 			foreach(Transform t in keyholeBeams.transform)
 			{
-				FadeSpriteAlpha by = FadeSpriteAlpha.Do(t.GetComponent<SpriteRoot>(), EZAnimation.ANIM_MODE.FromTo, new Color(1,1,1,0.2f), new Color(1,1,1,0.4f),	EZAnimation.linear, 	delayTime, durTime );
-				by.pingPong = true;
+				FadeSpriteAlpha fadeAnim = FadeSpriteAlpha.Do(t.GetComponent<SpriteRoot>(), EZAnimation.ANIM_MODE.FromTo, new Color(1,1,1,0.2f), new Color(1,1,1,0.4f),	EZAnimation.linear, 	delayTime, durTime );
+				fadeAnim.pingPong = true;
 			}
 		}
 	}

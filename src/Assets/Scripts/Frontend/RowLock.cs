@@ -10,11 +10,11 @@ public class RowLock : MonoBehaviour
 		   (BuildSettings.BuildVariant == HVBuildVariant.GameUnlock && Managers.Profile.IAP_GameUnlock_Unlocked_Get())
 		)
 		{
-			UIButton3D b = GetComponentInChildren<UIButton3D>();
+			UIButton3D button = GetComponentInChildren<UIButton3D>();
 			
-			if(b != null)
+			if(button != null)
 			{
-				b.SetInputDelegate(LockInputDelegate);
+				button.SetInputDelegate(LockInputDelegate);
 			}
 		}
 	}

@@ -304,22 +304,22 @@ public class BAG_PackSelect : MonoBehaviour {
 		Vector3 bottomRightSlot = GameObject.Find("Bottom_Right_Slot1").transform.position;
 		
 		// Position bottom left and right buttons
-		Vector3 lLocalPos = backButtonPanel.transform.localPosition;
-		lLocalPos.x = bottomLeftSlot.x;
-		backButtonPanel.transform.localPosition = lLocalPos;
+		Vector3 backPos = backButtonPanel.transform.localPosition;
+		backPos.x = bottomLeftSlot.x;
+		backButtonPanel.transform.localPosition = backPos;
 		
-		Vector3 lRestLocalPos = leaderboardsPanel.transform.localPosition;
-		lRestLocalPos.x = bottomRightSlot.x;
-		leaderboardsPanel.transform.localPosition = lRestLocalPos;
+		Vector3 leaderboardsPos = leaderboardsPanel.transform.localPosition;
+		leaderboardsPos.x = bottomRightSlot.x;
+		leaderboardsPanel.transform.localPosition = leaderboardsPos;
 		
 		// Position stars and medals
-		Vector3 pLocalPos = starPanel.transform.localPosition;
-		pLocalPos.x = bottomLeftSlot.x;
-		starPanel.transform.localPosition = pLocalPos;
+		Vector3 starPos = starPanel.transform.localPosition;
+		starPos.x = bottomLeftSlot.x;
+		starPanel.transform.localPosition = starPos;
 		
-		Vector3 pReadLocalPos = medalPanel.transform.localPosition;
-		pReadLocalPos.x = bottomRightSlot.x;
-		medalPanel.transform.localPosition = pReadLocalPos;
+		Vector3 medalPos = medalPanel.transform.localPosition;
+		medalPos.x = bottomRightSlot.x;
+		medalPanel.transform.localPosition = medalPos;
 	}
 	
 	void PositionUIForAds()
