@@ -101,8 +101,7 @@ public class ShiftData
     {
         if(shiftPack != null)
         {
-            string id = shiftPack.id + "-" + shiftPack.GetShiftIndex(this);
-            return id;
+            return shiftPack.id + "-" + shiftPack.GetShiftIndex(this);
         }
         
         return null;
