@@ -1,4 +1,3 @@
-using General;
 using System.Collections;
 using System;
 using UnityEngine;
