@@ -495,7 +495,7 @@ public class BAG_Results : MonoBehaviour
 					strikes[i].transform.localScale = Vector3.one * 1.5f;
 					
 					PackedSprite strikeSprite = strikes[i].GetComponent<PackedSprite>();
-					strikeSprite.SetState(1);
+					strikeSprite.SetState((int)StrikeState.Employee_Mistake);
 					
 					xOffset += 1.8f;
 				}
