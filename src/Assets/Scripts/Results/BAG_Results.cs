@@ -761,11 +761,7 @@ public class BAG_Results : MonoBehaviour
 	
 	public void AndroidButtons_Set()
 	{
-		DeviceManager.AndroidButtonEvent evt1 = LevelSelect;
-		DeviceManager.AndroidButtonEvent evt2 = null;
-		DeviceManager.AndroidButtonEvent evt3 = null;
-            
-        DeviceManager.Android_Buttons_Set(evt1, evt2, evt3);
+		DeviceManager.Android_Buttons_Set(LevelSelect, null, null);
 	}
 	
 	public void ShiftSelectButtonPressed(ref POINTER_INFO ptr)

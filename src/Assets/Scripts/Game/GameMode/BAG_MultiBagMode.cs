@@ -158,8 +158,7 @@ public class BAG_MultiBagMode : BAG_BaseMode
 
             if(!this.autobagAtEnd)
             {
-                EventBase pEvent = new EventBase(EventKind.EventBagMinFull, (object)this.bag.bagData.GetFullnessPercentage(grid.gridX, grid.gridY));
-                EventManager.FireEvent(pEvent);
+                EventManager.FireEvent(new EventBase(EventKind.EventBagMinFull, this.bag.bagData.GetFullnessPercentage(grid.gridX, grid.gridY)));
             }
 
             while (!this.shiftEnded && this.waitingForFinalBag)
@@ -259,8 +258,7 @@ public class BAG_MultiBagMode : BAG_BaseMode
             case GameplayResult.EndShift_Immediate: // end the shift immediately
                 if (this.bag != null && this.gameplayState == GameplayState.PLACEMENT)
                 {
-                    EventBase pEvent = new EventBase(EventKind.EventBagFinished, (object)this.bag.bagData);
-                    EventManager.FireEvent(pEvent);
+                    EventManager.FireEvent(new EventBase(EventKind.EventBagFinished, this.bag.bagData));
                 }
                 Managers.GroceryDrag.StopDragging();
                 this.shiftEnded = true;

@@ -124,8 +124,7 @@ public class BAG_RampageMode : BAG_BaseMode
             case GameplayResult.EndShift_Immediate: // end the shift immediately
                 if (this.bag != null && this.gameplayState == GameplayState.PLACEMENT)
                 {
-                    EventBase pEvent = new EventBase(EventKind.EventBagFinished, (object)this.bag.bagData);
-                    EventManager.FireEvent(pEvent);
+                    EventManager.FireEvent(new EventBase(EventKind.EventBagFinished, this.bag.bagData));
                 }
                 Managers.GroceryDrag.StopDragging();
                 this.shiftEnded = true;
