@@ -35,7 +35,7 @@ public class BAG_GoalScore : BAG_StarGoal
 		GameObject scorePanel = (GameObject)Instantiate(Settings.Gui.scorePrefab);
 		scorePanel.transform.parent = BAG_HUD.instance.topLeft.transform;
 		scorePanel.transform.localPosition = new Vector3(0.3f, -0.9f, 0f);
-		scoreLabels = scorePanel.GetComponentsInChildren<SpriteText>() as SpriteText[];
+		scoreLabels = scorePanel.GetComponentsInChildren<SpriteText>();
 		foreach(SpriteText label in scoreLabels)
 		{
 			label.Text = "0";

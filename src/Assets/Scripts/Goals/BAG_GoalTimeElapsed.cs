@@ -39,7 +39,7 @@ public class BAG_GoalTimeElapsed : BAG_StarGoal
 		GameObject timePanel = (GameObject)Instantiate(Settings.Gui.timerPrefab);
 		timePanel.transform.parent = BAG_HUD.instance.topLeft.transform;
 		timePanel.transform.localPosition = new Vector3(0.3f, -0.55f, 0f);
-		scoreLabels = timePanel.GetComponentsInChildren<SpriteText>() as SpriteText[];
+		scoreLabels = timePanel.GetComponentsInChildren<SpriteText>();
 		foreach(SpriteText label in scoreLabels)
 		{
 			label.Text = Util.FormatMinSec(0f);
