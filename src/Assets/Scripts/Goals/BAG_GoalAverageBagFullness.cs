@@ -41,7 +41,7 @@ public class BAG_GoalAverageBagFullness : BAG_Goal {
 	
 	private int CalculateAverageFullness()
 	{
-        return (int)(this.bagFullnessTotal / (float)this.bagCount);
+        return (int)(this.bagFullnessTotal / this.bagCount);
 	}
 	
 
