@@ -1,5 +1,8 @@
 using UnityEngine;
-using System.Collections;public enum LevelFailType{
+using System.Collections;
+
+public enum LevelFailType
+{
 	None = -2,
 	NoStar = 0,
 	Time,
