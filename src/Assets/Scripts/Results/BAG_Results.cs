@@ -495,7 +495,7 @@ public class BAG_Results : MonoBehaviour
 					strikes[i].transform.localScale = Vector3.one * 1.5f;
 					
 					PackedSprite strikeSprite = strikes[i].GetComponent<PackedSprite>();
-					strikeSprite.SetState(1);
+					strikeSprite.SetState((int)StrikeState.Employee_Mistake);
 					
 					xOffset += 1.8f;
 				}
@@ -761,11 +761,7 @@ public class BAG_Results : MonoBehaviour
 	
 	public void AndroidButtons_Set()
 	{
-		DeviceManager.AndroidButtonEvent evt1 = LevelSelect;
-		DeviceManager.AndroidButtonEvent evt2 = null;
-		DeviceManager.AndroidButtonEvent evt3 = null;
-            
-        DeviceManager.Android_Buttons_Set(evt1, evt2, evt3);
+		DeviceManager.Android_Buttons_Set(LevelSelect, null, null);
 	}
 	
 	public void ShiftSelectButtonPressed(ref POINTER_INFO ptr)
