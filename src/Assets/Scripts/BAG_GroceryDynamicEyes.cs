@@ -150,8 +150,7 @@ public class BAG_GroceryDynamicEyes : MonoBehaviour {
 	
 	
 	public void Grow_Set(float pValue) {
-		float bla = pValue;
-		Puple_Scale(GROW_SCALE.Lerp(bla));
+		Puple_Scale(GROW_SCALE.Lerp(pValue));
 	}
 	
 	private void Idle_Set() {

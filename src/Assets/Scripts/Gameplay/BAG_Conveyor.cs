@@ -237,7 +237,7 @@ public class BAG_Conveyor : MonoBehaviour
         }
         else
         {
-            collisionBounds = grocery.GetColliderBounds();;
+            collisionBounds = grocery.GetColliderBounds();
         }
         Vector3 newCenter = collisionBounds.center;
         newCenter.z = transform.position.z;
@@ -386,15 +386,7 @@ public class BAG_Conveyor : MonoBehaviour
             groceriesOnConveyor[i].transform.parent = transform;
         }
 
-        EZAnimation.ANIM_MODE animMode = EZAnimation.ANIM_MODE.FromTo;
-        Vector3 toPosition = Vector3.left * 40.0f;
-        EZAnimation.Interpolator interpolator = new EZAnimation.Interpolator(EZAnimation.linear);
-        float duration = 0.5f;
-        float delay = 0.0f;
-        EZAnimation.CompletionDelegate completionDelegate = null;
-        EZAnimation.CompletionDelegate repeatDelegate = null;
-
-        AnimatePosition.Do(gameObject, animMode, toPosition, interpolator, duration, delay, completionDelegate, repeatDelegate);
+        AnimatePosition.Do(gameObject, EZAnimation.ANIM_MODE.FromTo, Vector3.left * 40.0f, EZAnimation.linear, 0.5f, 0.0f, null, null);
     }
 
     public IEnumerator GoldConveyorVFX(float duration)

@@ -258,7 +258,7 @@ public class SodaBottle : BAG_Grocery
             currPosition = _transform.position;
         }
 
-        if ((object)prevProfile != (object)currentProfile)
+        if (prevProfile != currentProfile)
         {
             prevPosition = currPosition;
         }
@@ -285,7 +285,7 @@ public class SodaBottle : BAG_Grocery
             float velocitySqrMagnitude = 0.0f;
             float safeMoveSpeedSqr = currentProfile.safeMoveSpeed * currentProfile.safeMoveSpeed;
 
-            if ((object)currentProfile == (object)draggedProfile)
+            if (currentProfile == draggedProfile)
             {
                 var distSqr = moveDirection.sqrMagnitude;
                 var elapsedTimeSqr = elapsedTime * elapsedTime;
@@ -295,7 +295,7 @@ public class SodaBottle : BAG_Grocery
                 // Reset for next calculation
                 prevPosition = currPosition;
             }
-            else if ((object)currentProfile == (object)baggingProfile && rigidbody != null)
+            else if (currentProfile == baggingProfile && rigidbody != null)
             {
                 velocitySqrMagnitude = rigidbody.velocity.sqrMagnitude;
             }
