@@ -348,10 +348,10 @@ public class BAG_Conveyor : MonoBehaviour
     public BAG_Grocery SpawnGrocery(GameObject groceryPrefab)
     {
         GameObject newGrocery = grocerySpawner.SpawnGrocery(groceryPrefab);
-        BAG_Grocery newGroceryData = newGrocery.GetComponent<BAG_Grocery>();
-        AddGrocery(newGroceryData);
+        BAG_Grocery grocery = newGrocery.GetComponent<BAG_Grocery>();
+        AddGrocery(grocery);
 
-        return newGroceryData; 
+        return grocery; 
     }
 
     public bool HasGroceries()

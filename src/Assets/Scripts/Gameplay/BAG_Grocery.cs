@@ -313,8 +313,8 @@ public class BAG_Grocery : MonoBehaviour
     // returns true when it reaches the target position
     private bool StepGroceryFall()
     {
-        Vector3 a = new Vector3(0, -120f, 0);
-        fallVelocity -= a * Time.deltaTime;
+        Vector3 fallAcceleration = new Vector3(0, -120f, 0);
+        fallVelocity -= fallAcceleration * Time.deltaTime;
 
         // step towards target position
         _transform.position = Vector3.MoveTowards(_transform.position, fallTargetPosition, fallVelocity.y * Time.deltaTime);

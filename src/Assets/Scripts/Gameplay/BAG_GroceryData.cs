@@ -40,11 +40,11 @@ public class GroceryData
         Util.Log(owner.name + " at " + orientation);
         string sOut = string.Empty;
 
-        for (int col = 0; col < GetShapeHeight(); col++)
+        for (int row = 0; row < GetShapeHeight(); row++)
         {
-            for (int row = 0; row < GetShapeWidth(); row++)
+            for (int col = 0; col < GetShapeWidth(); col++)
             {
-                sOut += GetShapeValue(row, col, orientation);
+                sOut += GetShapeValue(col, row, orientation);
             }
             sOut += "\n";
         }

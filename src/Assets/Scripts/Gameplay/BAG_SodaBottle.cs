@@ -302,8 +302,8 @@ public class SodaBottle : BAG_Grocery
 
             if (velocitySqrMagnitude > safeMoveSpeedSqr)
             {
-                float med = currentProfile.speedForMaximumFizzinessIncrease * currentProfile.speedForMaximumFizzinessIncrease;
-                float relativeMovement = velocitySqrMagnitude / med;
+                float maxIncreaseSpeedSqr = currentProfile.speedForMaximumFizzinessIncrease * currentProfile.speedForMaximumFizzinessIncrease;
+                float relativeMovement = velocitySqrMagnitude / maxIncreaseSpeedSqr;
 
                 float fizzinessIncrease = Mathf.Lerp(0, currentProfile.maximumFizzinessIncrease, relativeMovement);
                 fizziness += fizzinessIncrease * elapsedTime;
@@ -744,8 +744,8 @@ public class SodaBottle : BAG_Grocery
             //move it behind the groceries
             splatPos.z += 1;
 
-            float zOffset = Random.Range(-0.5f, 0.5f);
-            splatPos.y += zOffset;
+            float yOffset = Random.Range(-0.5f, 0.5f);
+            splatPos.y += yOffset;
 
             splat.transform.parent = Managers.Game.currentShift.bag.transform;
             splat.transform.position = splatPos;

@@ -491,7 +491,7 @@ public class BAG_Grid : MonoBehaviour
         int y = Mathf.FloorToInt(_ulCorner.y);
 
         int lowLeftColumn = Mathf.FloorToInt(_lbCorner.x);
-        int lowRightColumn = Mathf.FloorToInt(_lbCorner.y);
+        int lowBottomRow = Mathf.FloorToInt(_lbCorner.y);
 
         for (int i = x; i < x + grocery.groceryData.GetShapeWidth(orientation); i++)
         {
@@ -501,7 +501,7 @@ public class BAG_Grid : MonoBehaviour
             {
                 int k = i - lowLeftColumn;
 
-                int l = j - lowRightColumn;
+                int l = j - lowBottomRow;
 
                 // if this is a gap in our item, we can drop lower
                 if (l >= 0 && grocery.groceryData.GetShapeValue(k, l, orientation) == 1)
