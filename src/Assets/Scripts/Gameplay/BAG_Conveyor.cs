@@ -237,7 +237,7 @@ public class BAG_Conveyor : MonoBehaviour
         }
         else
         {
-            collisionBounds = grocery.GetColliderBounds();;
+            collisionBounds = grocery.GetColliderBounds();
         }
         Vector3 newCenter = collisionBounds.center;
         newCenter.z = transform.position.z;
@@ -348,10 +348,10 @@ public class BAG_Conveyor : MonoBehaviour
     public BAG_Grocery SpawnGrocery(GameObject groceryPrefab)
     {
         GameObject newGrocery = grocerySpawner.SpawnGrocery(groceryPrefab);
-        BAG_Grocery newGroceryData = newGrocery.GetComponent<BAG_Grocery>();
-        AddGrocery(newGroceryData);
+        BAG_Grocery grocery = newGrocery.GetComponent<BAG_Grocery>();
+        AddGrocery(grocery);
 
-        return newGroceryData; 
+        return grocery; 
     }
 
     public bool HasGroceries()
@@ -386,15 +386,7 @@ public class BAG_Conveyor : MonoBehaviour
             groceriesOnConveyor[i].transform.parent = transform;
         }
 
-        EZAnimation.ANIM_MODE animMode = EZAnimation.ANIM_MODE.FromTo;
-        Vector3 toPosition = Vector3.left * 40.0f;
-        EZAnimation.Interpolator interpolator = new EZAnimation.Interpolator(EZAnimation.linear);
-        float duration = 0.5f;
-        float delay = 0.0f;
-        EZAnimation.CompletionDelegate completionDelegate = null;
-        EZAnimation.CompletionDelegate repeatDelegate = null;
-
-        AnimatePosition.Do(gameObject, animMode, toPosition, interpolator, duration, delay, completionDelegate, repeatDelegate);
+        AnimatePosition.Do(gameObject, EZAnimation.ANIM_MODE.FromTo, Vector3.left * 40.0f, EZAnimation.linear, 0.5f, 0.0f, null, null);
     }
 
     public IEnumerator GoldConveyorVFX(float duration)

@@ -258,7 +258,7 @@ public class SodaBottle : BAG_Grocery
             currPosition = _transform.position;
         }
 
-        if ((object)prevProfile != (object)currentProfile)
+        if (prevProfile != currentProfile)
         {
             prevPosition = currPosition;
         }
@@ -285,7 +285,7 @@ public class SodaBottle : BAG_Grocery
             float velocitySqrMagnitude = 0.0f;
             float safeMoveSpeedSqr = currentProfile.safeMoveSpeed * currentProfile.safeMoveSpeed;
 
-            if ((object)currentProfile == (object)draggedProfile)
+            if (currentProfile == draggedProfile)
             {
                 var distSqr = moveDirection.sqrMagnitude;
                 var elapsedTimeSqr = elapsedTime * elapsedTime;
@@ -295,15 +295,15 @@ public class SodaBottle : BAG_Grocery
                 // Reset for next calculation
                 prevPosition = currPosition;
             }
-            else if ((object)currentProfile == (object)baggingProfile && rigidbody != null)
+            else if (currentProfile == baggingProfile && rigidbody != null)
             {
                 velocitySqrMagnitude = rigidbody.velocity.sqrMagnitude;
             }
 
             if (velocitySqrMagnitude > safeMoveSpeedSqr)
             {
-                float med = currentProfile.speedForMaximumFizzinessIncrease * currentProfile.speedForMaximumFizzinessIncrease;
-                float relativeMovement = velocitySqrMagnitude / med;
+                float maxIncreaseSpeedSqr = currentProfile.speedForMaximumFizzinessIncrease * currentProfile.speedForMaximumFizzinessIncrease;
+                float relativeMovement = velocitySqrMagnitude / maxIncreaseSpeedSqr;
 
                 float fizzinessIncrease = Mathf.Lerp(0, currentProfile.maximumFizzinessIncrease, relativeMovement);
                 fizziness += fizzinessIncrease * elapsedTime;
@@ -744,8 +744,8 @@ public class SodaBottle : BAG_Grocery
             //move it behind the groceries
             splatPos.z += 1;
 
-            float zOffset = Random.Range(-0.5f, 0.5f);
-            splatPos.y += zOffset;
+            float yOffset = Random.Range(-0.5f, 0.5f);
+            splatPos.y += yOffset;
 
             splat.transform.parent = Managers.Game.currentShift.bag.transform;
             splat.transform.position = splatPos;
