@@ -90,19 +90,19 @@ public class FrenzyIntro : MonoBehaviour
 	
 	void PositionUIForScreenWidth()
 	{
-		Vector3 position = GameObject.Find("Bottom_Left_Slot1").transform.position;
-		Vector3 position2 = GameObject.Find("Bottom_Right_Slot1").transform.position;
+		Vector3 bottomLeft = GameObject.Find("Bottom_Left_Slot1").transform.position;
+		Vector3 bottomRight = GameObject.Find("Bottom_Right_Slot1").transform.position;
 		
 		Vector3 pos = backButton.transform.localPosition;
-		pos.x = position.x - 0.2f;
+		pos.x = bottomLeft.x - 0.2f;
 		backButton.transform.localPosition = pos;
 		
 		pos = nextButton.transform.localPosition;
-		pos.x = position2.x + 0.2f;
+		pos.x = bottomRight.x + 0.2f;
 		nextButton.transform.localPosition = pos;
 		
 		pos = tutorialButton.transform.localPosition;
-		pos.x = position2.x + 0.5f;
+		pos.x = bottomRight.x + 0.5f;
 		tutorialButton.transform.localPosition = pos;
 		
 		pos = headerTransform.localPosition;

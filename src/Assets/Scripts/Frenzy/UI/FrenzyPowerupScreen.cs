@@ -555,26 +555,26 @@ public class FrenzyPowerupScreen : MonoBehaviour
 
     private void ApplyFreebieCoins()
     {
-        int mycost = CurrencyManager.GetAmount("Freebie_Coins");
-        CurrencyManager.Earn(mycost, false);
+        int freeCoins = CurrencyManager.GetAmount("Freebie_Coins");
+        CurrencyManager.Earn(freeCoins, false);
         CurrencyManager.CurrencyFreebie_Set(true);
 
-        PopupCatalog.Popup_Coins_Freebie(mycost);
+        PopupCatalog.Popup_Coins_Freebie(freeCoins);
     }
 
     private void ApplyPerformanceCoins()
     {
         int stars = Managers.Profile.GetTotalStarsEarned();
         int medals = Managers.Profile.GetTotalMedalsEarned();
-        int costStars = stars * CurrencyManager.GetAmount("Coins_Per_Star");
-        int costMedals = medals * CurrencyManager.GetAmount("Coins_Per_Medal");
-        CurrencyManager.Earn(costStars + costMedals, false);
+        int starCoins = stars * CurrencyManager.GetAmount("Coins_Per_Star");
+        int medalCoins = medals * CurrencyManager.GetAmount("Coins_Per_Medal");
+        CurrencyManager.Earn(starCoins + medalCoins, false);
         CurrencyManager.CurrencyFreebie_Set(true);
 
-        AnalyticsManager.Frenzy_Tutorial_Coins(costStars, costMedals);
+        AnalyticsManager.Frenzy_Tutorial_Coins(starCoins, medalCoins);
 
         if (stars > 0 || medals > 0)
-        PopupCatalog.Popup_Coins_PerformanceFreebie(stars, medals, costStars, costMedals);
+        PopupCatalog.Popup_Coins_PerformanceFreebie(stars, medals, starCoins, medalCoins);
     }
 
     private IEnumerator DoPowerupTutorial()
