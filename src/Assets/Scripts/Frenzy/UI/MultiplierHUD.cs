@@ -58,9 +58,9 @@ public class MultiplierHUD : MonoBehaviour
 
     public void SetMultiplierLabel(int pMultiplier)
     {
-        int temp = MultiplierToIndex(pMultiplier);
-        temp = Mathf.Clamp(temp, 0, 3);
-        GameObject multiplierVFXGO = Instantiate(multiplierVFXPrefabs[temp], new Vector3(0.0f, 2, -8), Quaternion.identity) as GameObject;  // We will spawn this real far away and animate it in so that it's easy to see
+        int multiplierIndex = MultiplierToIndex(pMultiplier);
+        multiplierIndex = Mathf.Clamp(multiplierIndex, 0, 3);
+        GameObject multiplierVFXGO = Instantiate(multiplierVFXPrefabs[multiplierIndex], new Vector3(0.0f, 2, -8), Quaternion.identity) as GameObject;  // We will spawn this real far away and animate it in so that it's easy to see
         multiplierVFXGO.GetComponent<UIStateToggleBtn>().SetToggleState(1);
 
         // animate in vfx and scale multiplier
@@ -93,20 +93,20 @@ public class MultiplierHUD : MonoBehaviour
         animateScaleInst.UpdateWhenPaused = false;
 
         // animate vfx over multiplier toggle
-        Vector3 multiplierTogglePos = multiplierToggles[temp].transform.position;
+        Vector3 multiplierTogglePos = multiplierToggles[multiplierIndex].transform.position;
         multiplierTogglePos.z -= 0.1f;
         AnimatePosition animatePositionInst = AnimatePosition.Do(multiplierVFXGO, EZAnimation.ANIM_MODE.To, multiplierTogglePos, EZAnimation.circOut, 0.4f, 1.0f, null,
         delegate(EZAnimation anim)
         {
             // destroy vfx and turn on multiplier
             Destroy(multiplierVFXGO);
-            if (multiplierToggles != null && multiplierToggles[temp] != null)
+            if (multiplierToggles != null && multiplierToggles[multiplierIndex] != null)
             {
-                multiplierToggles[temp].SetToggleState(1);
-                animateScaleInst = AnimateScale.Do(multiplierToggles[temp].gameObject, EZAnimation.ANIM_MODE.To, Vector3.one * 2f, EZAnimation.circOut, 0.6f, 0.0f, null,
+                multiplierToggles[multiplierIndex].SetToggleState(1);
+                animateScaleInst = AnimateScale.Do(multiplierToggles[multiplierIndex].gameObject, EZAnimation.ANIM_MODE.To, Vector3.one * 2f, EZAnimation.circOut, 0.6f, 0.0f, null,
                     delegate(EZAnimation anim2)
                     {
-                        animateScaleInst = AnimateScale.Do(multiplierToggles[temp].gameObject, EZAnimation.ANIM_MODE.To, Vector3.one, EZAnimation.quarticOut, 0.2f, 0.1f, null, null);
+                        animateScaleInst = AnimateScale.Do(multiplierToggles[multiplierIndex].gameObject, EZAnimation.ANIM_MODE.To, Vector3.one, EZAnimation.quarticOut, 0.2f, 0.1f, null, null);
                         animateScaleInst.UpdateWhenPaused = false;
                     }
                 );
@@ -114,7 +114,7 @@ public class MultiplierHUD : MonoBehaviour
             }
             if (FrenzyMode.inst != null)
             {
-                FrenzyMode.inst.starGoal.SetScoreLabelColor(multiplierColors[temp]);
+                FrenzyMode.inst.starGoal.SetScoreLabelColor(multiplierColors[multiplierIndex]);
                 Managers.Audio.PlaySound(FrenzyMode.inst.resources.multiplierImpactSfx);
             }
         });
@@ -123,8 +123,8 @@ public class MultiplierHUD : MonoBehaviour
 
     public void NextMultiplier(MultiplierRoller pRoller, int pNewMultiplier)
     {
-        int tempMultiplier = MultiplierToIndex(pNewMultiplier);
-        Color c = multiplierColors[tempMultiplier];
+        int multiplierIndex = MultiplierToIndex(pNewMultiplier);
+        Color c = multiplierColors[multiplierIndex];
         c.a = groupLabel.Color.a;
         FadeText.Do(groupLabel, EZAnimation.ANIM_MODE.To, c, EZAnimation.linear,
                     0.4f, 0.0f, null /* Started */, null /* updated */);
