@@ -524,14 +524,14 @@ public class FrenzyLeaderboard : MonoBehaviour
 				{
 					
 					
-					Friend wizardCat = null;
+					Friend displacedFriend = null;
 					for (int i = currentIndex + 1; i <= scoreIndex; ++i)
 					{
 						//set up the waiting card
-						wizardCat = entries[i].GetFriend();
+						displacedFriend = entries[i].GetFriend();
 						entries[i].RemoveFriend();
 						//wait for it
-						entries[i - 1].SetFriend(wizardCat);
+						entries[i - 1].SetFriend(displacedFriend);
 						
 					}
 					
@@ -541,12 +541,12 @@ public class FrenzyLeaderboard : MonoBehaviour
 				{
 					waiting = friendToSort;
 					
-					Friend wizardCat = null;
+					Friend displacedFriend = null;
 					for (int i = scoreIndex; i <= currentIndex; ++i)
 					{
 						
 						//set up the waiting card
-						wizardCat = entries[i].GetFriend();					
+						displacedFriend = entries[i].GetFriend();					
 						entries[i].RemoveFriend();
 						//wait for it						
 						entries[i].SetFriend(waiting);
@@ -557,7 +557,7 @@ public class FrenzyLeaderboard : MonoBehaviour
 						}
 						
 						//set next as waiting
-						waiting = wizardCat;
+						waiting = displacedFriend;
 					}
 					
 				}

@@ -90,9 +90,9 @@ public class FrenzyLeaderboardEntry : MonoBehaviour {
 		float textWidth = scoreLabel.renderer.bounds.size.x;		
 		
 		if (textWidth > maxTextWidth) {
-			float width = (maxTextWidth / textWidth);
-			width *= 0.9f; // allow some bleed		
-			float newScale = Mathf.Clamp(scoreLabel.characterSize * width, 0, 1);
+			float factor = (maxTextWidth / textWidth);
+			factor *= 0.9f; // allow some bleed		
+			float newScale = Mathf.Clamp(scoreLabel.characterSize * factor, 0, 1);
 			scoreLabel.SetCharacterSize(newScale);
 			scoreLabelShadow.SetCharacterSize(newScale);
 		} else {			
