@@ -11,9 +11,9 @@ public class TentacleArm : MonoBehaviour
     private void OnCollisionEnter(Collision collisionInfo)
     {
         BAG_Grocery grocery = null;
-        for (Transform transform = collisionInfo.transform; grocery == null && transform != null; transform = transform.parent)
+        for (Transform current = collisionInfo.transform; grocery == null && current != null; current = current.parent)
         {
-            grocery = transform.GetComponent<BAG_Grocery>();
+            grocery = current.GetComponent<BAG_Grocery>();
         }
         if(grocery != null)
         {

@@ -759,9 +759,9 @@ public class FrenzyMode : BAG_BaseMode {
 		}
 		
 		while(added < 3) {
-			GameObject emptyPowerac = Instantiate(resources.emptyPowerupPrefab, basePowerupWorldPosition, Quaternion.identity) as GameObject;
-			selectedPowerupsUI.Add(emptyPowerac);
-			emptyPowerac.transform.localScale = Vector3.one * 0.8f;
+			GameObject emptyPowerup = Instantiate(resources.emptyPowerupPrefab, basePowerupWorldPosition, Quaternion.identity) as GameObject;
+			selectedPowerupsUI.Add(emptyPowerup);
+			emptyPowerup.transform.localScale = Vector3.one * 0.8f;
 			
 			added++;
 			basePowerupWorldPosition.y += 2.2f;
