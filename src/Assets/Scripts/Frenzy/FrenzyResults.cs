@@ -221,14 +221,14 @@ public class FrenzyResults : MonoBehaviour {
 
 	IEnumerator TallyCoins() {
 		int tallySoundInstance = Managers.Audio.PlaySound(coinTallySfx, true, true);
-		float tallyAcceleration = (float)coinsEarned / 9f;
+		float tallyAcceleration = coinsEarned / 9f;
 		float tallySpeed = COIN_TALLY_SPEED;
 		while (coinTally < coinsEarned && !skipped) {
 			currentTime = System.DateTime.Now;
 			elapsedTime = (float)currentTime.Subtract(lastTime).TotalSeconds;
 			lastTime = currentTime;
 			coinTally += tallySpeed * elapsedTime;
-			coinTally = Mathf.Clamp(coinTally, 0f, (float)coinsEarned);
+			coinTally = Mathf.Clamp(coinTally, 0f, coinsEarned);
 			tallySpeed += tallyAcceleration * elapsedTime;
 			
 			SetCoinCount(coinTally);
@@ -246,7 +246,7 @@ public class FrenzyResults : MonoBehaviour {
 		Vector3 right = GameObject.Find("Bottom_Right_Slot1").transform.position;
 		backButton.transform.localPosition = new Vector3(left.x - 0.2f, backButton.transform.localPosition.y, backButton.transform.localPosition.z);
 		nextButton.transform.localPosition = new Vector3(right.x + 0.2f, nextButton.transform.localPosition.y, nextButton.transform.localPosition.z);
-		feedbackButton.transform.localPosition = new Vector3(right.x + (0.3f), feedbackButton.transform.localPosition.y, feedbackButton.transform.localPosition.z);
+		feedbackButton.transform.localPosition = new Vector3(right.x + 0.3f, feedbackButton.transform.localPosition.y, feedbackButton.transform.localPosition.z);
 	}
 
 	void AddCurrencyUI() {

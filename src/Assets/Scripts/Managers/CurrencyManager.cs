@@ -178,8 +178,7 @@ public class CurrencyManager
 
     public static int Currency_Get()
     {
-        int currency = currencyData.GetInt(CURRENCY, 0);
-        return currency;
+        return currencyData.GetInt(CURRENCY, 0);
     }
 
     public static void CurrencyDoubler_Set(bool hasDoubler)

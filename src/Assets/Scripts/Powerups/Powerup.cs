@@ -94,7 +94,6 @@ public abstract class Powerup : MonoBehaviour
 
     public virtual string GetDescription()
     {
-        string temp = LanguageManager.String_TryGetValue(description);
-        return temp;
+        return LanguageManager.String_TryGetValue(description);
     }
 }

@@ -24,7 +24,7 @@ public class FrenzyPause : MonoBehaviour {
 			});
 		}
 		else if (Managers.Game.currentShift != null) {
-			ShiftData shiftData = (Managers.Game.currentShift).shiftData;
+			ShiftData shiftData = Managers.Game.currentShift.shiftData;
 			if (shiftData != null) { 
 				SetScore(shiftData.highScore);
 			}
