@@ -666,12 +666,12 @@ public class FrenzyMode : BAG_BaseMode {
 		InterruptGameplay();
 		
 		string localizedTimeUp = LanguageManager.String_TryGetValue("GamePlay.Vfx.TimeUp");
-		BAG_TextEffect effect1 = Managers.Gui.CreateTextVFX(TextEffect.PopInPunch, new Color(1.0f, 0.5f, 0.0f), localizedTimeUp, Vector3.up*2f, Vector3.zero, 0f, 1.5f, 1f, SpriteText.Anchor_Pos.Middle_Center);
-		BAG_TextEffect effect2 = Managers.Gui.CreateTextVFX(TextEffect.PopInPunch, new Color(0.0f, 0.0f, 0.0f, 0.6f), localizedTimeUp, Vector3.up*2f, Vector3.zero, 0f, 1.5f, 1f, SpriteText.Anchor_Pos.Middle_Center);
-		effect2.transform.Translate(-0.1f, -0.2f, 0.1f);
+		BAG_TextEffect timeUpEffect = Managers.Gui.CreateTextVFX(TextEffect.PopInPunch, new Color(1.0f, 0.5f, 0.0f), localizedTimeUp, Vector3.up*2f, Vector3.zero, 0f, 1.5f, 1f, SpriteText.Anchor_Pos.Middle_Center);
+		BAG_TextEffect timeUpShadow = Managers.Gui.CreateTextVFX(TextEffect.PopInPunch, new Color(0.0f, 0.0f, 0.0f, 0.6f), localizedTimeUp, Vector3.up*2f, Vector3.zero, 0f, 1.5f, 1f, SpriteText.Anchor_Pos.Middle_Center);
+		timeUpShadow.transform.Translate(-0.1f, -0.2f, 0.1f);
 		
-		effect1.transform.Rotate(0f, 0f, 8f);
-		effect2.transform.Rotate(0f, 0f, 8f);
+		timeUpEffect.transform.Rotate(0f, 0f, 8f);
+		timeUpShadow.transform.Rotate(0f, 0f, 8f);
 		
 		Managers.Audio.PlaySound(ResourceManager.gameplayBundle.RetrieveAsset("sfx_level_fail") as AudioClip);
 		yield return new WaitForSeconds(2f);
