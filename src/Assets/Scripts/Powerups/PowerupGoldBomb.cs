@@ -37,7 +37,7 @@ public class PowerupGoldBomb : Powerup
             groceriesInRange.AddRange(FrenzyMode.inst.grid.GetGroceriesInRadius(goldGroceries[i], bombRadius).FindAll(g => !groceriesInRange.Contains(g)));
         }
 
-        for (int i=groceriesInRange.Count-1;i>=0;i--) // must go backwards when removing items as it changes the startup of the list
+        for (int i=groceriesInRange.Count-1;i>=0;i--) // must go backwards when removing items as it changes the indices of the list
         {
             if(groceriesInRange[i].fragility.shouldBeDestroyed)
                 groceriesInRange.RemoveAt(i);
