@@ -447,9 +447,7 @@ public class Profile
         int day = saveData.GetInt(IDDICTION_TIME_DAY, 1);
         int hour = saveData.GetInt(IDDICTION_TIME_HOUR, 0);
 
-        System.DateTime lDT = new System.DateTime(year, month, day, hour, 0, 0);
-
-        return lDT;
+        return new System.DateTime(year, month, day, hour, 0, 0);
     }
     public void Iddicition_LastDisplayTime_Set(System.DateTime displayTime)
     {

@@ -163,13 +163,11 @@ public class SaveUtil
 
     private static string GetAndroidLocalPath()
     {
-        string path = "";
-        return path;
+        return "";
     }
 
     private static string GetAndroidExternalPath()
     {
-        string path = "";
-        return path;
+        return "";
     }
 }

@@ -489,9 +489,7 @@ public class AnalyticsManager
 
 	public static float Session_GetTotalPlayTime()
 	{
-		float time = Managers.Profile.Analytics_TotalTime() + Util_SafeDeltaTime(sessionTimeStart);
-
-		return time;
+		return Managers.Profile.Analytics_TotalTime() + Util_SafeDeltaTime(sessionTimeStart);
 	}
 
 	private static void Session_SetTotalCounts()
@@ -1255,9 +1253,7 @@ public class AnalyticsManager
 
 	private static float Util_SafeDeltaTime(System.DateTime oTime)
 	{
-		float dTime = Mathf.Max((float)System.DateTime.Now.Subtract(oTime).TotalSeconds, 0);
-
-		return dTime;
+		return Mathf.Max((float)System.DateTime.Now.Subtract(oTime).TotalSeconds, 0);
 	}
 
 	#endregion
