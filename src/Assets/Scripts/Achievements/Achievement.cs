@@ -66,15 +66,14 @@ public class Achievement
     public string GetFormattedKey()
     {
         // Chinese builds need their own achievement keys without breaking the ones used by the US store.
-        string formattedKey = "";
+        string keyPrefix = "";
         if(BuildSettings.BuildTarget == HVBuildTarget.iOSUniversal && BuildSettings.BuildLanguage == HVBuildLanguage.Chinese 
             || BuildSettings.BuildTarget == HVBuildTarget.iOSiPhoneOnly)
         {
-             formattedKey = Settings.Debug.bundleID+".";
+             keyPrefix = Settings.Debug.bundleID+".";
         }
-        string achievementKey = formattedKey+key;
 
-        return achievementKey;
+        return keyPrefix+key;
     }
 
     public virtual void Update(float timeDelta)
