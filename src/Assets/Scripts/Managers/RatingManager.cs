@@ -141,14 +141,14 @@ public class RatingManager
 			                            pClosedCallback,
 			                            (Popup pPopup) =>
 			                            {
-			                            	AnalyticsManager.PopUp_Rate_Event(AnalyticsManager.AnalyticsPopUpRateButtonEvent.Yes, (RatingTrigger)(conditionSession ? 0 : (conditionTime ? 1 : 2)), Managers.Profile.Rating_State_Get());
+			                            	AnalyticsManager.PopUp_Rate_Event(AnalyticsManager.AnalyticsPopUpRateButtonEvent.Yes, conditionSession ? RatingTrigger.Session : (conditionTime ? RatingTrigger.Time : RatingTrigger.Unlock), Managers.Profile.Rating_State_Get());
 			                                Managers.Profile.Rating_State_Set(RatingState.Rated);
 			                                Launch();
 			                            },
 			                            (Popup pPopup) =>
 			                            {
-			                            	AnalyticsManager.PopUp_Rate_Event(AnalyticsManager.AnalyticsPopUpRateButtonEvent.Later, (RatingTrigger)(conditionSession ? 0 : (conditionTime ? 1 : 2)), Managers.Profile.Rating_State_Get());
-			                                Managers.Profile.Rating_State_Set((RatingState)((oState == RatingState.Rated) ? 2 : 1));
+			                            	AnalyticsManager.PopUp_Rate_Event(AnalyticsManager.AnalyticsPopUpRateButtonEvent.Later, conditionSession ? RatingTrigger.Session : (conditionTime ? RatingTrigger.Time : RatingTrigger.Unlock), Managers.Profile.Rating_State_Get());
+			                                Managers.Profile.Rating_State_Set((oState == RatingState.Rated) ? RatingState.Rated : RatingState.Later);
 			                            });
 	}
 
