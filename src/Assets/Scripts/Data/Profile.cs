@@ -449,7 +449,7 @@ public class Profile
 
         return new System.DateTime(year, month, day, hour, 0, 0);
     }
-    public void Iddicition_LastDisplayTime_Set(System.DateTime displayTime)
+    public void Iddiction_LastDisplayTime_Set(System.DateTime displayTime)
     {
         saveData.SetInt(IDDICTION_TIME_YEAR, displayTime.Year);
         saveData.SetInt(IDDICTION_TIME_MONTH, displayTime.Month);
