@@ -1,5 +1,5 @@
 // Stand-in for the iOS push-notification part of the Unity engine (UnityEngine.NotificationServices and
-// RemoteNotificationType, as PushManager in DiscoManager.cs uses them). There is no push service here: once the
+// RemoteNotificationType, as PushManager in PushManager.cs uses them). There is no push service here: once the
 // game has registered, the device is given a token of random bytes made on this machine (one per run).
 using System;
 using System.Security.Cryptography;
